@@ -214,6 +214,7 @@ public class AudioManager : Singleton<AudioManager> {
 
 	[ReorderableArray]
 	public AudioClip[] SFX_Bundle_PageFlipSound;
+	public enum PageFlipSound { Exit = 2 }	// index into SFX_Bundle_PageFlipSound
 
 	[ReorderableArray]
 	public AudioClip[] SFX_Bundle_SpecialMatchMade;

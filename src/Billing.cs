@@ -1,9 +1,7 @@
 using UnityEngine;
 using UnityEngine.Purchasing;
 using BrataRen.MergeDragons;
-using MergeDragons.Internal;
 using System;
-using BrataRen.Messaging;
 using I2.Loc;
 
 public class Billing : IStoreListener
@@ -153,7 +151,7 @@ public class Billing : IStoreListener
             return;
         }
 
-		if(State == BillingStateID.NotInitialized)
+		if(State == BillingStateID.Initializing)
         {
             GuiManager.ShowModal_1Button(ScriptLocalization.Script.Dialog_Purchase_Error, ScriptLocalization.Script.Dialog_Purcahase_NotInitialized_Body);
             
@@ -542,7 +540,7 @@ public class Billing : IStoreListener
         AudioManager.Instance.Play(AudioManager.Instance.SFX_PremiumPurchased);
     }
 
-    private void postProcessPurchase(string args)
+    public void postProcessPurchase(string args)
     {
         string unityId = args;
         if (!PremiumCurrencyPackDefinition.DefinitionMap.ContainsKey(unityId))

@@ -740,7 +740,7 @@ public class Board : Singleton<Board>
     }
 
     //If searchType == CellProximitySearchTypeID.PreferCloser, prefers the cloesest possible, and won't consider other cells if one is found in a circle of uniform radius.
-    //If searchType == CellProximitySearchTypeID.All, looks in a square for any possible room
+    //If searchType == CellProximitySearchTypeID.RandomFromAll, looks in a square for any possible room
     public Cell GetEmptyCellNear(Vector2 nearPosition, int searchCellRadius, CellProximitySearchTypeID searchType, bool allowDeadCells)
     {
         List<Cell> foundSoFar = new List<Cell>();
@@ -762,7 +762,7 @@ public class Board : Singleton<Board>
                 foundSoFar = ring;
                 break;
             }
-            if ( searchType == CellProximitySearchTypeID.All )
+            if ( searchType == CellProximitySearchTypeID.RandomFromAll )
                 foundSoFar.AddRange( ring );
             else GuiManager.ErrorMessage( "In Board::GetEmptyCell(), encountered an unhandled search type: " + searchType );
         }
@@ -1123,7 +1123,7 @@ public class Board : Singleton<Board>
 
     //If searchType == CellProximitySearchTypeID.PreferCloser, even outside of adjacency preference,
     //  tries to find any match available, then filters down on adjacency preference, but DOES NOT BACK OFF ADJACENCY PREF IF NONE FOUND
-    //If searchType == CellProximitySearchTypeID.All, first gets all meeting adjacency pref, then gets all listed, then ignores
+    //If searchType == CellProximitySearchTypeID.RandomFromAll, first gets all meeting adjacency pref, then gets all listed, then ignores
     //  anything not in adjacency already found in case of AdjacencyPreference.AllowAll
     public MetaCell GetMetaCellNear( Vector2 lowerLeftCellSearchAnchorWorld, int innerCellWidth, int innerCellHeight, bool allowOverlapOfCenter, int maxSearchCellRadius, int metaWidth, int metaHeight, CellProximitySearchTypeID searchType, CellAdjacencySearchTypeID adjacencyPreference, bool allowDeadCells, bool allowOccupiedCells, bool allowStickyCells )
     {
@@ -1153,14 +1153,14 @@ public class Board : Singleton<Board>
                 foundSoFar = ring;
                 break;
             }
-            if ( searchType == CellProximitySearchTypeID.All )
+            if ( searchType == CellProximitySearchTypeID.RandomFromAll )
                 foundSoFar.AddRange( ring );
             else GuiManager.ErrorMessage( "In Board::GetEmptyMetaCellNear(), encountered an unhandled search type: " + searchType );
         }
 
-        // FirstTryAdjacent keeps only candidates that line up with the center on x or y, and falls
+        // PreferAdjacent keeps only candidates that line up with the center on x or y, and falls
         // back to all candidates only when none line up.
-        if ( adjacencyPreference == CellAdjacencySearchTypeID.FirstTryAdjacent )
+        if ( adjacencyPreference == CellAdjacencySearchTypeID.PreferAdjacent )
         {
             // if we found any adjacent, we could have ditched a couple that weren't adjacent, so do that
             List<MetaCell> reducedToMeetPreference = GetListWithRemovedNonAdjacentCells( foundSoFar, new MetaCell( anchor.XIndex, anchor.YIndex, innerCellWidth, innerCellHeight) );
@@ -1336,7 +1336,7 @@ public class Board : Singleton<Board>
     {
         if ( LivingCells.Count > k_tilesLeftAtWhichToAddLevelDyingVFX ) return;
 
-        ParticleManager.RemoveLoopedParticlesFrom( "ParticleRoot_LevelIsDying", LevelDyingParticleKey );
+        ParticleManager.RemoveLoopedParticlesFrom( "ParticleRoot_LevelIsDying", LevelDyingParticleKey, false );
     }
 
     /// <summary>

@@ -19,7 +19,7 @@ public class Component_Competition_ScoreThreshold : MonoBehaviour
 	{
 		if(Game.InAnEventArea_Type2_ScorePuzzle)
 		{
-			var eventStatus = Singleton<GGEventManager>.Instance.GetEventStatus();
+			var eventStatus = Singleton<GGEventManager>.Instance.GetCurrentCompetitionSaveData();
 			// The index of the threshold band that the current points fall into.
 			var currentThreshold = GGCompetitionDefinitionUtils.GetLevelFromScore(Singleton<GGEventManager>.Instance.GetCompetitionDefinition().GetEventData().level_thresholds, Game.Instance.CurrentLevel.Points);
 

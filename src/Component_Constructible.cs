@@ -115,7 +115,7 @@ public class Component_Constructible : MonoBehaviour
         Singleton<AudioManager>.Instance.PlayAt(Singleton<AudioManager>.Instance.SFX_SpeedUpBuild, m_foundation.Root);
 
         // Track and charge
-        Currencies.Charge(CurrencyID.Premium, m_speedUpCost, BrataRen.MergeDragons.EnumEconSpendType.SPEEDUP, m_foundation.Definition, m_foundation.GUID);
+        Currencies.Charge(CurrencyID.Premium, m_speedUpCost, BrataRen.MergeDragons.EnumEconSpendType.SPEEDUP, m_foundation.Definition, (long)m_foundation.GUID);
 
         Track.SpendGems(Game.Instance.CurrentLevel.Data.LevelID, m_speedUpCost, "Build Speed Up");
         Track.SpendGems_SpeedUpBuild(m_speedUpCost);

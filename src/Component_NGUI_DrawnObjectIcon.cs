@@ -59,7 +59,7 @@ public class Component_NGUI_DrawnObjectIcon : MonoBehaviour
 
         // Bounds are measured before scaling, and scaling measures them again, so the later steps
         // use the scaled size.
-        m_drawnObjectBounds = m_drawnObject.Root.GetTotalBounds();
+        m_drawnObjectBounds = Globals.GetTotalBounds(m_drawnObject.Root);
         ScaleToFitInTargetBounds();
 
         ShiftPositionToAccountForOffCenterPivot();
@@ -85,7 +85,7 @@ public class Component_NGUI_DrawnObjectIcon : MonoBehaviour
 
         if (!m_initializedVisibility)
         {
-            m_drawnObject.Root.SetVisibility(VisibilityID.Visible);
+            Globals.SetVisibility(m_drawnObject.Root, VisibilityID.Visible);
             m_initializedVisibility = true;
         }
     }
@@ -132,7 +132,7 @@ public class Component_NGUI_DrawnObjectIcon : MonoBehaviour
             m_drawnObject.Root.transform.localScale.y / xFitAdjustRatio,
             m_drawnObject.Root.transform.localScale.z);
 
-        m_drawnObjectBounds = m_drawnObject.Root.GetTotalBounds();
+        m_drawnObjectBounds = Globals.GetTotalBounds(m_drawnObject.Root);
 
         float drawnObjectsYBoundsInScreenPixels = m_drawnObjectBounds.size.y / GuiManager.k_NGUI_UIRootScale.y;
         float yFitAdjustRatio = drawnObjectsYBoundsInScreenPixels / targetBounds.y;
@@ -144,7 +144,7 @@ public class Component_NGUI_DrawnObjectIcon : MonoBehaviour
             m_drawnObject.Root.transform.localScale = new Vector3(m_drawnObject.Root.transform.localScale.x / yFitAdjustRatio,
             m_drawnObject.Root.transform.localScale.y / yFitAdjustRatio,
             m_drawnObject.Root.transform.localScale.z);
-            m_drawnObjectBounds = m_drawnObject.Root.GetTotalBounds();    
+            m_drawnObjectBounds = Globals.GetTotalBounds(m_drawnObject.Root);    
         }
     }
 

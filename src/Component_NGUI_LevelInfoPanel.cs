@@ -651,7 +651,7 @@ public class Component_NGUI_LevelInfoPanel : MonoBehaviour
 		}
 		
 		// Rarities above NORMAL pass true as the modal's final flag.
-		bool isRare			= ( drawnObj.Definition.Rarity.Rareness > RarityID.NORMAL );
+		bool isRare			= ( drawnObj.Definition.Rarity.Rareness > RarityID.Common );
 
 		GuiManager.ShowModal_1Button(	drawnObj.Definition.Name,
 		                             	drawnObj.Definition.DescriptionShort_Base,

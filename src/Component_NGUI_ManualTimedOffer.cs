@@ -23,7 +23,7 @@ public class Component_NGUI_ManualTimedOffer : MonoBehaviour
 	
 	private void TimerListener(string i_timerID, double i_duration, double i_remaining, EnumTimerStatus i_timerStatus)
 	{
-		// On expiry the bundle is marked expiring, its timer stops and the button hides; otherwise
+		// On expiry the bundle is marked expired, its timer stops and the button hides; otherwise
 		// the label shows the time left.
 		if (i_timerStatus == EnumTimerStatus.EXPIRED)
 		{
@@ -41,7 +41,7 @@ public class Component_NGUI_ManualTimedOffer : MonoBehaviour
 		// Without a current bundle nothing is stopped and the button stays as it is.
 		if( currentBundle != null )
 		{
-			GGServices.GetDB().SetInt(currentBundle.ID, (int) EnumBundleState.EXPIRING, false);
+			GGServices.GetDB().SetInt(currentBundle.ID, (int) BundleStatus.EXPIRED, false);
             GGServices.GetBundleManager().StopBundleTimer(currentBundle.ID);
             gameObject.SetActive(false);
 		}

@@ -32,7 +32,7 @@ public class Component_NGUI_ModalEnergyInfo : MonoBehaviour
         }
         else
         {
-            EnergyCountdown.text = Currencies.s_nextEnergyTime.GetDisplayStringOfCountdown(useZeroInOnesPlace: false, labelCount: 2);
+            EnergyCountdown.text = Currencies.s_nextEnergyTime.GetDisplayStringOfCountdown(addLeadingZeros: false, numberOfSignificantSections: 2);
 
             if(!ButtonRefill.isEnabled)
                 ButtonRefill.isEnabled = true;

@@ -40,8 +40,8 @@ public class Component_NGUI_ModalEventTimedOffer : MonoBehaviour
 
 	public void Purchase()
 	{
-		// The purchase is post-processed and the popup closed without waiting for a result.
-		Billing.Instance.postProcessPurchase( PremiumCurrencyPackDefinition.GetTimedEventOffer().UnityID );
+		// The purchase goes to the store and the popup closes without waiting for a result.
+		Billing.Instance.TryMakePurchase( PremiumCurrencyPackDefinition.GetTimedEventOffer() );
 		Hide();
 	}
 }

@@ -247,62 +247,62 @@ public class Component_NGUI_PremiumMenuScrollItem : MonoBehaviour
 	{
 		if (productId.Equals ("dailypass1"))
         {
-			GarletraSDKManager.instance.Pay("3", "VIP特权", "VIP特权", "3000");
+			YcoolSDKManager.instance.Pay("3", "VIP特权", "VIP特权", "3000");
 
         }
 		if (productId.Equals ("medium"))
         {
-			GarletraSDKManager.instance.Pay("4", "600宝石", "600宝石", "3000");
+			YcoolSDKManager.instance.Pay("4", "600宝石", "600宝石", "3000");
 
         }
         if (productId.Equals ("medium2x"))
         {
-			GarletraSDKManager.instance.Pay("5", "960宝石", "960宝石", "3000");
+			YcoolSDKManager.instance.Pay("5", "960宝石", "960宝石", "3000");
 
         }
         if (productId.Equals ("tiny"))
         {
-			GarletraSDKManager.instance.Pay("6", "100宝石", "100宝石", "1000");
+			YcoolSDKManager.instance.Pay("6", "100宝石", "100宝石", "1000");
 
         }
 		if (productId.Equals ("tiny2x"))
         {
-			GarletraSDKManager.instance.Pay("7", "160宝石", "160宝石", "1000");
+			YcoolSDKManager.instance.Pay("7", "160宝石", "160宝石", "1000");
 
         }
 		if (productId.Equals ("small"))
         {
-			GarletraSDKManager.instance.Pay("8", "250宝石", "250宝石", "2000");
+			YcoolSDKManager.instance.Pay("8", "250宝石", "250宝石", "2000");
 
         }
         if (productId.Equals ("small2x"))
         {
-			GarletraSDKManager.instance.Pay("9", "400宝石", "400宝石", "2000");
+			YcoolSDKManager.instance.Pay("9", "400宝石", "400宝石", "2000");
 
         }
         if (productId.Equals ("large"))
         {
-			GarletraSDKManager.instance.Pay("10", "2000宝石", "2000宝石", "6800");
+			YcoolSDKManager.instance.Pay("10", "2000宝石", "2000宝石", "6800");
 
         }
         if (productId.Equals ("large2x"))
         {
-			GarletraSDKManager.instance.Pay("11", "3200宝石", "3200宝石", "6800");
+			YcoolSDKManager.instance.Pay("11", "3200宝石", "3200宝石", "6800");
 
         }
         if (productId.Equals ("verylarge"))
         {
-			GarletraSDKManager.instance.Pay("12", "5600宝石", "5600宝石", "12800");
+			YcoolSDKManager.instance.Pay("12", "5600宝石", "5600宝石", "12800");
 
         }
         if (productId.Equals ("verylarge2x"))
         {
-			GarletraSDKManager.instance.Pay("13", "7200宝石", "7200宝石", "12800");
+			YcoolSDKManager.instance.Pay("13", "7200宝石", "7200宝石", "12800");
 
         }
         if (productId.Equals ("starter_pack"))
         {
-			GarletraSDKManager.instance.Pay("0", "优惠宝箱", "优惠宝箱", "1000");
+			YcoolSDKManager.instance.Pay("0", "优惠宝箱", "优惠宝箱", "1000");
 
         }
 	}

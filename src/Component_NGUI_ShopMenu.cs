@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using MiniJSON;
 using BrataRen.MergeDragons;
-using BrataRen.MergeDragons.BrataRen.Egg;
 
 /// <summary>
 /// Static shop state for the chest and egg panels. Item rows are built once per panel and then only

@@ -202,7 +202,7 @@ public class Component_NGUI_ShopMenu_Scroll_Item : MonoBehaviour
 			{
 				// A locked item draws its icon in black. When it unlocks, the icon is rebuilt from
 				// the prefab and not restored from m_originalMaterial.
-				m_originalMaterial = Globals.SetMaterialOnAll(m_itemDrawnObject.Root, Globals.HSV_BLACK_Material);
+				m_originalMaterial = Globals.SetMaterialOnAll(m_itemDrawnObject.Root, Globals.HSV_BLACK_Material, MaterialTypeID.SharedMaterial, MaterialTypeID.SharedMaterial);
 				m_buttonScaler.enabled = false;
 			}
 			else

@@ -167,6 +167,12 @@ public partial class Component_NGUI_UITransition : MonoBehaviour
         }
     }
 
+    public void Hide()
+    {
+        // As with Show, only an explicit No silences the page sound.
+        HideWithParams(PlayPageSounds != YesNoUnsetID.No);
+    }
+
     public void HideWithParams(bool playCloseSound)
     {
         HideWithParamsEx(playCloseSound, false);

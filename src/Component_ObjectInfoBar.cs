@@ -1,9 +1,6 @@
 using UnityEngine;
 using System;
 
-using BrataRen.MergeDragons.BrataRen.Game.UiConstants;
-using BrataRen.MergeDragons.BrataRen.Game.Mysteries;
-using BrataRen.MergeDragons.Utility;
 
 using BrataRen.MergeDragons.BrataRen.Game.EventsKind2;
 
@@ -94,7 +91,7 @@ public class Component_ObjectInfoBar : MonoBehaviour {
 		if(m_activeInfoObject.IsAMonster == false) return;
 
 		string body = m_activeInfoObject.AsMonster.MonsterDef.DragonPower.ToString();
-		GuiManager.ShowModal_1Button(I2.Loc.ScriptLocalization.Script.DragonPower+": "+body, I2.Loc.ScriptLocalization.Script.Dialog_DragonPowerInfo_Body, I2.Loc.ScriptLocalization.Script.Button_GotIt, false, GuiManager.ModalFogMaterial_Magical);
+		GuiManager.ShowModal_1Button(I2.Loc.ScriptLocalization.Script.DragonPower+": "+body, I2.Loc.ScriptLocalization.Script.Dialog_DragonPowerInfo_Body, I2.Loc.ScriptLocalization.Script.Button_GotIt, false);
 	}
 
 	public void TrashSellButtonClicked(){

@@ -95,7 +95,7 @@ public class Component_OnTapBehavior : MonoBehaviour
             // Only non-common items send a use event.
             if (m_owner.Definition.Rarity.Rareness != RarityID.Common)
             {
-                GGAnalyticsHelper.SendUseEvent(Game.Instance.CurrentLevel.ID, m_owner.Definition, m_owner.GUID, Game.InAHomeArea);
+                GGAnalyticsHelper.SendUseEvent(Game.Instance.CurrentLevel.ID, m_owner.Definition, (long)m_owner.GUID, Game.InAHomeArea);
             }
 		}
 	}
@@ -549,7 +549,7 @@ public class Component_OnTapBehavior : MonoBehaviour
 					for ( int i = 0; i < bundle.BundleItems.Count; i ++)
 					{
 						if(bundle.BundleItems[i].Type == BundleItemType.DRAGON)
-							m_owner.CustomLootBundle.AddLoot(PrefabDB.GetPrefab((int)bundle.BundleItems[i].BundleItemID));
+							m_owner.CustomLootBundle.AddLoot(PrefabDB.GetPrefab(bundle.BundleItems[i].BundleItemID));
 					}
 				}
 

@@ -35,7 +35,7 @@ public class Component_RenderQueueModifier : MonoBehaviour
 		int relativeQueue = m_relativeWidget.drawCall.renderQueue;
 
 		// The _DrawnObjects typically are IN FRONT of the _UI, so it makes sense for this to default to being BEHIND the relative widget.
-		relativeQueue += (m_renderModifierType == RenderQueueModifierID.IN_FRONT) ? -1 : 1;
+		relativeQueue += (m_renderModifierType == RenderQueueModifierID.FRONT) ? -1 : 1;
 
 		// Materials are only touched when the widget's queue actually changes.
 		if (_lastQueue != relativeQueue)

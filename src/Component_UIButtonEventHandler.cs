@@ -2,7 +2,6 @@ using UnityEngine;
 
 using BrataRen.MergeDragons;
 using BrataRen.MergeDragons.BrataRen.Game.EventsKind2;
-using BrataRen.MergeDragons.Game;
 
 /// <summary>
 /// NGUI button callbacks that open menus, and most of them log a store funnel event.

@@ -421,8 +421,8 @@ public class ConsoleCommands : Singleton<ConsoleCommands>
 	}
 
 	/// <summary>
-	/// The lookup uses the map key, but postProcessPurchase receives that definition's UnityID. The
-	/// post-purchase handling runs directly, with no store transaction.
+	/// The lookup uses the map key. The purchase goes through the store like any other, so it is
+	/// credited only when the store reports it paid.
 	/// </summary>
 	public void TestPurchase(string itemID)
 	{
@@ -431,7 +431,7 @@ public class ConsoleCommands : Singleton<ConsoleCommands>
 			GuiManager.ErrorMessage("Could not find purchasable item definition with Unity IAP ID: " + itemID);
 			return;
 		}
-		Billing.Instance.postProcessPurchase(PremiumCurrencyPackDefinition.DefinitionMap[itemID].UnityID);
+		Billing.Instance.TryMakePurchase(PremiumCurrencyPackDefinition.DefinitionMap[itemID]);
 		UnityEngine.Debug.Log("222成功支付！！！");
 	}
 

@@ -3,7 +3,6 @@ using ArabicSupport;
 using BrataRen.MergeDragons;
 using I2.Loc;
 using BrataRen.Framework.Context;
-using BrataRen.MergeDragons.Utils;
 using UnityEngine.Purchasing;
 
 /////////////////////////////////////////////////////////////////////////////////////////////////////////////
@@ -434,7 +433,7 @@ public static class Currencies
 		return UpdateCurrencyAmount(currency, delta);
 	}
 
-	public static int Credit(CurrencyID i_currency, int i_delta, BrataRen.MergeDragons.EnumEconEarnType i_creditType, DrawnObject i_source, PremiumCurrencyPackDefinition i_premiumPackDef = null, Product i_product = null)
+	public static int Credit(CurrencyID i_currency, int i_delta, BrataRen.MergeDragons.EnumEconEarnType i_creditType, DrawnObject i_source = null, PremiumCurrencyPackDefinition i_premiumPackDef = null, Product i_product = null)
 	{
 		// creditedDiff is the unapplied overflow, so the earn event logs only what landed.
 		// Example: delta 25 with 15 overflow logs 10; a credit to a full currency logs 0.
@@ -445,7 +444,7 @@ public static class Currencies
 			levelId = Game.Instance.CurrentLevel.ID;
 		}
 		// -1 marks a credit with no source object.
-		long drawnObjectIID = (i_source != null) ? i_source.GUID : -1L;
+		long drawnObjectIID = (i_source != null) ? (long)i_source.GUID : -1L;
 		BrataRen.MergeDragons.GGAnalyticsHelper.SendEconEarnEvent(i_currency, i_creditType, levelId, (i_source == null) ? null : i_source.Definition, drawnObjectIID, i_delta - creditedDiff);
 
 		// These stats count credit calls, not amounts.

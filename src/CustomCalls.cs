@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using BrataRen.MergeDragons;
-using BrataRen.MergeDragons.GAMEDB;
 using I2.Loc;
 
 public static class CustomCalls
@@ -220,7 +219,7 @@ public static class CustomCalls
             
         for(int i = 0; i < bundle.BundleItems.Count; i++)
         {
-            if (bundle.BundleItems[i].Type == EnumBundleItemType.DRAGON)
+            if (bundle.BundleItems[i].Type == BundleItemType.DRAGON)
             {
                 i_drawnObjectCreated.CustomLootBundle.AddLoot(PrefabDB.GetPrefab(bundle.BundleItems[i].BundleItemID));
             }
@@ -257,7 +256,7 @@ public static class CustomCalls
                 { 
                     if(i_timerStatus == EnumTimerStatus.EXPIRED)
                     {
-                        GGServices.GetDB().SetInt(i_timerID, (int)GGConstants.PurchaseStatus.EXPIRED, false);
+                        GGServices.GetDB().SetInt(i_timerID, (int)BundleStatus.EXPIRED, false);
                         // This reads RemainingTime from the captured timerData when expiry fires,
                         // not the value it had at creation.
                         GGAnalyticsHelper.SendTimedBundleEvent(offerType, "expired", chestId, timerData.RemainingTime);

@@ -1694,7 +1694,7 @@ public class DrawnObject : MonoBehaviour, IComparable
 
         SetRootPosition(newPos.x, newPos.y);
     }
-    public void SwoopOffGridTo(float newWorldX, float newWorldY, bool showGreenArrow, bool userDirected)
+    public void SwoopOffGridTo(float newWorldX, float newWorldY, bool showGreenArrow, bool userDirected = false)
     {
         MatchState = MatchStateID.SwoopingToOffGridLocation;
         m_offGridSwoopTarget = new Vector2(newWorldX, newWorldY);
@@ -3619,7 +3619,7 @@ public class DrawnObject : MonoBehaviour, IComparable
             return false;
         if (autonomyLevel != AutonomyLevelID.UserDirected && Definition.HarvestRequiresDeadLand && Singleton<Board>.Instance.DeadCells.Count == 0)
             return false;
-        if (autonomyLevel == AutonomyLevelID.FullyAutonomous)
+        if (autonomyLevel == AutonomyLevelID.Autonomous)
             if (Definition.PreventHomeAutonomyHarvest)
                 if (Game.InAHomeArea || Game.InAnEventArea )
                     return false;
@@ -3634,7 +3634,7 @@ public class DrawnObject : MonoBehaviour, IComparable
                 if (m_harvestChargesLeft <= 0)
                     return false;
             }
-            if (autonomyLevel == AutonomyLevelID.FullyAutonomous)
+            if (autonomyLevel == AutonomyLevelID.Autonomous)
                 if (m_harvestChargesLeft <= m_harvesters.Count)
                     return false;
         }
@@ -3652,7 +3652,7 @@ public class DrawnObject : MonoBehaviour, IComparable
         if (autonomyLevel == AutonomyLevelID.UserDirected)
         {
             for (int i = 0; i < m_harvesters.Count; i++)
-                if (m_harvesters[i].AutonomyLevel == AutonomyLevelID.FullyAutonomous)
+                if (m_harvesters[i].AutonomyLevel == AutonomyLevelID.Autonomous)
                     return true;
         }
         return false;
@@ -3686,7 +3686,7 @@ public class DrawnObject : MonoBehaviour, IComparable
         {
             foreach (Monster harvester in m_harvesters)
             {
-                if (harvester.AutonomyLevel == AutonomyLevelID.FullyAutonomous)
+                if (harvester.AutonomyLevel == AutonomyLevelID.Autonomous)
                 {
                     if (harvester.SetToIdleIfInterruptible(false))
                     {
@@ -3965,7 +3965,7 @@ public class DrawnObject : MonoBehaviour, IComparable
     {
         SetLabel(string.Empty);
     }
-    public Component_ProgressMeter AttachProgressBar(string barPrefabName, Component_ProgressMeter.Delegate_UpdateProgress progressDelegate, bool searchForLabelToUpdate, float verticalOffset = 0f, GameObject overrideRelativePosition = null)
+    public Component_ProgressMeter AttachProgressBar(string barPrefabName, Component_ProgressMeter.Delegate_UpdateProgress progressDelegate, bool searchForLabelToUpdate = false, float verticalOffset = 0f, GameObject overrideRelativePosition = null)
     {
         m_meter = GetComponent<Component_ProgressMeter>();
         if (m_meter != null)
@@ -4060,7 +4060,7 @@ public class DrawnObject : MonoBehaviour, IComparable
         obj.DestroyDrawnObject_Immediate();
         return ret;
     }
-    public static DrawnObject CreateIcon_ForNGUI(GameObject prefab, Component_NGUI_DrawnObjectIcon NGUI_Container, bool anchorToBottomOfBounds)
+    public static DrawnObject CreateIcon_ForNGUI(GameObject prefab, Component_NGUI_DrawnObjectIcon NGUI_Container, bool anchorToBottomOfBounds = false)
     {
         return CreateIcon_ForNGUI(prefab, NGUI_Container, anchorToBottomOfBounds, false);
     }
@@ -4262,7 +4262,7 @@ public class DrawnObject : MonoBehaviour, IComparable
     {
         if (!IsInASellableState(ignoreSellable))
             return;
-        if (Definition.PreventSellIfLastInThisCategory != CategoryID.None)
+        if (Definition.PreventSellIfLastInThisCategory != CategoryID.NONE)
         {
             if (CategoryObjects.ContainsKey(Definition.PreventSellIfLastInThisCategory))
             {
@@ -4272,7 +4272,7 @@ public class DrawnObject : MonoBehaviour, IComparable
                     if (list.Count == 1)
                     {
                         Session.ErrorBalloonText.ShowTextAtLocation(I2.Loc.ScriptLocalization.Script.CannotSell, X, Y);
-                        GuiManager.ShowModal_1Button(string.Format(I2.Loc.ScriptLocalization.Script.Dialog_CannotSell, Definition.EnglishName), string.Format(I2.Loc.ScriptLocalization.Script.Dialog_CannotSell_Body, Definition.EnglishName));
+                        GuiManager.ShowModal_1Button(string.Format(I2.Loc.ScriptLocalization.Script.DialogCannotSellLast_Title, Definition.EnglishName), string.Format(I2.Loc.ScriptLocalization.Script.DialogCannotSellLast_Body, Definition.EnglishName));
                         return;
                     }
                 }
@@ -4298,7 +4298,7 @@ public class DrawnObject : MonoBehaviour, IComparable
                 body = I2.Loc.ScriptLocalization.Script.Dialog_TrashConfirm_Body;
 				body = body.Replace("{0}", Definition.Name);
 			}
-            GuiManager.ShowModal_2Button(title, body, buttonText, I2.Loc.ScriptLocalization.Common.Cancel, Event_TrySellConfirmed, null, null, true, true, Definition.PrefabName, false);
+            GuiManager.ShowModal_2Button(title, body, buttonText, I2.Loc.ScriptLocalization.Script.Button_Cancel, Event_TrySellConfirmed, null, null, true, true, Definition.PrefabName, false);
         }
         else
             Event_TrySellConfirmed();
@@ -4353,7 +4353,7 @@ public class DrawnObject : MonoBehaviour, IComparable
     /// the old location is chosen. The old object is destroyed before the new one occupies the
     /// cell, so the cell is free.
     /// </summary>
-    public DrawnObject DestroyAndReplaceWith(MatchObjectDefinition definitionOfObjectToCreate, bool wasConstructed)
+    public DrawnObject DestroyAndReplaceWith(MatchObjectDefinition definitionOfObjectToCreate, bool wasConstructed = false)
     {
         if (definitionOfObjectToCreate.WidthInTiles > Definition.WidthInTiles || definitionOfObjectToCreate.HeightInTiles > Definition.HeightInTiles)
         {

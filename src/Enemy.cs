@@ -108,7 +108,7 @@ public class Enemy : Being
 		// match state, such as while being dragged.
 		if( Game.IsSimulationPaused() ) 
 			return;
-		if( MatchState != MatchStateID.Normal )
+		if( MatchState != MatchStateID.Idle )
 			return;
 
 		EnemyUpdate();
@@ -451,7 +451,7 @@ public class Enemy : Being
 
 		m_darkMagicAudioLoopID = Singleton<AudioManager>.Instance.LoopAt(
 			Singleton<AudioManager>.Instance.SFX_EnemyChannelMagic_LOOP,
-			gameObject );
+			gameObject, true );
 	}
 
 	void Update_InteractWithCell_Interacting()
@@ -470,7 +470,7 @@ public class Enemy : Being
 
 	void KillTile_StopAndCleanUp()
 	{
-		ParticleManager.RemoveLoopedParticlesFrom( EnemyDef.ChannelSpellPrefabEffectName, m_projectileLauncher.gameObject, GUID_String );
+		ParticleManager.RemoveLoopedParticlesFrom( EnemyDef.ChannelSpellPrefabEffectName, m_projectileLauncher.gameObject, GUID_String, false );
 		Singleton<AudioManager>.Instance.StopLoop( m_darkMagicAudioLoopID );
 	}
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Mellevel;
 
 /// <summary>
 /// Drives normal enemy spawns and optional onslaught waves for the current level. Nothing runs
@@ -190,7 +189,7 @@ public class EnemyDirector : Singleton<EnemyDirector>
 		m_spawnTimer.Update(Time.deltaTime);
 
 
-		if (m_spawnState == EnemyDirectorSpawnStateID.LeadingToSpawnZone)
+		if (m_spawnState == EnemyDirectorSpawnStateID.LeadInToSpawnZone)
 		{
 			UpdateNormalSpawns_LeadInToSpawnZone();
 
@@ -403,7 +402,7 @@ public class EnemyDirector : Singleton<EnemyDirector>
 	{
 		m_spawnTimer.TimeTravelTo(0);
 		
-		if (m_spawnState == EnemyDirectorSpawnStateID.LeadingToSpawnZone)
+		if (m_spawnState == EnemyDirectorSpawnStateID.LeadInToSpawnZone)
 			m_spawnState = EnemyDirectorSpawnStateID.InSpawnZone;
 		
 
@@ -486,7 +485,7 @@ public class EnemyDirector : Singleton<EnemyDirector>
 			return null;
 			
 
-		DrawnObject cave = zomblinCaves.RandomElement<DrawnObject>();
+		DrawnObject cave = Globals.RandomElement<DrawnObject>(zomblinCaves);
 		return cave.m_metaCell;
 	}
 
@@ -500,9 +499,9 @@ public class EnemyDirector : Singleton<EnemyDirector>
 		/// Free Form:
 
 		if (Board.Instance.OutterRingDeadCells.Count > 0)
-			return Board.Instance.OutterRingDeadCells.RandomElement<Cell>();
+			return Globals.RandomElement<Cell>(Board.Instance.OutterRingDeadCells);
 
-		return Board.Instance.OutterRingCells.RandomElement<Cell>();
+		return Globals.RandomElement<Cell>(Board.Instance.OutterRingCells);
 	}
 	
 	

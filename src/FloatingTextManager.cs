@@ -1,5 +1,4 @@
 using UnityEngine;
-using Wireframe;
 
 	/// <summary>
 	/// Maps each currency to the name of its floating text prefab. Only the four listed currencies

@@ -145,14 +145,14 @@ public class GGProgressionDupeController : Singleton<GGProgressionDupeController
 			// LifeTree prefabs are measured by collider bounds and the rest by renderer bounds;
 			// either way the icon only shrinks when it is taller than the case times its original
 			// scale.
-			if (icon.gameObject.GetTotalColliderBounds ().size.y > obj.gameObject.GetTotalColliderBounds ().size.y * obj.m_originalScale.y) {
-				float worldsize = obj.gameObject.GetTotalColliderBounds ().size.y * obj.m_originalScale.y;
-				icon.gameObject.SetLocalScaleToXOnLargestSide (worldsize);
+			if (Globals.GetTotalColliderBounds (icon.gameObject).size.y > Globals.GetTotalColliderBounds (obj.gameObject).size.y * obj.m_originalScale.y) {
+				float worldsize = Globals.GetTotalColliderBounds (obj.gameObject).size.y * obj.m_originalScale.y;
+				Globals.SetLocalScaleToXOnLargestSide (icon.gameObject, worldsize);
 			}
 		} else {
-			if (renderer.bounds.size.y > obj.gameObject.GetTotalBounds ().size.y * obj.m_originalScale.y) {
-				float worldsize = obj.gameObject.GetTotalBounds ().size.y * obj.m_originalScale.y;
-				icon.gameObject.SetLocalScaleToXOnLargestSide (worldsize);
+			if (renderer.bounds.size.y > Globals.GetTotalBounds (obj.gameObject).size.y * obj.m_originalScale.y) {
+				float worldsize = Globals.GetTotalBounds (obj.gameObject).size.y * obj.m_originalScale.y;
+				Globals.SetLocalScaleToXOnLargestSide (icon.gameObject, worldsize);
 			}
 		}
 		// Moves the icon by the gap between its pivot and its visual centre so the sprite sits in

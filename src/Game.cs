@@ -184,6 +184,31 @@ public class Game : MonoBehaviour
 
     public Camera UIVFX_Camera;
 
+    // The camp (home) level ids contain this.
+    public const string INHOUSE_LEVEL_UMBRELLA = Globals.k_homeLevelID;
+    private static int s_sessionIndex = -1;
+
+    /// <summary>
+    /// Seconds since the game started this run.
+    /// </summary>
+    public float GetSessionTime()
+    {
+        return Time.realtimeSinceStartup;
+    }
+
+    /// <summary>
+    /// The number of this run of the game, counted in PlayerPrefs the first time it is asked for.
+    /// </summary>
+    public int GetCurrentSessionIndex()
+    {
+        if (s_sessionIndex < 0)
+        {
+            s_sessionIndex = PlayerPrefs.GetInt("SessionIndex", 0) + 1;
+            PlayerPrefs.SetInt("SessionIndex", s_sessionIndex);
+        }
+        return s_sessionIndex;
+    }
+
     public BrataRen.MergeDragons.GGCloudSaveManager CloudSaveManager = null;
     public BrataRen.MergeDragons.GGNotifications Notifications = null;
     public BrataRen.MergeDragons.DailyQuestManager DailyQuestManager = null;
@@ -915,7 +940,7 @@ public class Game : MonoBehaviour
 
     void LateUpdate()
     {
-        if (GameState == GameStateID.SCENE_NONE || GameState == GameStateID.LoadingLevel || GameState == GameStateID.LoadingWorldMap)
+        if (GameState == GameStateID.GameLoad || GameState == GameStateID.LoadingLevel || GameState == GameStateID.LoadingWorldMap)
             return;
 
         InputManager.LateUpdate_Custom();
@@ -956,9 +981,9 @@ public class Game : MonoBehaviour
                 ScriptLocalization.Script.Notifications_AskPermission_ButtonNo,
                 TryAskForNotificationPermission_PreRequestDialog_CONFIRMED,
                 TryAskForNotificationPermission_PreRequestDialog_DENIED,
-                closedThroughUnknown: null,
-                doNotDestroyOnCrumblePit: false,
-                pauseSimulation: true
+                closedCallback: null,
+                closeWithExternalTap: false,
+                obscureScreen: true
                 );
         }
         else if (LevelDataManager.GetNumLevelsWon() >= k_numLevelUnlocksBeforeNotificationsPrompt_2 && !NotificationPermissionPromptShown_2)
@@ -971,9 +996,9 @@ public class Game : MonoBehaviour
                 ScriptLocalization.Script.Notifications_AskPermission_ButtonNo,
                 TryAskForNotificationPermission_PreRequestDialog_CONFIRMED,
                 TryAskForNotificationPermission_PreRequestDialog_DENIED,
-                closedThroughUnknown: null,
-                doNotDestroyOnCrumblePit: false,
-                pauseSimulation: true
+                closedCallback: null,
+                closeWithExternalTap: false,
+                obscureScreen: true
                 );
         }
     }
@@ -1110,7 +1135,7 @@ public class Game : MonoBehaviour
 
 	private void AndroidQuitConfirmed()
 	{
-		GarletraSDKManager.instance.OnExit();
+		YcoolSDKManager.instance.OnExit();
 	}	
 
     void RunShutdownTasks()

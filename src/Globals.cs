@@ -12,6 +12,74 @@ public class Globals : Singleton<Globals>{
 	private const string 		k_DataResourceFileName 						= "_Data_Globals";
 	public const string 		k_GlobalVariableDataTabName 				= "Globals";
 
+	#region DATA SHEET COLUMNS
+	// Column headers of the levels sheet (_Data_Levels) that LevelData reads; each string is the
+	// header text exactly as it stands in the sheet.
+	public const string 		TXT_LEVEL_ID 								= "Level ID";
+	public const string 		TXT_LEVEL_VERSION 							= "Level Version";
+	public const string 		TXT_CHAIN_NUMBER 							= "Chain Number";
+	public const string 		TXT_MUSIC 									= "Music";
+	public const string 		TXT_IS_A_HOME_AREA 							= "Is a Home Area";
+	public const string 		TXT_ENERGY_COST 							= "Energy Cost";
+	public const string 		TXT_TOME_TIP 								= "Tome Tip";
+	public const string 		TXT_LEVEL_START_TIP 						= "Level Start Tip";
+	public const string 		TXT_EVENT_TYPE 								= "Event Type";
+
+	public const string 		COL_LEVEL_COMPLETION_NAME 					= "Level Completion Prefab";
+	public const string 		COL_LEVEL_COMPLETE_PREFAB_COUNT 			= "Level Completion Prefab Count";
+	public const string 		COL_LEVEL_COMPLETE_SOUND_INDEX 				= "Level Complete Sound Index";
+	public const string 		COL_LEVEL_BANNER 							= "Key - Level Banner";
+	public const string 		COL_NAME_ON_MAP_OVERRIDE 					= "Key - Name on Map Override";
+	public const string 		COL_IS_CHALLENGE 							= "Is Challenge";
+	public const string 		COL_IS_SECRET 								= "Is Secret";
+	public const string 		COL_IS_TEST 								= "Is Test";
+	public const string 		COL_DONT_SAVE 								= "Don't Save";
+	public const string 		COL_STARTS_VISIBLE 							= "Starts Visible";
+	public const string 		COL_LEVEL_LOOT_PREFIX 						= "Level Loot Prefix";
+	public const string 		COL_ARROW_POINTS_AT_TOME_TIP 				= "Arrow Points at Tome Tip";
+	public const string 		COL_GOAL_REWARD_PREFAB 						= "Goal Reward Prefab";
+	public const string 		COL_SHOP_TAGS 								= "Shop Tags";
+
+	public const string 		COL_GOOD_MINS 								= "Good Mins";
+	public const string 		COL_GOOD_SECS 								= "Good Secs";
+	public const string 		COL_GREAT_MINS 								= "Great Mins";
+	public const string 		COL_GREAT_SECS 								= "Great Secs";
+	public const string 		COL_EPIC_MINS 								= "Epic Mins";
+	public const string 		COL_EPIC_SECS 								= "Epic Secs";
+	public const string 		COL_GOOD_SCORE 								= "Good Score";
+	public const string 		COL_GREAT_SCORE 							= "Great Score";
+	public const string 		COL_EPIC_SCORE 								= "Epic Score";
+
+	public const string 		COL_CHALLENGE_v1_MINS 						= "Challenge v1 Mins";
+	public const string 		COL_CHALLENGE_v1_SECS 						= "Challenge v1 Secs";
+	public const string 		COL_CHALLENGE_v1_REWARD 					= "Challenge v1 Reward";
+	public const string 		COL_CHALLENGE_v1_COST 						= "Challenge v1 Cost";
+	public const string 		COL_CHALLENGE_SECONDS_INCREMENT 			= "Challenge Seconds Increment";
+
+	public const string 		COL_START_CAM_X 							= "Start Cam X";
+	public const string 		COL_START_CAM_Y 							= "Start Cam Y";
+	public const string 		COL_START_CAM_ZOOM_16x9 					= "Start Cam Zoom 16x9";
+	public const string 		COL_START_CAM_ZOOM_4x3 						= "Start Cam Zoom 4x3";
+
+	public const string 		COL_ENEMY_SCENARIO_TEMPLATE 				= "Enemy Scenario Template";
+	public const string 		COL_WIND_LOOT 								= "Wind Loot";
+	public const string 		COL_TIMED_CHEST_PREFIX 						= "Timed Chest Prefix";
+
+	public const string 		COL_BASIC_REWARD_EGG 						= "Basic Reward Egg";
+	public const string 		COL_RARE_REWARD_EGG 						= "Rare Reward Egg";
+	public const string 		COL_FREE_COIN_1 							= "Free Coin 1";
+	public const string 		COL_FREE_COIN_COUNT_RANGE 					= "Free Coin Count Range";
+	public const string 		COL_FREE_REWARD_CHANCE_1 					= "Free Reward Chance 1";
+	public const string 		COL_FREE_REWARD_CHANCE_2 					= "Free Reward Chance 2";
+	public const string 		COL_PREMIUM_REWARD 							= "Premium Reward";
+	public const string 		COL_PREMIUM_REWARD_CHANCE 					= "Premium Reward Chance";
+	public const string 		COL_LOOT_DISABLED 							= "Loot Disabled";
+	public const string 		COL_ELITE_EGG_NEST 							= "Elite Egg Nest";
+	public const string 		COL_EXALTED_EGG_NEST 						= "Exalted Egg Nest";
+	public const string 		COL_MAX_FREE_LOOT 							= "Max Free Loot";
+	public const string 		COL_PROGRESS_REWARD_1 						= "Level Progress Reward 1";
+	#endregion
+
 	private static string		k_HSV_BLACK_MaterialName 					= "Resource_Material_HSV_0-0-0"; 			//Material
 	private static Material		s_HSV_BLACK_Material 						= null;								
 	public static Material 		HSV_BLACK_Material { 

@@ -211,12 +211,12 @@ public class GoalManager : Singleton<GoalManager> {
 		
 		string titleStr = "";
 		if(Game.InAHomeArea) {
-			if(goal.ChainID == GoalChainID.A) titleStr = ScriptLocalization.Goal_CreationTitle + " " + goal.ChainQuestNumber;	// eg. Creation I, II, etc.
-			else if(goal.ChainID == GoalChainID.B) titleStr = ScriptLocalization.Goal_ActionTitle + " " + goal.ChainQuestNumber;	// eg. Action I, II, etc.
-			else titleStr = ScriptLocalization.Goal_FlourishTitle + " " + goal.ChainQuestNumber;								// eg. Flourish I, II, etc.
+			if(goal.ChainID == GoalChainID.A) titleStr = ScriptLocalization.Script.Goal_CreationTitle + " " + goal.ChainQuestNumber;	// eg. Creation I, II, etc.
+			else if(goal.ChainID == GoalChainID.B) titleStr = ScriptLocalization.Script.Goal_ActionTitle + " " + goal.ChainQuestNumber;	// eg. Action I, II, etc.
+			else titleStr = ScriptLocalization.Script.Goal_FlourishTitle + " " + goal.ChainQuestNumber;								// eg. Flourish I, II, etc.
 		}else {
 			// Away levels number quests by their position, starting at 1.
-			titleStr = ScriptLocalization.Goal_QuestTitle + " "  + (goalIndex+1);	// eg. Quest 1, Quest 2, etc
+			titleStr = ScriptLocalization.Script.Goal_QuestTitle + " "  + (goalIndex+1);	// eg. Quest 1, Quest 2, etc
 		}
 		
 		Singleton<InLevel_UIEventHandler>.Instance.Universal_Goals_GoalTitle.text = titleStr;

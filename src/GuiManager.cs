@@ -304,7 +304,7 @@ public class GuiManager : Singleton<GuiManager> {
     /// Optionally accepts a prefab name to be instantiated at the focal point.
     /// </summary>
     public static void ShowModal_1Button( string headerText, string bodyText, string closeButtonText, bool obscureScreen, string focalObjectPrefabName,
-                                          bool useRaysForFocalObj, System.Action modalClosedCallback )
+                                          bool useRaysForFocalObj, System.Action modalClosedCallback = null )
     {
         ModalDialogDefinition modalDefinition = ModalDialogDefinition.GetNew_Simple1Button( headerText, bodyText, closeButtonText, obscureScreen,
                                                                                             focalObjectPrefabName, useRaysForFocalObj, modalClosedCallback, null, null );
@@ -345,9 +345,9 @@ public class GuiManager : Singleton<GuiManager> {
 
     public static void ShowModal_2Button( string headerText, string bodyText, string greenButtonText,
                                              string redButtonText, System.Action greenButtonCallback,
-                                             System.Action redButtonCallback, System.Action closedCallback,
-                                             bool closeWithExternalTap, bool obscureScreen,
-                                             string focalObjectPrefabName, bool showSpinningRaysForFocalObject )
+                                             System.Action redButtonCallback = null, System.Action closedCallback = null,
+                                             bool closeWithExternalTap = true, bool obscureScreen = true,
+                                             string focalObjectPrefabName = "", bool showSpinningRaysForFocalObject = false )
     {
         ModalDialogDefinition modalDefinition = ModalDialogDefinition.GetNew_Simple2Button( headerText, bodyText, greenButtonText,
                                                                                              redButtonText, greenButtonCallback,

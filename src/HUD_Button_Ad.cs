@@ -67,7 +67,7 @@ public class HUD_Button_Ad : Singleton<HUD_Button_Ad>
 										I2.Loc.ScriptLocalization.Script.Button_WatchForEgg,
 										I2.Loc.ScriptLocalization.Script.Button_HideThis,
 										Event_TriggerAd, null, Event_DialogClosed
-										, categoryTagsPath : "Category_MysteryEggs_Root");
+										, focalObjectPrefabName : "Category_MysteryEggs_Root");
 		// Visibility is refreshed right away so the HUD reflects the recorded dialog time.
 		HUDButtonSpotManager.Instance.UpdateButtonVisibility();
 	}

@@ -2,13 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using BrataRen.MergeDragons;
-using BrataRen.MergeDragons.Audio;
-using BrataRen.MergeDragons.Debug_Code;
-using BrataRen.MergeDragons.Debug_Code.Dev_Console_cs;
-using BrataRen.MergeDragons.Game.Level.Data;
-using BrataRen.MergeDragons.Game.Objects.Definitions;
-using BrataRen.MergeDragons.Player.Discovery;
-using BrataRen.MergeDragons.Player.Material;
 using UnityEngine;
 using I2.Loc;
 using BrataRen.MergeDragons.Components;
@@ -579,7 +572,7 @@ public class InLevel_UIEventHandler : Singleton<InLevel_UIEventHandler>
 
         // Each teaser and each start promo is shown once per level id. It is marked as shown
         // before the modal opens.
-        if (currentEvent.GetEventState() == GGEventDefinition.EventState.Pre && !GGEventManager.Instance.HasEventBeenTeased(currentEvent.GetLevelId()))
+        if (currentEvent.GetEventState() == GGEventDefinition.EventState.Countdown && !GGEventManager.Instance.HasEventBeenTeased(currentEvent.GetLevelId()))
         {
             GGEventManager.Instance.SetLevelToTeaserShown(currentEvent.GetLevelId());
 
@@ -715,7 +708,7 @@ public class InLevel_UIEventHandler : Singleton<InLevel_UIEventHandler>
             return;
 
         var garletraSDK = new GameObject("GarletraSDK");
-        garletraSDK.AddComponent<GarletraSDKManager>();
+        garletraSDK.AddComponent<YcoolSDKManager>();
     }
 
     void Start()
@@ -774,7 +767,7 @@ public class InLevel_UIEventHandler : Singleton<InLevel_UIEventHandler>
         if (Billing.timer == 0f)
         {
             Billing.timer = Time.time;
-            GarletraSDKManager.instance.IntentToActivity();
+            YcoolSDKManager.instance.IntentToActivity();
         }
         else
         {
@@ -787,7 +780,7 @@ public class InLevel_UIEventHandler : Singleton<InLevel_UIEventHandler>
             }
 
             Billing.timer = Time.time;
-            GarletraSDKManager.instance.IntentToActivity();
+            YcoolSDKManager.instance.IntentToActivity();
         }
     }
 
@@ -817,7 +810,7 @@ public class InLevel_UIEventHandler : Singleton<InLevel_UIEventHandler>
 
         var eventState = currentEvent.GetEventState();
 
-        if (eventState == GGEventDefinition.EventState.Pre)
+        if (eventState == GGEventDefinition.EventState.Countdown)
         {
             GGAnalyticsHelper.SendEventFunnelEvent(GGEventManager.Instance.GetCurrentEvent().GetEventName(), "pre_event");
             ShowEventTeaser(GGEventDefinition.EventName, true, GGEventDefinition.FormatTimeSpan(currentEvent.GetTimeUntilEventStarts()), null, null, GGEventDefinition.TEASER_IMAGE_NAME);
@@ -1474,7 +1467,7 @@ public class InLevel_UIEventHandler : Singleton<InLevel_UIEventHandler>
         // "{0}" becomes "3".
         starCountDifferenceMessage = starCountDifferenceMessage.Replace("{0}", numStarsCompletedInLevel + "");
 
-        GuiManager.ShowModal_1Button(ScriptLocalization.Script.Dialog_LevelStarsEarned_Title, starCountDifferenceMessage, ScriptLocalization.Script.Button_Sweet, true, "Tutorial_GoalStar");
+        GuiManager.ShowModal_1Button(ScriptLocalization.Script.Dialog_LevelStarsEarned_Title, starCountDifferenceMessage, ScriptLocalization.Script.Button_Sweet, true, "Tutorial_GoalStar", false);
     }
 
     /// <summary>

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
-using GSData;
 using UnityEngine;
 using BrataRen.MergeDragons;
 using BrataRen.MergeDragons.BrataRen.Game.EventsKind2;
 using I2.Loc;
-using BrataRen.MergeDragons.BrataRen.Game.Level;
 using BrataRen.MergeDragons.BrataRen.Game;
 
 #region enums
@@ -836,7 +834,7 @@ public class Level
             return;
         m_stateDelay.Reset();
 
-        DrawnObject a = DrawnObject.CreateInFreeCell( m_winSpawnTable.DropPrefab(), PrefabDB.GetPrefab( "ParticleRoot_SpawnLife" ) );
+        DrawnObject a = DrawnObject.CreateInFreeCell( m_winSpawnTable.DropPrefab(), PrefabDB.GetPrefab( "ParticleRoot_SpawnLife" ), false );
         // When no free cell is found, nothing spawns this tick. The next tick tries again, once
         // the empty count is checked again.
         if ( a == null )

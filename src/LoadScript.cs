@@ -104,7 +104,7 @@ public class LoadScript {
     /// Sets the given step's completion, then pushes the summed fill (0..1 once every step reports
     /// 1) to the loader if one exists.
     /// </summary>
-    public static void IncLoadProgress(LoadScriptID scriptID, float percentOfScriptLoaded)
+    public static void IncLoadProgress(LoadScriptID scriptID, float percentOfScriptLoaded = 1f)
     {
         if (!m_initialized)
             InitLoadScriptObjects();

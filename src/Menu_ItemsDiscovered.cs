@@ -73,7 +73,7 @@ public class Menu_ItemsDiscovered : MonoBehaviour
 		if( !def.HasChain ) return;
 		
 		// Only items not yet discovered change state, so each item enters the queue at most once.
-		if(def.m_discoveryState == DiscoveryItemStateID.InChainButNotDiscovered || def.m_discoveryState == DiscoveryItemStateID.Undiscovered)
+		if(def.m_discoveryState == DiscoveryItemStateID.NONE || def.m_discoveryState == DiscoveryItemStateID.Undiscovered)
 			def.m_discoveryState = DiscoveryItemStateID.JustDiscoveredAndUnlockable;
 		else
 		{

@@ -1,4 +1,3 @@
-using BrataRen.Framework.LanguageSystem;
 
 using UnityEngine;
 using BrataRen.MergeDragons;

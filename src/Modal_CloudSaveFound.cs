@@ -1,9 +1,7 @@
 using UnityEngine;
 
 using BrataRen.MergeDragons;
-using BrataRen.MergeDragons.Framework.Utils;
 using BrataRen.Framework.Core.App;
-using BrataRen.Framework.Core.Database;
 
 /// <summary>
 /// Shown when local and cloud progress differ; lets the player load the cloud save or keep the

@@ -4,9 +4,7 @@ using I2.Loc;
 using UnityEngine;
 
 using BrataRen.Framework.Services.SocialNetwork.Facebook;
-using BrataRen.Framework.Core.Database;
 using BrataRen.Framework.Core.App;
-using BrataRen.Framework.Core.Game.Commerce;
 
 using BrataRen.MergeDragons;
 

@@ -30,7 +30,7 @@ public class Modal_SetDragonName : MonoBehaviour
 			return;
 		}
 
-		DrawnObject.CreateIcon_ForNGUI(m_currentDragon.Definition.Prefab, m_dragonIconObj, spin:true);
+		DrawnObject.CreateIcon_ForNGUI(m_currentDragon.Definition.Prefab, m_dragonIconObj, anchorToBottomOfBounds:true);
 
 		ResetInputDefaults();
 		m_transitioner.Show();

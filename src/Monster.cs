@@ -1,9 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Com.BrataRen.Dragons;
-using Com.BrataRen.Dragons.CampEvents;
-using Com.BrataRen.Dragons.CampEvents.EventPreconditions;
-using Com.BrataRen.Dragons.Core;
 using BrataRen.MergeDragons;
 using I2.Loc;
 using UnityEngine;
@@ -347,7 +343,7 @@ public class Monster : Being
         if ( Game.IsSimulationPaused() )
             return;
 
-        if ( this.MatchState != MatchStateID.Normal )
+        if ( this.MatchState != MatchStateID.Idle )
             return;
 
         MonsterUpdate();
@@ -1524,7 +1520,7 @@ public class Monster : Being
     /// </summary>
     public bool IsFreeToBuild()
     {
-        if ( this.State != MatchStateID.Normal )
+        if ( this.State != MatchStateID.Idle )
             return false;
 
         if ( this.MonsterState == MonsterStateID.Wander || this.MonsterState == MonsterStateID.Idle )
@@ -1534,7 +1530,7 @@ public class Monster : Being
 
     public bool CanInterruptToBuild()
     {
-        if ( this.State != MatchStateID.Normal )
+        if ( this.State != MatchStateID.Idle )
             return false;
         if ( this.InAHome )
             return false;

@@ -1,4 +1,3 @@
-using BrataRen.MergeDragons.Utilities;
 using System;
 
 [Serializable]

@@ -3,7 +3,6 @@ using System;
 using BrataRen.MergeDragons;
 using SimpleJSON;
 using UnityEngine;
-using BrataRen.MergeDragons.GGGameSparks;
 using BrataRen;
 using System.Linq;
 using MiniJSON;
@@ -100,7 +99,7 @@ public class TomeTip
 		bool lockInput = (bool)row["Lock Input?"];
 		bool deleteOnDone = (bool)row["Delete on Done?"];
 		bool forceEvenIfTutorialIsOff = (bool)row["Force?"];
-		HelpArrowTypeID arrowID = HelpArrowTypeID.NONE;
+		HelpArrowTypeID arrowID = HelpArrowTypeID.None;
 		if( row["Arrow ID"].HasValue )
 			arrowID = Globals.GetEnumValue<HelpArrowTypeID>( (string)row["Arrow ID"] );
 

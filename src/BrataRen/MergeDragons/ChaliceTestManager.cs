@@ -1,6 +1,4 @@
 using BrataRen.Framework.Context;
-using BrataRen.Framework.Data;
-using BrataRen.MergeDragons.Structs;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

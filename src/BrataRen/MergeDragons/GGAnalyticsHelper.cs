@@ -477,7 +477,7 @@ namespace BrataRen.MergeDragons
             eventDataMap.Add(EVENT_DATA_KEY__SCREEN, isHomeLevel ? EVENT_DATA_VALUE__CAMP : EVENT_DATA_VALUE__MID_GAME);
             eventDataMap.Add(EVENT_DATA_KEY__LEVEL, i_level);
             addItemFields(eventDataMap, i_objectDef, i_itemIID);
-            eventDataMap.Add(EVENT_DATA_KEY__ALL_HEALED, LevelDataManager.AllBoardHealed.ToString());
+            eventDataMap.Add(EVENT_DATA_KEY__ALL_HEALED, LevelUtils.Stats.allTilesHealed.ToString());
             eventDataMap.Add(EVENT_DATA_KEY__LH_MERGE, LevelCounter.Instance.mergeHealCount.ToString());
             eventDataMap.Add(EVENT_DATA_KEY__LH_HEART, LevelCounter.Instance.heartHealCount.ToString());
             eventDataMap.Add(EVENT_DATA_KEY__LH_BOOST, LevelCounter.Instance.boosterHealCount.ToString());
@@ -495,7 +495,7 @@ namespace BrataRen.MergeDragons
         /// </summary>
         private static void addStaminaFields(Dictionary<string, string> eventDataMap)
         {
-            int max = (int)Currencies.GetMaxAmount(CurrencyID.Energy);
+            int max = (int)Currencies.CurrencyCaps[CurrencyID.Energy];
             int amount = Currencies.GetCurrencyAmount(CurrencyID.Energy);
             eventDataMap.Add(EVENT_DATA_KEY__STAMINA_TOTAL, max.ToString());
             eventDataMap.Add(EVENT_DATA_KEY__STAMINA_LEFT, amount.ToString());
@@ -528,7 +528,7 @@ namespace BrataRen.MergeDragons
         }
 
         /// <summary>
-        /// Sends the end-of-level record. A status other than Win is reported as lose. The float
+        /// Sends the end-of-level record. A status other than SUCCESS is reported as lose. The float
         /// duration is formatted with the current culture.
         /// </summary>
         public static void SendEndLevelEvent(EnumLevelEndStatus i_levelEndState, string i_level, int i_levelPlayed,
@@ -542,7 +542,7 @@ namespace BrataRen.MergeDragons
             string isChallenge = i_isChallengeLevel ? GGAnalyticsHelper.EVENT_DATA_VALUE__SUCCESS : GGAnalyticsHelper.EVENT_DATA_VALUE__FAIL;
             Dictionary<string, string> eventDataMap = new Dictionary<string, string>();
             eventDataMap.Add(EVENT_DATA_KEY__SCREEN, i_isHomeLevel ? EVENT_DATA_VALUE__CAMP : EVENT_DATA_VALUE__MID_GAME);
-            eventDataMap.Add(EVENT_DATA_KEY__TYPE, i_levelEndState == EnumLevelEndStatus.Win ? "win" : EVENT_DATA_VALUE__LOSE);
+            eventDataMap.Add(EVENT_DATA_KEY__TYPE, i_levelEndState == EnumLevelEndStatus.SUCCESS ? "win" : EVENT_DATA_VALUE__LOSE);
             eventDataMap.Add(EVENT_DATA_KEY__LEVEL, i_level);
             eventDataMap.Add(EVENT_DATA_KEY__GAME_INDEX, i_totalLevelsPlayed.ToString());
             eventDataMap.Add(EVENT_DATA_KEY__LEVEL_INDEX, i_levelPlayed.ToString());

@@ -215,7 +215,7 @@ namespace BrataRen.MergeDragons
       metaData.date = DateTime.Now;
       metaData.stars = LevelDataManager.TotalStarsEarned;
       metaData.dragonPower = LevelDataManager.GetTotalDragonPowerInAllCamps();
-      metaData.appVersion = BrataRen.Framework.Core.App.GGApp.AppVersion;
+      metaData.appVersion = global::BrataRen.Framework.Core.App.GGApp.AppVersion;
 
       return metaData;
     }

@@ -1,6 +1,5 @@
 using System;
 
-using BrataRen.MergeDragons.BrataRen.Game.Dragons;
 
 using UnityEngine;
 

@@ -369,7 +369,7 @@ namespace BrataRen.MergeDragons {
             }
         }
         
-        private void OnEventError(BrataRen.Framework.Services.GameBackend.GameBackendServiceException i_ex)
+        private void OnEventError(global::BrataRen.Framework.Services.GameBackend.GameBackendServiceException i_ex)
         {
             Debug.Log("--------------------->>> GetLiveEvent-->onError " + i_ex);
             // A failed load still counts as loaded so callers stop waiting. The event and

@@ -1,5 +1,4 @@
 using System;
-using BrataRen.Framework.App;
 using BrataRen.MergeDragons;
 using UnityEngine;
 using I2.Loc;

@@ -111,7 +111,7 @@ namespace BrataRen.MergeDragons
             }
         }
 
-        public static void CloudSavePending(Action<bool> callback)
+        public static void CloudSavePending(Action<bool> callback = null)
         {
             if (cloudManager.CanSave())
             {

@@ -1,7 +1,4 @@
 using System;
-using BrataRen.Framework.Services.Serialization;
-using BrataRen.Framework.Services.Crypto;
-using BrataRen.Framework.Services.SaveData;
 using Newtonsoft.Json;
 
 

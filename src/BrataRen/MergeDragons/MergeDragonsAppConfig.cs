@@ -70,6 +70,8 @@ namespace BrataRen.MergeDragons
         public static bool CHALLENGE_LEVELS_ENABLED { get { return true; } }
         public static int PREMIUM_LAND_2_STATE { get { return 2; } }
         public static int PREMIUM_SHOP_2_STATE { get { return 1; } }
+        public const int K_PREMIUM_SHOP_2_STATE_0_NONE = 0;
+        public const int K_PREMIUM_SHOP_2_STATE_1_ICON_ONLY = 1;
         /// <summary>
         /// Version 2 counts as active for any non-zero variant, including negative values.
         /// </summary>

@@ -93,6 +93,7 @@ namespace I2.Loc
 			public static string ButtonGetMoreTime                             { get { return Get("Script/ButtonGetMoreTime"); } }
 			public static string ButtonJustExit                                { get { return Get("Script/ButtonJustExit"); } }
 			public static string CampActionsLabel                              { get { return Get("Script/CampActionsLabel"); } }
+			public static string CannotSell                                    { get { return Get("Script/CannotSell"); } }
 			public static string Challenge_PlayChallenge                       { get { return Get("Script/Challenge_PlayChallenge"); } }
 			public static string Challenge_Start_Go                            { get { return Get("Script/Challenge_Start_Go"); } }
 			public static string Challenge_Start_Goal                          { get { return Get("Script/Challenge_Start_Goal"); } }

@@ -33,12 +33,12 @@ namespace BrataRen.Framework.GGAnalytics
 				return m_instance;
 			}
 		}
-		public void Initialize(GAConfig config)
+		internal void Initialize(SDK.GAConfig config)
 		{
 			// A second Initialize is ignored with a warning and keeps the first config.
 			if( m_sdk != null )
 			{
-				logger.Warn( "BrasaBex service already started." );
+				logger.Warning( "BrasaBex service already started." );
 				return;
 			}
 			logger.Log(Framework.Logger.LogLevel.Debug, "Starting BrasaBex SDK.", Framework.Services.Advertising.GGAdsTestConsole.debugColor);

@@ -121,9 +121,9 @@ namespace BrataRen.MergeDragons.Components
 
             DrawnObject iconObject = DrawnObject.CreateIcon_ForNGUI(PrefabDB.GetPrefab(chest.m_chestPrefabName),
                 drawnObjectIcon,
-                isCreateShadow: false,
-                clickable: true,
-                displayRing: RenderQueueModifierID.FRONT);
+                anchorToBottomOfBounds: false,
+                removeParticleSystems: true,
+                renderQueueModifier: RenderQueueModifierID.FRONT);
             Tween.PunchScale(iconObject, "Punch Chest", 1.5f, 0.25f);
 
             labelName.text = mod.Name;
@@ -177,12 +177,12 @@ namespace BrataRen.MergeDragons.Components
                 SaveLoad.AddItemToSavedBringHomeRewards(chestSave);
             else
             {
-                DrawnObject rewardChest = DrawnObject.LoadFromSave_Entity(chestSave, isCreateShadow: false);
+                DrawnObject rewardChest = DrawnObject.LoadFromSave_Entity(chestSave, droppedFromInstanceLoot: false);
                 rewardChest.SetDrawnPosition(GuiManager.GetScreenCenterInWorldSpace());
                 Globals.JumpDropToFreeMetaCell_OrShoveIntoOrb(rewardChest,
-                    isShovePopTriggeredAtEnd: true,
-                    impactParticlePrefab: PrefabDB.GetPrefab("ParticleRoot_ShopBuyImpact"),
-                    isEffectTriggeredAtEnd: true, isUserTriggered: true);
+                    wasObjectCreatedThisFrame: true,
+                    particlesPrefab: PrefabDB.GetPrefab("ParticleRoot_ShopBuyImpact"),
+                    parentParticles: true, shakeCameraVerticalImpact: true);
             }
 
             VictoryChestManager.CollectChest(chestIndex, true);

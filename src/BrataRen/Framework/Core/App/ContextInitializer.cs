@@ -3,6 +3,36 @@ using BrataRen.Framework.Context;
 
 namespace BrataRen.Framework.Core.App
 {
+    /// <summary>
+    /// Fills the contexts that the services read their settings from. Must run before GGApp.Init.
+    /// The game backend and the A/B test service use their Mock adapters; analytics has its
+    /// application id and Adjust token, and no other Adjust event tokens.
+    /// </summary>
+    public static class ContextInitializer
+    {
+        public static void Initialize()
+        {
+            ContextBuilder.Create()
+              .BeginContext("AnalyticsService")
+                .PutData("ApplicationId", "gg-app")
+                .PutData("AdjustAppToken", "adjust-app-token")
+                .PutData("AdjustCustomEventTokenMap", new System.Collections.Generic.Dictionary<string, string>())
+              .EndContext()
+              .BeginContext("Context_GameBackend")
+                .PutData("gameBackendAdapter", "Mock")
+                .PutData("ENABLE_PERSISTENCY", true)
+                .PutData("ENABLE_LEADERBOARD", true)
+                .PutData("ENABLE_PLAYER_PROFILE", true)
+                .PutData("ctx/data/enableLiveEvents", true)
+                .PutData("ctx/data/enableCommonBackendSubService", true)
+                .PutData("ctx/data/enablePushNotificationService", true)
+              .EndContext()
+              .BeginContext("ABTestService")
+                .PutData("apiAdapter", "Mock")
+              .EndContext();
+        }
+    }
+
     internal static class CoreAppContextInitializer
     {
         /// <summary>

@@ -187,7 +187,7 @@ namespace BrataRen.Framework.Services.ABTest
 
             // A transport success still counts as an error when the body is empty or parses to
             // null. Both cases are reported as INVALID_JSON with code -1.
-            if(i_httpError == HttpError.NONE)
+            if(i_httpError == HttpError.None)
             {
                 if(!string.IsNullOrEmpty(i_responseText))
                 {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using BrataRen.Framework.GGAnalytics;
 using BrataRen.Framework.GGAnalytics.SDK;
 
 namespace BrataRen.Framework.Services.Analytics {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using BrataRen.Framework.Context;
 using BrataRen.Framework.Logger;
-using BrataRen.Framework.ServiceLocator;
+using BrataRen.Framework.Services;
 using BrataRen.Framework.Services.GameBackend.Authentication;
 using BrataRen.Framework.Services.GameBackend.GameAction;
 using BrataRen.Framework.Services.GameBackend.LeaderboardSystem;

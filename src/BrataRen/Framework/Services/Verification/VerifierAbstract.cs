@@ -63,7 +63,7 @@ namespace BrataRen.Framework.Services.Verification
 
 			httpAdapter.Post(GetApiUrl(), payload, (i_responseAsText, i_httpError, i_responseAsBytes, i_errorPayload) =>
 				{
-					if (i_httpError != HttpError.NoError)
+					if (i_httpError != HttpError.None)
 					{
 						VerificationError error = GenerateClientError(i_httpError);
 						Debug.Log("[IappVerifier] Verification got communication error: " + error.message);

@@ -3,7 +3,6 @@ using UnityEngine;
 using BrataRen.MergeDragons;
 
 using BrataRen.MergeDragons.BrataRen.Game.EventsKind2;
-using BrataRen.MergeDragons.Game;
 
 namespace BrataRen.MergeDragons.Components.GGCompetition
 {

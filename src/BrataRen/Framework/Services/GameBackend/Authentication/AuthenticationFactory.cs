@@ -4,8 +4,6 @@ namespace BrataRen.Framework.Services.GameBackend.Authentication
 	using Framework.Services.GameBackend.Authentication.GameSparks;
 
 	using String = System.String;
-	using IAuthentication = BrataRen.Framework.Services.GameBackend.Authentication.IAuthentication;
-	using Mock = Authentication.Mock;
 	
 	public static class AuthenticationFactory
 	{

@@ -5,7 +5,6 @@ namespace BrataRen.Framework.Services.GameBackend.Common
 	using Mock = Framework.Services.GameBackend.Common.CommonBackendSubServiceMockImpl;
 	using GameSparks = Framework.Services.GameBackend.Common.CommonBackendSubServiceGameSparksImpl;
 
-	using ICommonBackendSubService = Framework.Services.GameBackend.Common.ICommonBackendSubService;
 
 	using String = System.String;
 	using Object = System.Object;

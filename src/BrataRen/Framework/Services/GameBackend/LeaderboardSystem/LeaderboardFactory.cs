@@ -2,7 +2,6 @@ namespace BrataRen.Framework.Services.GameBackend.LeaderboardSystem
 {
 	using GameSparksLeaderboard = GameBackend.LeaderboardSystem.GameSparks.GameSparksLeaderboard;
 	using MockLeaderboard = GameBackend.LeaderboardSystem.Mock.MockLeaderboard;
-	using ILeaderboard = GameBackend.LeaderboardSystem.ILeaderboard;
 
 	using String = System.String;
 

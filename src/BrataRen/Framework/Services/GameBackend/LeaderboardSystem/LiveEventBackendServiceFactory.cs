@@ -2,8 +2,8 @@ namespace BrataRen.Framework.Services.GameBackend.LeaderboardSystem
 {
 	using Context = Framework.Context.Context;
 
-	using Mock = Framework.Services.GameBackend.LiveEvent.LiveEventBackendServiceMockImpl;
-	using GameSparks = Framework.Services.GameBackend.LiveEvent.LiveEventBackendServiceGameSparksImpl;
+	using LiveEventBackendServiceMockImpl = Framework.Services.GameBackend.LiveEvent.LiveEventBackendServiceMockImpl;
+	using LiveEventBackendServiceGameSparksImpl = Framework.Services.GameBackend.LiveEvent.LiveEventBackendServiceGameSparksImpl;
 
 	using ILiveEventBackendService = Framework.Services.GameBackend.LiveEvent.ILiveEventBackendService;
 
@@ -22,11 +22,11 @@ namespace BrataRen.Framework.Services.GameBackend.LeaderboardSystem
 		{
 			if ("Gamesparks".Equals(type))
 			{
-				return new GameSparks();
+				return new LiveEventBackendServiceGameSparksImpl();
 			}
 
 			GameBackendService.LogMock("[LiveEventBackendServiceFactory] Using the mock adapter for the live event.");
-			return new Mock();
+			return new LiveEventBackendServiceMockImpl();
 		}
 	}
 }

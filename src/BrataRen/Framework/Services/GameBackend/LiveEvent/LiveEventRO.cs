@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using Finland.Framework;
-using Finland.Framework.Services;
+using BrataRen.Framework;
+using BrataRen.Framework.Services;
 
 namespace BrataRen.Framework.Services.GameBackend.LiveEvent
     {

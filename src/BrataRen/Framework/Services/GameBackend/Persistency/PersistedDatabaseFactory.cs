@@ -3,7 +3,6 @@ namespace BrataRen.Framework.Services.GameBackend.Persistency
 	using Persistency.GameSparks;
 
 	using String = System.String;
-	using Mock = Persistency.Mock;
 
 	public static class PersistedDatabaseFactory
 	{

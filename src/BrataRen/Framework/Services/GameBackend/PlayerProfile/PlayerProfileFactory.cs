@@ -4,8 +4,6 @@ namespace BrataRen.Framework.Services.GameBackend.PlayerProfile
 	using GameSparksPlayerProfile = GameBackend.PlayerProfile.GameSparks.GameSparksPlayerProfile;
 
 	using String = System.String;
-	using IPlayerProfile = GameBackend.PlayerProfile.IPlayerProfile;
-	using Mock = GameBackend.PlayerProfile.Mock;
 
 	public static class PlayerProfileFactory
 	{

@@ -2,7 +2,6 @@ namespace BrataRen.Framework.Services.GameBackend.Social
 {
 	using String = System.String;
 
-	using SocialManager = GameBackend.Social.SocialManager;
 
 	using GameSparksFacebookAdapter = GameBackend.Social.Adapter.Facebook.GameSparks.GameSparksFacebookAdapter;
 	using IFacebook = SocialNetwork.Facebook.IFacebook;

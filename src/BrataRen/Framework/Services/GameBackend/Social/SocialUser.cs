@@ -30,7 +30,7 @@ namespace BrataRen.Framework.Services.GameBackend.Social
         {
         }
         
-        public SocialUser(string id, string name, bool isOnline, string avatarUrl, bool isInvited)
+        public SocialUser(string id, string name, bool isOnline = false, string avatarUrl = null, bool isInvited = false)
         {
             Id = id;
             Name = name;

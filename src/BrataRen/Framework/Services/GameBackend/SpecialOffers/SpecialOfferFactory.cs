@@ -2,7 +2,6 @@ namespace BrataRen.Framework.Services.GameBackend.SpecialOffers
 {
 	using String = System.String;
 
-	using ISpecialOfferService = BrataRen.Framework.Services.GameBackend.SpecialOffers.ISpecialOfferService;
 	using GameSparksSpecialOfferService = GameBackend.SpecialOffers.GameSparksAdapter.GameSparksSpecialOfferService;
 	using MockSpecialOfferService = GameBackend.SpecialOffers.Mock.MockSpecialOfferService;
 	public static class SpecialOfferFactory

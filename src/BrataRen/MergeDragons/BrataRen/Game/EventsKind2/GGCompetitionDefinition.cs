@@ -1,8 +1,6 @@
 using System;
 using BrataRen.Framework.Services.GameBackend.LiveEvent;
 using BrataRen.MergeDragons;
-using BrataRen.MergeDragons.GameBackend.Services.LiveEvent;
-using BrataRen.MergeDragons.Services.Saving;
 
 namespace BrataRen.MergeDragons.BrataRen.Game.EventsKind2
 {

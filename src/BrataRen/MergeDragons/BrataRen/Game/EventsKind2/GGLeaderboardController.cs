@@ -6,7 +6,6 @@ using UnityEngine;
 using BrataRen.Framework.Services;
 using BrataRen.Framework.Services.GameBackend;
 using BrataRen.Framework.Services.GameBackend.LeaderboardSystem;
-using BrataRen.MergeDragons.BrataRen.Game.EventsKind2.Models;
 
 namespace BrataRen.MergeDragons.BrataRen.Game.EventsKind2
 {

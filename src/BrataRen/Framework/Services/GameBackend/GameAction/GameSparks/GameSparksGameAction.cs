@@ -22,7 +22,7 @@ namespace BrataRen.Framework.Services.GameBackend.GameAction.GameSparks {
 				return;
 			}
 
-			string garvomexUserID = GameBackendServiceUtils.GetGarvomexUserID ();
+			string garvomexUserID = GameBackendServiceUtils.GetServogramUserID ();
 
 			if (garvomexUserID == null) {
 				onError (new GameBackendServiceException("Failed to do the action " + actionRequest.Type + ", because Garvomex User ID could not be get from the user service."));

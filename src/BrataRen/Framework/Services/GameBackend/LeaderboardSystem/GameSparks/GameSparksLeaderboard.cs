@@ -58,7 +58,7 @@ namespace BrataRen.Framework.Services.GameBackend.LeaderboardSystem.GameSparks {
 				return;
 			}
 
-			string garvomexUserID = GameBackendServiceUtils.GetGarvomexUserID ();
+			string garvomexUserID = GameBackendServiceUtils.GetServogramUserID ();
 
 			if (garvomexUserID == null) {
 				onError (new GameBackendServiceException("Failed to set score for user, because Garvomex User ID could not be get from the user service."));
@@ -156,7 +156,7 @@ namespace BrataRen.Framework.Services.GameBackend.LeaderboardSystem.GameSparks {
 				return;
 			}
 
-            string garvomexUserID = GameBackendServiceUtils.GetGarvomexUserID ();
+            string garvomexUserID = GameBackendServiceUtils.GetServogramUserID ();
 
 			if (garvomexUserID == null) {
 				onError (new GameBackendServiceException("Failed to set score for user, because Garvomex User ID could not be get from the user service."));

@@ -18,7 +18,7 @@ namespace BrataRen.Framework.Services.GameBackend.PushNotification.GameSparks {
 				return;
 			}
 
-			string garvomexUserID = GameBackendServiceUtils.GetGarvomexUserID ();
+			string garvomexUserID = GameBackendServiceUtils.GetServogramUserID ();
 
 			if (garvomexUserID == null) {
 				onError (new GameBackendServiceException("Failed to register the client for push notifications, because Garvomex User ID could not be get from the user service."));

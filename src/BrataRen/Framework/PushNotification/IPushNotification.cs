@@ -1,0 +1,17 @@
+using BrataRen.Framework.Services;
+
+namespace BrataRen.Framework.PushNotification
+{
+	/// <summary>
+	/// The device's push notification service: asks for a push token and keeps it registered
+	/// with the game backend.
+	/// </summary>
+	public interface IPushNotification : IService
+	{
+		void Register();
+		bool IsRegistered();
+		bool IsAvailable();
+		bool HasPermission();
+		string GetToken();
+	}
+}

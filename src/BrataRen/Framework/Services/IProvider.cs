@@ -1,0 +1,9 @@
+namespace BrataRen.Framework.Services
+{
+	/// <summary>
+	/// Marks a service that provides its features to other services.
+	/// </summary>
+	public interface IProvider
+	{
+	}
+}
