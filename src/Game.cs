@@ -616,7 +616,7 @@ public class Game : MonoBehaviour
         {
             GameLoader.Instance.TryShowDebugLoadText("Egg Nest Chest Map");
             EggNestChestMap.Load();    // Not in the Shop Menu
-            LoadScript.IncLoadProgress(LoadScriptID.MatchRecipeCleanup, progressIncAmount);
+            LoadScript.IncLoadProgress(LoadScriptID.EggNestChestMap, progressIncAmount);
         }
         else if (scriptCount == 18)
         {
@@ -634,7 +634,7 @@ public class Game : MonoBehaviour
         {
             GameLoader.Instance.TryShowDebugLoadText("Timed Shop Menu Data");
             TimedShopMenu_ItemDefinition.Init_LoadDefinitions();
-            LoadScript.IncLoadProgress(LoadScriptID.ShopMenu_ItemDefinitions, progressIncAmount);
+            LoadScript.IncLoadProgress(LoadScriptID.TimedShopMenu_ItemDefinitions, progressIncAmount);
         }
         else if (scriptCount == 21)
         {

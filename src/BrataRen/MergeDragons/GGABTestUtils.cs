@@ -123,7 +123,7 @@ namespace BrataRen.MergeDragons
             {
                 string settingsKey = setting.Value.Key;
                 JToken token = i_variantData != null ? i_variantData[setting.Key] : null;
-                object value = token != null ? ReadValue(token, setting.Value.Value, setting.Key) : null;
+                object value = (token != null && token.Type != JTokenType.Null) ? ReadValue(token, setting.Value.Value, setting.Key) : null;
 
                 if (value != null)
                     context.PutData(MDConsts.SETTINGS__CONTEXT_KEY, settingsKey, value, true);
@@ -168,7 +168,7 @@ namespace BrataRen.MergeDragons
         /// </summary>
         private static List<string> ReadTags(JToken i_token)
         {
-            if (i_token == null)
+            if (i_token == null || i_token.Type == JTokenType.Null)
                 return null;
 
             List<string> tags = new List<string>();

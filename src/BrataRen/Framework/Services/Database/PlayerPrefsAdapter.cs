@@ -386,7 +386,7 @@ namespace BrataRen.Framework.Services.Database
             if (_onlyUseStrings)
             {
                 AddKey(typeof(string), key);
-                UnityEngine.PlayerPrefs.SetString(_prefix + ConvertObjectToString(key), ConvertObjectToString(valueToSet));
+                UnityEngine.PlayerPrefs.SetString(_prefix + ConvertObjectToString(key), ConvertObjectToString((valueToSet) ? 1 : 0));
             }
             else
             {
