@@ -7,7 +7,8 @@ using System.Collections.Generic;
 /// of the chain carries as MatchChainOriginatorGuid. The chain is open while one of its leaders
 /// is still merging or one of its outputs has not yet settled (chained on, failed to chain, or
 /// been merged into another match). When it closes after two or more matches, the chain text
-/// pops up where the last match happened, bigger for longer chains.
+/// pops up where the last match happened, bigger for longer chains. Every input a match pulls off
+/// withered land heals the land under it.
 /// </summary>
 public static class ChainMatchInfo
 {
@@ -44,6 +45,7 @@ public static class ChainMatchInfo
 		chain.Matches++;
 		chain.LeadersMerging++;
 		chain.MostRecentLeaderPosition = matchLeader.DrawnObjectPosition;
+		HealLandUnder(matchLeader);
 
 		if (DEBUG.PrintMatchChains)
 			Globals.LogUnityMessage("Chain " + key + ": match " + chain.Matches + " of " + prefabName);
@@ -84,7 +86,20 @@ public static class ChainMatchInfo
 	/// </summary>
 	public static void PingFromDyingMatchSlaveInput(DrawnObject obj)
 	{
+		HealLandUnder(obj);
 		Settle(obj);
+	}
+
+	/// <summary>
+	/// A match input still stands on its cells: the dead ones among them come back to life.
+	/// </summary>
+	private static void HealLandUnder(DrawnObject input)
+	{
+		if (input.m_metaCell == null)
+			return;
+		foreach (Cell cell in input.m_metaCell.GetCells())
+			if (cell.DeathComponent != null)
+				cell.DeathComponent.HealFromMatch(input);
 	}
 
 	private static void Settle(DrawnObject obj)

@@ -39,6 +39,7 @@ public class Component_FilledWithDeath : MonoBehaviour
 	Dictionary<SpriteRenderer, Material> m_aliveMaterials = new Dictionary<SpriteRenderer, Material>();
 	Component_ProgressMeter m_meter;
 	float m_meterSecondsLeft;
+	float? m_pendingInstantHeal;
 
 	#region Dead levels
 
@@ -208,29 +209,32 @@ public class Component_FilledWithDeath : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A match made on this land heals it at once.
+	/// A match that pulls an object off this land heals it at once, paying the revival points
+	/// times the globals' pull-off multiplier.
 	/// </summary>
-	public void HealFromMatch( DrawnObject matchOutput )
+	public void HealFromMatch( DrawnObject matchInput )
 	{
 		if( m_revived )
 			return;
 
-		if( matchOutput != null )
-			GoalManager.MatchOnDeadLand( matchOutput );
+		if( matchInput != null )
+			GoalManager.MatchOnDeadLand( matchInput );
 		if( m_isCell )
 			LevelUtils.Stats.noOfTilesHealedByMerge++;
-		Revive( 1f );
+		Revive( Cell.k_pointMultiplierForHealingDeadTileByPullingObjectFromIt );
 	}
 
 	/// <summary>
-	/// Heals completely now, paying the revival points times the multiplier.
+	/// Heals completely on this component's next update, paying the revival points times the
+	/// multiplier: callers heal while walking the board's dead cells (the console's HealAllLand and
+	/// HealTiles), which the revival changes.
 	/// </summary>
 	public void InstantHeal( float pointsMultiplier )
 	{
 		if( m_revived )
 			return;
 
-		Revive( pointsMultiplier );
+		m_pendingInstantHeal = pointsMultiplier;
 	}
 
 	void Revive( float pointsMultiplier )
@@ -281,7 +285,9 @@ public class Component_FilledWithDeath : MonoBehaviour
 			if( neighbor != null && neighbor.Occupant != null )
 				neighbor.Occupant.NeighborCellJustRevived( cell );
 
-		GoalManager.HealLandCell();
+		// The land the level heals at its end (InstantHeal) counts for no goal, as for AllLandHealed.
+		if( Game.Instance.CurrentLevel.State == LevelStateID.Playing )
+			GoalManager.HealLandCell();
 
 		if( board.DeadCells.Count == 0 )
 		{
@@ -381,6 +387,12 @@ public class Component_FilledWithDeath : MonoBehaviour
 
 	void Update()
 	{
+		if( m_pendingInstantHeal.HasValue && !m_revived )
+		{
+			Revive( m_pendingInstantHeal.Value );
+			return;
+		}
+
 		if( m_meter == null )
 			return;
 

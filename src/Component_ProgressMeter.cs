@@ -87,6 +87,9 @@ public class Component_ProgressMeter : MonoBehaviour, IDetachable
         // meter.
         Destroy(m_progressBar);
         Destroy(this);
+        // Destroy takes effect at the end of the frame: cleared now, Verify keeps this frame's
+        // Update from calling back an owner that has already let go of its target.
+        m_progressBar = null;
     }
 
     // IDetachable Interface

@@ -753,6 +753,7 @@ public class Game : MonoBehaviour
         else if (m_currentScene == SceneID.Scene_WorldMap)
         {
             BrataRen.MergeDragons.GGSaveLoad.SaveWorldMap(WorldMapManager.GetSaveDataObject());
+            BrataRen.MergeDragons.GGSaveLoad.SaveEssentials();
         }
         else
         {

@@ -618,7 +618,7 @@ public class InLevel_UIEventHandler : Singleton<InLevel_UIEventHandler>
 
             // The countdown text is written even when the button is hidden, so it is current the
             // next time the button shows.
-            EventTimedOfferButton.GetComponentInChildren<UILabel>().text = GGEventDefinition.FormatTimeSpanWithUnits( currentEvent.GetTimeUntilEventEnds() );
+            EventTimedOfferButton.GetComponentInChildren<UILabel>(true).text = GGEventDefinition.FormatTimeSpanWithUnits( currentEvent.GetTimeUntilEventEnds() );
         }
         else
         {

@@ -24,19 +24,17 @@ public static class LanguageManager
 
 	/// <summary>
 	/// Keeps a language chosen before. Otherwise takes the device language when the project's
-	/// terms have it, English when they do not.
+	/// terms have it, English when they do not. Counts as the loading bar's localization step.
 	/// </summary>
 	public static void Initialize()
 	{
-		if (LocalizationManager.HasLanguage(PlayerPrefs.GetString(k_chosenLanguagePrefsKey, string.Empty)))
-			return;
+		if (!LocalizationManager.HasLanguage(PlayerPrefs.GetString(k_chosenLanguagePrefsKey, string.Empty)))
+		{
+			string deviceLanguage = Application.systemLanguage.ToString();
+			LocalizationManager.CurrentLanguage = LocalizationManager.HasLanguage(deviceLanguage) ? deviceLanguage : k_fallbackLanguage;
+		}
 
-		string deviceLanguage = Application.systemLanguage.ToString();
-
-		if (LocalizationManager.HasLanguage(deviceLanguage))
-			LocalizationManager.CurrentLanguage = deviceLanguage;
-		else
-			LocalizationManager.CurrentLanguage = k_fallbackLanguage;
+		LoadScript.IncLoadProgress(LoadScriptID.LocText);
 	}
 
 	/// <summary>

@@ -302,6 +302,8 @@ public class MatchObjectDefinition
 			return;
 		}
 		Definitions.Add(def.PrefabName, def);
+		// Rows come in sheet order, so a chain's first item registers the chain before the rest join it.
+		DiscoveryChain.AddToChain(def);
 
 		if (def.StartingHP > s_maxStartingHPFound)
 			s_maxStartingHPFound = def.StartingHP;

@@ -60,6 +60,33 @@ namespace YCoolSDK.ChannelSDK.Common
 		}
 	}
 
+	/// <summary>
+	/// Hands the pay answers to the game on the next frame (an object of its own that lives through scenes).
+	/// </summary>
+	public class ChannelPayAnswers : MonoBehaviour
+	{
+		private static ChannelPayAnswers s_instance;
+		private readonly Queue<Action> _pending = new Queue<Action>();
+
+		internal static void Enqueue(Action answer)
+		{
+			if (s_instance == null)
+			{
+				var host = new GameObject("ChannelPayAnswers");
+				DontDestroyOnLoad(host);
+				s_instance = host.AddComponent<ChannelPayAnswers>();
+			}
+			s_instance._pending.Enqueue(answer);
+		}
+
+		void Update()
+		{
+			int count = _pending.Count;
+			for (int i = 0; i < count; i++)
+				_pending.Dequeue()();
+		}
+	}
+
 	public class ChannelClient
 	{
 		public event EventHandler<ChannelEventArgs> OnInitializeFailed;
@@ -80,19 +107,23 @@ namespace YCoolSDK.ChannelSDK.Common
 
 		/// <summary>
 		/// Unpaid unless a test approved this product id: OnPurchaseFailed, else OnPurchaseSuccess; the message is the
-		/// product id.
+		/// product id. As from the channel's own pay screen, the answer comes back later: on the next frame.
 		/// </summary>
 		public void InitiatePurchase(ProductInfo product)
 		{
-			if (StandInChannelPay.TakeApproval(product.Id))
+			bool paid = StandInChannelPay.TakeApproval(product.Id);
+			ChannelPayAnswers.Enqueue(() =>
 			{
-				if (OnPurchaseSuccess != null)
-					OnPurchaseSuccess(this, new ChannelEventArgs(product.Id));
-			}
-			else if (OnPurchaseFailed != null)
-			{
-				OnPurchaseFailed(this, new ChannelEventArgs(product.Id));
-			}
+				if (paid)
+				{
+					if (OnPurchaseSuccess != null)
+						OnPurchaseSuccess(this, new ChannelEventArgs(product.Id));
+				}
+				else if (OnPurchaseFailed != null)
+				{
+					OnPurchaseFailed(this, new ChannelEventArgs(product.Id));
+				}
+			});
 		}
 
 		/// <summary>

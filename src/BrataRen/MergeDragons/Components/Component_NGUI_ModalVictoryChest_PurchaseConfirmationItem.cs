@@ -39,7 +39,7 @@ namespace BrataRen.MergeDragons.Components
         public void OnEnable()
         {
             SetChest();
-            buttonCollect.GetComponentInChildren<UILabel>().text = I2.Loc.ScriptLocalization.Script.Chest_Room_Collect;
+            buttonCollect.GetComponentInChildren<UILabel>(true).text = I2.Loc.ScriptLocalization.Script.Chest_Room_Collect;
         }
         void SetLockedState()
         {

@@ -45,7 +45,7 @@ namespace BrataRen.MergeDragons.Components
 
         public void OnEnable()
         {
-            buttonCollect.GetComponentInChildren<UILabel>().text = I2.Loc.ScriptLocalization.Script.Chest_Room_Collect;
+            buttonCollect.GetComponentInChildren<UILabel>(true).text = I2.Loc.ScriptLocalization.Script.Chest_Room_Collect;
         }
         void SetCantUnlockState()
         {

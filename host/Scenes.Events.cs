@@ -1,0 +1,56 @@
+// The event jobs' parts of the scenes the host builds (see Scenes.cs): the live event popups' reward disc
+// prefab, which the scene's author set on every live event popup (Component_NGUI_ModalLiveEvent and the
+// event-over and double-items popups built on it); in a level, the board's background picture, which an
+// event level swaps for the event's own and rescales (it keeps its scale through the camera's zoom); the
+// competition leaderboard's rows (one per place shown).
+using UnityEngine;
+
+public static partial class Scenes
+{
+	const string k_rewardDiscPrefab = "NGUI_LiveEvent_RewardDisc";
+
+	/// <summary>
+	/// The world map's live event popups, and the competition leaderboard's controller, which the map's
+	/// leaderboard asks for the scores (the level scene has its own).
+	/// </summary>
+	static void MapEvents(GameObject ui, WorldMap_UIEventHandler handler)
+	{
+		RewardDiscs(ui);
+		LeaderboardRows(ui);
+		Root<BrataRen.MergeDragons.BrataRen.Game.EventsKind2.GGLeaderboardController>("GGLeaderboardController");
+	}
+
+	/// <summary>The live event popups of a level (the entry popup, event over, double items), the background.</summary>
+	static void LevelEvents(GameObject ui, InLevel_UIEventHandler handler)
+	{
+		RewardDiscs(ui);
+		LeaderboardRows(ui);
+		handler.backgroundRenderer = Root<SpriteRenderer>("Background");
+		handler.backgroundRenderer.gameObject.AddComponent<Component_MaintainScale>();
+	}
+
+	const int k_leaderboardRows = 5;
+
+	/// <summary>
+	/// The competition leaderboard's view, a part of its modal that shows with it, and its rows: a name and a
+	/// score label, and the backdrops of the player's row and the others'.
+	/// </summary>
+	static void LeaderboardRows(GameObject ui)
+	{
+		foreach (GGLeaderboardView view in ui.GetComponentsInChildren<GGLeaderboardView>(true))
+		{
+			view.gameObject.SetActive(true);
+			for (int i = view.items.Count; i < k_leaderboardRows; i++)
+				view.items.Add((BrataRen.MergeDragons.Components.GGCompetition.GGCompetitionLeaderboardItem_View)
+					Part(view, typeof(BrataRen.MergeDragons.Components.GGCompetition.GGCompetitionLeaderboardItem_View), "Row_" + (i + 1), 2, false));
+		}
+	}
+
+	/// <summary>Every live event popup under the UI gets the reward disc prefab it instantiates for each tier.</summary>
+	static void RewardDiscs(GameObject ui)
+	{
+		UIWidget disc = Resources.Load<GameObject>(k_rewardDiscPrefab).GetComponent<UIWidget>();
+		foreach (Component_NGUI_ModalLiveEvent popup in ui.GetComponentsInChildren<Component_NGUI_ModalLiveEvent>(true))
+			popup.rewardDiscPrefab = disc;
+	}
+}
