@@ -149,7 +149,8 @@ public static class Commands
 
 	/// <summary>
 	/// A click on the active object of that name (its UIButton's onClick, or its own OnClick), else
-	/// Type.Method: the public handler run on the active component of that type.
+	/// Type.Method: the public handler run on the active component of that type, else the immediate-mode
+	/// GUI button of that text (the developer messages' Okay).
 	/// </summary>
 	static void Click(string name)
 	{
@@ -164,6 +165,8 @@ public static class Commands
 			if (!CallHandler(name.Substring(0, name.LastIndexOf('.')), name.Substring(name.LastIndexOf('.') + 1)))
 				return;
 		}
+		else if (EngineLoop.GuiDrawn.Contains("[" + name + "]"))
+			EngineLoop.ClickGuiButton(name);
 		else
 		{
 			Print("? nothing active is named " + name);
@@ -225,6 +228,8 @@ public static class Commands
 	{
 		Print("scene " + Scenes.Current + "  state " + Game.GameState + "  " + Clock());
 		Modals();
+		foreach (string drawn in EngineLoop.GuiDrawn)
+			Print("  gui " + drawn.Replace("\n", " / "));
 		List<(string what, GameObject go)> shown = new List<(string, GameObject)>();
 		foreach (GameObject go in ActiveObjects())
 		{

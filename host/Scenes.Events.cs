@@ -2,7 +2,9 @@
 // prefab, which the scene's author set on every live event popup (Component_NGUI_ModalLiveEvent and the
 // event-over and double-items popups built on it); in a level, the board's background picture, which an
 // event level swaps for the event's own and rescales (it keeps its scale through the camera's zoom); the
-// competition leaderboard's rows (one per place shown).
+// competition leaderboard's rows (one per place shown); the score puzzle's game-over banner with its script
+// (its Next button opens the competition's reward wheel); the player-name dialog's text field, which
+// shows what is typed on the name label.
 using UnityEngine;
 
 public static partial class Scenes
@@ -20,11 +22,22 @@ public static partial class Scenes
 		Root<BrataRen.MergeDragons.BrataRen.Game.EventsKind2.GGLeaderboardController>("GGLeaderboardController");
 	}
 
-	/// <summary>The live event popups of a level (the entry popup, event over, double items), the background.</summary>
+	/// <summary>
+	/// A level's live event popups (the entry popup, event over, double items), its competition leaderboard,
+	/// the score puzzle's game-over banner and the player-name field, and the background.
+	/// </summary>
 	static void LevelEvents(GameObject ui, InLevel_UIEventHandler handler)
 	{
 		RewardDiscs(ui);
 		LeaderboardRows(ui);
+		BrataRen.MergeDragons.Components.GGCompetition.GGScorePuzzleBannerView overBanner = Child<BrataRen.MergeDragons.Components.GGCompetition.GGScorePuzzleBannerView>(handler.gameObject, "ScorePuzzleOverBanner");
+		Wire(overBanner, 1);
+		overBanner.gameObject.SetActive(false);
+		handler.ScorePuzzleOverBanner = overBanner.gameObject;
+		BrataRen.MergeDragons.Components.Component_NGUI_ModalCompetitionSetName setName = handler.CompetitionSetNameModal;
+		setName.Input = Child<UIInput>(setName.gameObject, "Input");
+		setName.PlayerName = Child<UILabel>(setName.Input.gameObject, "PlayerName");
+		setName.Input.label = setName.PlayerName;
 		handler.backgroundRenderer = Root<SpriteRenderer>("Background");
 		handler.backgroundRenderer.gameObject.AddComponent<Component_MaintainScale>();
 	}

@@ -52,6 +52,7 @@ public class GoalManager : Singleton<GoalManager> {
 	// static interface --------------------------
 	
 	public static void LoadGoals() {
+		AllGoals.Clear(); // a reload (Game.ReloadFromSave) makes every goal anew for the new level data
 		LoadSheet(k_GoalsDataTabName);
 	}
 

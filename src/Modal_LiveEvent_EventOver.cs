@@ -109,7 +109,7 @@ public class Component_NGUI_ModalLiveEvent_EventOver : Component_NGUI_ModalLiveE
         transitioner.Hide();
         // Leaves for home if a purchase was made or the current level is a resource-collection
         // event level.
-        if (hasItemBeenAwarded || Game.Instance.CurrentLevel.Data.IsEventLevel_Type1_ResourceCollection)
+        if (hasItemBeenAwarded || Game.InAnEventArea_Type1_ResourceCollection)
             Game.Instance.Request_LoadHome();
     }
     

@@ -4,7 +4,7 @@
 // plays the engine's part) and for tests.
 //   EngineLoop.Step(float deltaTime)         one frame: time advances; Start for new behaviours, Update,
 //                                            Invoke/InvokeRepeating due, coroutines (yield null, WaitForSeconds,
-//                                            WWW, nested), LateUpdate, WaitForEndOfFrame coroutines, then the
+//                                            WWW, nested), LateUpdate, OnGUI, WaitForEndOfFrame coroutines, then the
 //                                            Destroy calls due, then a level load requested by the frame.
 //   EngineLoop.Build(Action build)           runs build with Awake/OnEnable held back, then sends them (scene
 //                                            objects are created and wired first, as the engine loads a scene).
@@ -19,6 +19,8 @@
 //   EngineLoop.AllowedHttpHost               "host:port" that WWW may contact (also env ENGINE_ALLOWED_HTTP_HOST);
 //                                            any other address fails at once with an error text.
 //   EngineLoop.SetPointer(Vector2 screen, bool down)  mouse / single touch for the frames that follow.
+//   EngineLoop.GuiDrawn / ClickGuiButton(text)  what the last OnGUI pass drew (buttons as "[text]", text areas);
+//                                            a press on the immediate-mode button of that text in the next pass.
 //   EngineLoop.PressKey(string name)         a key or button held for the next frame (GetKeyDown/GetButtonDown).
 //   EngineLoop.Acceleration                  Input.acceleration.
 //   EngineLoop.SetScreen(int w, int h, float dpi)  Screen.width/height/dpi (default 1080 x 1920, 440 dpi).
@@ -84,6 +86,9 @@ namespace UnityEngine
 				RunCoroutines(false);
 				foreach (MonoBehaviour mb in s_behaviours.ToArray())
 					if (mb.m_started && mb.isActiveAndEnabled) Send(mb, "LateUpdate");
+				GUILayout.BeginFrame();
+				foreach (MonoBehaviour mb in s_behaviours.ToArray())
+					if (mb.m_started && mb.isActiveAndEnabled) Send(mb, "OnGUI");
 				RunCoroutines(true);
 				RunDestroys(false);
 				if (s_pendingLevel != null) { string level = s_pendingLevel; s_pendingLevel = null; LoadLevelNow(level); }
@@ -123,6 +128,8 @@ namespace UnityEngine
 		}
 
 		public static void SetPointer(Vector2 screenPosition, bool down) => Input.SetPointer(screenPosition, down);
+		public static IReadOnlyList<string> GuiDrawn => GUILayout.s_drawn;
+		public static void ClickGuiButton(string text) => GUILayout.s_click = text;
 		public static void PressKey(string name) => Input.PressKey(name);
 		public static void FillPlaceholders(GameObject root) => Placeholders.Fill(root);
 
@@ -137,7 +144,7 @@ namespace UnityEngine
 			foreach (GameObject go in s_objects.Where(g => g.m_transform.m_parent == null).ToArray()) DestroyNow(go);
 			s_objects.Clear(); s_behaviours.Clear(); s_coroutines.Clear(); s_invokes.Clear();
 			s_destroyQueue.Clear(); s_pendingAwake.Clear(); s_building = 0; s_pendingLevel = null;
-			Exceptions.Clear(); QuitRequested = false; Debug.s_logger.logEnabled = true;
+			Exceptions.Clear(); GUILayout.BeginFrame(); GUILayout.s_click = null; QuitRequested = false; Debug.s_logger.logEnabled = true;
 			Time.ResetTime(); Input.ResetInput(); PlayerPrefs.ClearCache(); Resources.ClearCache();
 			Application.s_loadedLevel = -1; Application.s_loadedLevelName = "";
 		}

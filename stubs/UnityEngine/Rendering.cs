@@ -202,12 +202,22 @@ namespace UnityEngine
 
 	public sealed class ParticleSystemRenderer : Renderer { }
 
-	// Stand-in for the engine's immediate-mode GUI layout: draws nothing, no button is ever pressed.
+	// Stand-in for the engine's immediate-mode GUI layout: draws nothing; it keeps what each OnGUI pass showed
+	// (EngineLoop.GuiDrawn), and a button is pressed when the host asked for a press on its text.
 	public static class GUILayout
 	{
+		internal static readonly List<string> s_drawn = new List<string>();
+		internal static string s_click;
+		internal static void BeginFrame() => s_drawn.Clear();
 		public static void BeginArea(Rect screenRect) { }
 		public static void EndArea() { }
-		public static bool Button(string text) => false;
-		public static string TextArea(string text) => text;
+		public static bool Button(string text)
+		{
+			s_drawn.Add("[" + text + "]");
+			if (s_click != text) return false;
+			s_click = null;
+			return true;
+		}
+		public static string TextArea(string text) { s_drawn.Add(text); return text; }
 	}
 }

@@ -1,0 +1,885 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using Xunit;
+using BrataRen.MergeDragons.BrataRen.Game.EventsKind2;
+
+namespace Tests.Jobs
+{
+	/// <summary>
+	/// A fresh start of the game (JOBS-A's GameStart: its own statics) with what the event jobs do on it:
+	/// the camp, the board's objects by prefab, taps on them, and the developer console.
+	/// </summary>
+	public sealed class EventsGame : IDisposable
+	{
+		public readonly GameStart Game;
+		public readonly string Booted;
+		/// <summary>Left for the game's next start (a later EventsGame on the same folder).</summary>
+		public bool KeepData;
+
+		public EventsGame(string dataPath = null)
+		{
+			Game = new GameStart(dataPath);
+			Booted = Game.Boot();
+		}
+
+		public void Dispose()
+		{
+			Game.Dispose();
+			if (!KeepData)
+				Game.DeleteData();
+		}
+
+		public string Run(params string[] commands) { return Game.Run(commands); }
+
+		public dynamic Instance(string type)
+		{
+			return Game.Type("Singleton`1").MakeGenericType(Game.Type(type)).GetProperty("Instance", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy).GetValue(null);
+		}
+
+		/// <summary>A command of the developer console (ConsoleCommands), with its arguments.</summary>
+		public void Console(string command, params object[] args)
+		{
+			object console = Game.Call("UnityEngine.Object", "FindObjectOfType", Game.Type("ConsoleCommands"));
+			console.GetType().GetMethods().First(m => m.Name == command && m.GetParameters().Length == args.Length).Invoke(console, args);
+		}
+
+		public List<dynamic> Objects(string prefab)
+		{
+			return ((IEnumerable)Game.Call("DrawnObject", "GetAllDrawnObjects")).Cast<dynamic>().Where(o => (string)o.Definition.PrefabName == prefab).ToList();
+		}
+
+		public static string At(float x, float y)
+		{
+			return x.ToString("0.###", CultureInfo.InvariantCulture) + " " + y.ToString("0.###", CultureInfo.InvariantCulture);
+		}
+
+		public string Tap(dynamic drawnObject) { return Run("tap " + At((float)drawnObject.X, (float)drawnObject.Y)); }
+
+		/// <summary>The world point of the middle of a cell.</summary>
+		public string AtCell(int x, int y)
+		{
+			dynamic p = Game.Call("Board", "MapGridToWorld", x + 0.5f, y + 0.5f);
+			return At((float)p.x, (float)p.y);
+		}
+
+		public dynamic Cell(int x, int y) { return Instance("Board").GetCell(x, y, false, false); }
+
+		/// <summary>
+		/// A merge as a player makes one: one of the objects of that prefab on the board is dragged onto free
+		/// living land where it links up with at least two others.
+		/// </summary>
+		public string MergeThree(string prefab)
+		{
+			List<(int x, int y)> at = Objects(prefab).Where(o => o.m_metaCell != null).Select(o => ((int)o.m_metaCell.m_xIndex, (int)o.m_metaCell.m_yIndex)).ToList();
+			(int x, int y)[] steps = { (1, 0), (-1, 0), (0, 1), (0, -1) };
+			foreach ((int x, int y) c in at)
+			{
+				HashSet<(int, int)> others = new HashSet<(int, int)>(at.Where(o => o != c));
+				foreach ((int x, int y) n in others.SelectMany(o => steps.Select(d => (o.Item1 + d.x, o.Item2 + d.y))).Distinct())
+				{
+					dynamic cell = Cell(n.x, n.y);
+					if (n == c || others.Contains(n) || cell == null || (bool)cell.Occupied || (bool)cell.Dead)
+						continue;
+					// The objects the dropped one would link up with.
+					HashSet<(int, int)> linked = new HashSet<(int, int)>();
+					Queue<(int x, int y)> next = new Queue<(int x, int y)>(new[] { n });
+					while (next.Count > 0)
+					{
+						(int x, int y) p = next.Dequeue();
+						foreach ((int x, int y) q in steps.Select(d => (p.x + d.x, p.y + d.y)))
+							if (others.Contains(q) && linked.Add(q))
+								next.Enqueue(q);
+					}
+					if (linked.Count >= 2)
+						return Run("drag " + AtCell(c.x, c.y) + " " + AtCell(n.x, n.y), "wait 3");
+				}
+			}
+			throw new InvalidOperationException("no three " + prefab + " to merge");
+		}
+
+		public dynamic InLevelUI { get { return Instance("InLevel_UIEventHandler"); } }
+
+		/// <summary>Taps through the tome tips that are up.</summary>
+		public string DismissTips()
+		{
+			string shown = "";
+			for (int i = 0; i < 6 && (bool)InLevelUI.TomeTipWindowComponent.IsShowing; i++)
+				shown += Run("click NGUI_TomeTipDialog.Tapped");
+			return shown;
+		}
+
+		/// <summary>Okays the game's queued one-button dialogs (GuiManager's modals), one after the other.</summary>
+		public string OkayDialogs()
+		{
+			string shown = "";
+			for (int i = 0; i < 10 && Game.Get("GuiManager", "m_currentModal") != null; i++)
+				shown += Run("click Component_NGUI_ModalDialog1ButtonPlain.MainButtonPressed", "frames 30");
+			return shown;
+		}
+
+		public string EnterCamp() { return Run("click CampButton", "wait 3") + DismissTips(); }
+		public string LeaveCamp() { return Run("click Obj_HomeArea_ExitToWorldButton", "wait 3"); }
+
+		public bool ModalShowing(string modalField) { return (bool)((dynamic)Field(InLevelUI, modalField)).gameObject.activeSelf && IsShowing(Field(InLevelUI, modalField)); }
+
+		static bool IsShowing(dynamic component)
+		{
+			dynamic transition = component.GetComponent(component.GetType().Assembly.GetType("Component_NGUI_UITransition"));
+			return transition != null && (bool)transition.IsShowing;
+		}
+
+		public static dynamic Field(object target, string name) { return GameStart.Field(target, name); }
+
+		public int Premium { get { return (int)Game.Get("Currencies", "Premium"); } }
+
+		public dynamic Events { get { return Instance("BrataRen.MergeDragons.GGEventManager"); } }
+
+		/// <summary>
+		/// The game server's answer to the live event request (GGEventManager.LoadEvent asks the backend's
+		/// live event service for the active event): the LiveEventRO read from the server's JSON, handed to the
+		/// manager's onSuccess callback. The Mock backend the game is set up with has no live events, so the
+		/// test plays the server's part here; times are seconds from now.
+		/// </summary>
+		public void ServerSendsLiveEvent(string json, long startsIn, long endsIn)
+		{
+			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			json = json.Replace("{TEASE}", (now + startsIn - 3600).ToString()).Replace("{START}", (now + startsIn).ToString()).Replace("{END}", (now + endsIn).ToString());
+			object liveEvent = Newtonsoft.Json.JsonConvert.DeserializeObject(json, Game.Type("BrataRen.Framework.Services.GameBackend.LiveEvent.LiveEventRO"));
+			object manager = Events;
+			manager.GetType().GetMethod("OnEventSuccess", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(manager, new[] { liveEvent });
+		}
+
+		/// <summary>A level won from the map, through the developer console's Win; back on the map after the win screens.</summary>
+		public string WinLevel(string levelID)
+		{
+			string shown = Run("click Loc_" + levelID, "click PlayButton", "wait 3");
+			for (int i = 0; i < 4 && (bool)InLevelUI.TomeTipWindowComponent.IsShowing; i++)
+				shown += Run("click NGUI_TomeTipDialog.Tapped");
+			Console("Win");
+			for (int i = 0; i < 6 && Game.Scene != "Scene_WorldMap"; i++)
+				shown += Run("wait 5", "tap 0 0");
+			return shown + Run("wait 2");
+		}
+
+		public dynamic MapUI { get { return Instance("WorldMap_UIEventHandler"); } }
+
+		/// <summary>Nothing thrown by the game's scripts.</summary>
+		public void NothingThrown()
+		{
+			List<Exception> thrown = Game.Exceptions;
+			Assert.True(thrown.Count == 0, string.Join("\n", thrown));
+		}
+	}
+
+	public class EventsTests
+	{
+		// Job 13 -----------------------------------------------------------------------------------
+
+		[Fact]
+		public void Job13_TheTradersDailyRequestFillsFromTheCampAndPaysOutItsBag()
+		{
+			using EventsGame game = new EventsGame();
+			dynamic quests = game.Game.Game.DailyQuestManager;
+
+			// The trader comes on the second visit to the camp.
+			game.EnterCamp();
+			Assert.False((bool)quests.HasQuest());
+			game.LeaveCamp();
+			game.EnterCamp();
+			game.Run("wait 4");
+			game.DismissTips();
+			Assert.True((bool)quests.HasQuest());
+			dynamic ship = Assert.Single(game.Objects("Kala_Ship"));
+			string wanted = (string)quests.quest.activeQuestInfo.requestedItemId;
+			int requested = (int)quests.GetRequestItemCount();
+			// Play brings what the camp lacks: three of the next smaller objects merge into one more.
+			if ((int)quests.GetCountOfRequestedItemAvailableInCamp() < requested)
+				game.MergeThree(wanted == "Grass_2" ? "Grass_1" : "Stone_1_Root");
+			Assert.Equal(requested, (int)quests.GetCountOfRequestedItemAvailableInCamp());
+
+			// Tapping the ship (the first tap picks it up) opens the request.
+			game.Tap(ship);
+			game.DismissTips();
+			game.Tap(ship);
+			Assert.True(game.ModalShowing("DailyQuestModal"));
+			Assert.Equal("x" + requested, (string)game.InLevelUI.DailyQuestModal.requestedItemCountLabel.text);
+			Assert.True((bool)quests.quest.playerHasLookedAtQuest);
+
+			// Give now: the camp's items fly into the ship, and the request is complete.
+			int before = game.Objects(wanted).Count;
+			game.Run("click Modal_DailyQuest.OnGiveNow", "wait 3");
+			Assert.Equal(requested, (int)quests.GetCollectedItemCount());
+			Assert.True((bool)quests.IsCompleted());
+			Assert.Equal(before - requested, game.Objects(wanted).Count);
+
+			// Claiming it leaves the trader's bag, with the reward inside; a tap opens it.
+			string reward = (string)quests.quest.activeQuestInfo.rewardedItemId;
+			int rewardCount = (int)quests.GetRewardItemCount();
+			int rewardsBefore = game.Objects(reward).Count;
+			game.Tap(ship);
+			Assert.True((bool)quests.ShouldShowCompleteQuestButton());
+			Assert.True((bool)game.InLevelUI.DailyQuestModal.collectRewardButton.gameObject.activeSelf);
+			game.Run("click Modal_DailyQuest.OnCollectReward", "wait 2");
+			Assert.False((bool)quests.HasQuest());
+			Assert.Equal(1, (int)quests.GetNumOfHelp());
+			dynamic bag = Assert.Single(game.Objects("QuestGiver_Rucksack"));
+			game.Tap(bag);
+			game.DismissTips();
+			if (game.Objects("QuestGiver_Rucksack").Count > 0)
+				game.Tap(bag);
+			game.Run("wait 3");
+			Assert.Empty(game.Objects("QuestGiver_Rucksack"));
+			Assert.Equal(rewardsBefore + rewardCount, game.Objects(reward).Count);
+			game.NothingThrown();
+			game.LeaveCamp();
+		}
+
+		// Job 21 -----------------------------------------------------------------------------------
+
+		[Fact]
+		public void Job21_AMergeInCampOffersItsDupeInAGlassCaseThatGemsBuyAndATapBreaksOpen()
+		{
+			using EventsGame game = new EventsGame();
+			game.EnterCamp();
+			// The developer console makes the (small) dupe chance certain.
+			game.Console("ToggleAlwaysProgressionDupe");
+			game.Console("SetPremium", 50);
+
+			game.MergeThree("Grass_1");
+			dynamic glassCase = Assert.Single(game.Objects("ProgressionDupe_Case_1x1"));
+			dynamic dupes = game.Instance("GGProgressionDupeController");
+			string timerId = (string)dupes.GetTimerId(glassCase);
+			dynamic timer = game.Game.Call("BrataRen.MergeDragons.GGServices", "GetTimerManager").GetTimer(timerId);
+			Assert.Equal("STARTED", timer.Status.ToString());
+			Assert.Equal("Grass_2", (string)glassCase.CustomLootBundle.PrefabLoot[0].name);
+
+			// A tap on the case offers its copy for the object's dupe cost.
+			for (int i = 0; i < 3 && !game.ModalShowing("Modal_ProgressionDupeOffer"); i++)
+				game.Tap(glassCase);
+			Assert.True(game.ModalShowing("Modal_ProgressionDupeOffer"));
+			Assert.Equal("10", (string)game.InLevelUI.Modal_ProgressionDupeOffer.purchaseButtonLabel.text);
+
+			// Bought: the gems go, the case turns into the bought case, whose tap breaks it open.
+			int x = (int)glassCase.m_metaCell.m_xIndex, y = (int)glassCase.m_metaCell.m_yIndex;
+			game.Run("click Modal_ProgressionDupeOffer.OnPurchase", "wait 1");
+			Assert.Equal(40, game.Premium);
+			Assert.Empty(game.Objects("ProgressionDupe_Case_1x1"));
+			dynamic bought = Assert.Single(game.Objects("ProgressionDupe_Case_Purchased_1x1"));
+			Assert.True((bool)game.Game.Call("ShopSaveManager", "HasPurchasedProgressionDupe", timerId));
+			Assert.Null(game.Game.Call("BrataRen.MergeDragons.GGServices", "GetTimerManager").GetTimer(timerId));
+			game.Tap(bought);
+			game.DismissTips();
+			if (game.Objects("ProgressionDupe_Case_Purchased_1x1").Count > 0)
+				game.Tap(bought);
+			game.Run("wait 3");
+			Assert.Empty(game.Objects("ProgressionDupe_Case_Purchased_1x1"));
+			Assert.Equal("Grass_2", (string)game.Cell(x, y).Occupant.Definition.PrefabName);
+			game.NothingThrown();
+			game.LeaveCamp();
+		}
+
+		// The live events the game server hands in (JSON as the backend's live event service returns it) ---------
+
+		/// <summary>
+		/// A resource-collection event on Level_Event_1: five reward tiers (cumulative moondust thresholds), the
+		/// event gacha's three chests, and the moondust objects the event currency is paid in.
+		/// </summary>
+		const string k_moonEvent = """
+			{
+			  "ID": "live_event_moonlit_1", "Name": "moonlit_festival", "Description": "Collect moondust",
+			  "IsActive": true, "Status": 0, "Platform": "android", "AppId": "mergedragonsa", "MinAppVersion": "1.0",
+			  "TeaserStartDateTimestamp": {TEASE}, "StartDateTimestamp": {START}, "EndDateTimestamp": {END},
+			  "RewardData": { "ID": "moonlit_rewards", "Tiers": [
+			    { "Tier": 5, "RewardObjectID": "Chest_1" }, { "Tier": 15, "RewardObjectID": "Chest_2" },
+			    { "Tier": 30, "RewardObjectID": "Dragon_Crimson_0" }, { "Tier": 60, "RewardObjectID": "Chest_3" },
+			    { "Tier": 100, "RewardObjectID": "Dragon_Crimson_1_Root" } ] },
+			  "GachaData": { "GachaTierMap": {
+			    "small": { "PrefabName": "Chest_1", "Cost": 5, "MinResource": 2, "MaxResource": 4, "MinRewards": 1, "MaxRewards": 2,
+			      "Items": [ { "RewardId": "Grass_2", "Weight": 5, "Quantity": 1 }, { "RewardId": "Magic_Coin_1_Root", "Weight": 15, "Quantity": 2 } ] },
+			    "medium": { "PrefabName": "Chest_2", "Cost": 15, "MinResource": 6, "MaxResource": 10, "MinRewards": 2, "MaxRewards": 3,
+			      "Items": [ { "RewardId": "Grass_3", "Weight": 5, "Quantity": 1 }, { "RewardId": "Premium_1_Root", "Weight": 10, "Quantity": 1 } ] },
+			    "large": { "PrefabName": "Chest_3", "Cost": 40, "MinResource": 20, "MaxResource": 30, "MinRewards": 3, "MaxRewards": 4,
+			      "Items": [ { "RewardId": "Dragon_Crimson_0", "Weight": 5, "Quantity": 1 }, { "RewardId": "Premium_2_Root", "Weight": 10, "Quantity": 1 } ] } } },
+			  "ResourceIcon": "Event_Moondust_1",
+			  "CurrencyToPrefabNameDict": { "1": "Event_Moondust_1", "5": "Event_Moondust_2", "20": "Event_Moondust_3" },
+			  "CustomData": "{\"level_name\":\"Level_Event_1\",\"event_type\":\"resource_collection\"}"
+			}
+			""";
+
+		/// <summary>
+		/// A competition ("challenge_level" custom data): the score puzzle, its leaderboard, spinner rewards and
+		/// the generator's pieces.
+		/// </summary>
+		const string k_scoreAttack = """
+			{
+			  "ID": "live_event_score_attack_1", "Name": "score_attack", "Description": "Score attack",
+			  "IsActive": true, "Status": 0, "Platform": "android", "AppId": "mergedragonsa", "MinAppVersion": "1.0",
+			  "TeaserStartDateTimestamp": {TEASE}, "StartDateTimestamp": {START}, "EndDateTimestamp": {END},
+			  "RewardData": { "ID": "score_attack_rewards", "Tiers": [] }, "GachaData": { "GachaTierMap": {} },
+			  "ResourceIcon": "", "CurrencyToPrefabNameDict": {},
+			  "CustomData": "{\"level_name\": \"Level_Event_ScorePuzzle_1\", \"event_type\": \"challenge_level\", \"leaderboard_key\": \"score_attack_1\", \"live_event_id\": \"live_event_score_attack_1\", \"level_thresholds\": [100, 300, 600], \"standard_spinner_items\": [{\"object_id\": \"Grass_1\", \"weight\": 1, \"level\": -1, \"slot\": 1}], \"premium_spinner_items\": [{\"object_id\": \"Chest_2\", \"weight\": 1, \"level\": -1, \"slot\": 1}], \"leaderboard_rewards\": [{\"object_id\": \"Chest_3\", \"quantity\": 1, \"tier\": 1, \"ranking_required\": 2}, {\"object_id\": \"Chest_2\", \"quantity\": 1, \"tier\": 2, \"ranking_required\": 6}, {\"object_id\": \"Chest_1\", \"quantity\": 2, \"tier\": 3, \"ranking_required\": 21}], \"generator_items\": [{\"object_id\": \"Dreamflower_1\", \"weight\": 1}]}"
+			}
+			""";
+
+		const long k_day = 24 * 3600;
+
+		/// <summary>Events open to players who have won Level_Grove_1 (MDConsts.EVENT_UNLOCK_LEVEL).</summary>
+		static void WinTheEventUnlockLevel(EventsGame game)
+		{
+			game.Console("ToggleLevelUnlocks");
+			game.WinLevel("Level_Grove_1");
+			Assert.Equal(1, (int)game.Game.Level("Level_Grove_1").TimesWon);
+		}
+
+		/// <summary>From the map's event button into the event level.</summary>
+		static void EnterTheLiveEvent(EventsGame game)
+		{
+			game.Run("click EventButton");
+			game.Run("click Component_NGUI_ModalLiveEvent.OnAffirmativeButtonClick", "wait 3");
+			game.DismissTips();
+		}
+
+		// Job 17 -----------------------------------------------------------------------------------
+
+		[Fact]
+		public void Job17_ALiveEventFromTheServerIsEnteredFromTheMapItsCurrencyFillsTheTiersAndItsEndOffersTheNextReward()
+		{
+			using EventsGame game = new EventsGame();
+			// Before the server has an event, the map has no event button.
+			Assert.Null(game.Events.GetCurrentEvent());
+			Assert.False((bool)game.MapUI.EventButton.gameObject.activeSelf);
+
+			// The server announces an event that starts in an hour.
+			game.ServerSendsLiveEvent(k_moonEvent, 3600, k_day);
+			WinTheEventUnlockLevel(game);
+
+			// Back on the map: the event button counts down to the start and shows the teaser.
+			Assert.True((bool)game.MapUI.EventButton.gameObject.activeSelf);
+			Assert.StartsWith("Starts in 59 minutes", (string)game.MapUI.EventButton.Label.text);
+			game.Run("click EventButton");
+			Assert.True((bool)game.MapUI.EventTeaserDialog.timeContainer.activeSelf);
+			game.Run("click Modal_EventEntry.OnAffirmativeButtonClick");
+
+			// Started (the server's next answer): the button counts down to the end; it opens the entry popup
+			// with one reward disc a tier, the first one highlighted.
+			game.ServerSendsLiveEvent(k_moonEvent, -60, k_day);
+			game.Run("click CampButton", "wait 3", "click Obj_HomeArea_ExitToWorldButton", "wait 3");
+			Assert.StartsWith("Ends in 23 hours", (string)game.MapUI.EventButton.Label.text);
+			string shown = game.Run("click EventButton");
+			Assert.Contains("LiveEventModal", shown);
+			dynamic entry = game.MapUI.LiveEventModal;
+			Assert.Equal("0/5", (string)entry.progressLabel.text);
+			Assert.Equal(5, (int)entry.rewardsContainer.transform.childCount);
+			Assert.True((bool)entry.rewardsContainer.transform.GetChild(0).Find("Highlight").gameObject.activeSelf);
+			Assert.False((bool)entry.rewardsContainer.transform.GetChild(1).Find("Highlight").gameObject.activeSelf);
+
+			// Play: into the event level, free.
+			int energy = (int)game.Game.Get("Currencies", "Energy");
+			game.Run("click Component_NGUI_ModalLiveEvent.OnAffirmativeButtonClick", "wait 3");
+			game.DismissTips();
+			Assert.Equal("Level_Event_1", (string)game.Game.Game.CurrentLevel.ID);
+			Assert.Equal(energy, (int)game.Game.Get("Currencies", "Energy"));
+			Assert.True((bool)game.Events.HasEventBeenStarted("Level_Event_1"));
+			Assert.True((bool)game.InLevelUI.EventProgressBar.gameObject.activeSelf);
+
+			// A moondust heap's tap pays 5: the first tier (5) is reached and its chest goes home.
+			game.Tap(game.Objects("Event_Moondust_2")[0]);
+			game.Run("wait 3");
+			Assert.Equal(5, (int)game.Events.GetCurrentEventCurrency());
+			Assert.Equal("0/10", (string)game.InLevelUI.EventProgressBar.progressLabel.text);
+			// Three moondust merge into a heap, which pays 5 more.
+			game.MergeThree("Event_Moondust_1");
+			game.Tap(game.Objects("Event_Moondust_2").First(o => (int)o.m_metaCell.m_xIndex != 6));
+			game.Run("wait 3");
+			Assert.Equal(10, (int)game.Events.GetCurrentEventCurrency());
+			Assert.Equal(new[] { "Chest_1" }, BringHome(game));
+			game.Run("click Obj_NormalLevel_ExitButton", "click Component_NGUI_ModalLevelOptions.Event_WorldButtonPressed", "wait 3");
+			Assert.Equal("Scene_WorldMap", game.Game.Scene);
+
+			// The server moves the event's end to the past: the map's next visit finds it over, with fewer than
+			// four tiers reached, so no event-over offer is made and the event is marked seen.
+			game.ServerSendsLiveEvent(k_moonEvent, -2 * k_day, -60);
+			game.Run("click CampButton", "wait 5", "click Obj_HomeArea_ExitToWorldButton", "wait 3");
+			Assert.False((bool)game.MapUI.EventButton.gameObject.activeSelf);
+			Assert.False((bool)game.MapUI.LiveEventModal_EventOver.gameObject.activeSelf);
+			Assert.True((bool)game.Events.GetEventSaveDataForCurrentEvent().m_hasUserSeenEventOverPopup);
+			game.NothingThrown();
+		}
+
+		static string[] BringHome(EventsGame game)
+		{
+			dynamic data = game.Game.Call("BrataRen.MergeDragons.GGSaveLoad", "LoadBringHomeData");
+			return data == null ? new string[0] : ((IEnumerable)data.m_drawnObjectsData).Cast<dynamic>().Select(d => (string)d.m_prefabName).ToArray();
+		}
+
+		// Job 18 -----------------------------------------------------------------------------------
+
+		[Fact]
+		public void Job18_AChallengeOnTheMapIsWonAgainstTheClockForItsRewardAndTheMapThenShowsItsLevel()
+		{
+			using EventsGame game = new EventsGame();
+			game.Console("ToggleLevelUnlocks");
+			dynamic location = game.Game.Location("Level_Grove_2");
+			Assert.Equal("Level_Grove_2_Challenge", (string)location.ActiveLevelID);
+
+			// The info panel shows the challenge's time limit and reward.
+			game.Run("click Loc_Level_Grove_2");
+			dynamic panel = game.MapUI.LevelInfoPanel;
+			Assert.True((bool)panel.IsShowingFor("Level_Grove_2_Challenge"));
+			game.Run("click PlayButton", "wait 3");
+			Assert.True((bool)game.Game.Game.CurrentLevel.Data.IsChallenge);
+
+			// The intro shows the goal and the time; the clock is running.
+			dynamic intro = game.InLevelUI.Component_NGUI_ModalChallengeIntro;
+			Assert.Equal("2m 30s", (string)intro.TimeLimit.text);
+			game.Run("click Component_NGUI_ModalChallengeIntro.StartLevel");
+			game.DismissTips();
+			dynamic clock = game.Instance("GGChallengeLevelController");
+			float left = (float)clock.TimeLeftInSeconds;
+			Assert.InRange(left, 140f, 150f);
+
+			// The goal made in time wins; the victory popup offers the reward, which goes home.
+			game.MergeThree("Dreamflower_3");
+			for (int i = 0; i < 6 && !(bool)game.InLevelUI.ChallengeVictory.gameObject.activeSelf; i++)
+				game.Run("wait 5", "tap 0 0");
+			Assert.True((bool)game.InLevelUI.ChallengeVictory.gameObject.activeSelf);
+			Assert.Equal("Ember Whelp", (string)game.InLevelUI.ChallengeVictory.RewardDescription.text);
+			Assert.Equal("10", (string)game.InLevelUI.ChallengeVictory.GemCost.text);
+			game.Run("click Component_NGUI_ChallengeVictory.OnOKClicked", "wait 4");
+			Assert.Equal("Scene_WorldMap", game.Game.Scene);
+			Assert.Contains("Dragon_Crimson_1_Root", BringHome(game));
+
+			// Won, the location shows its regular level.
+			Assert.Equal(1, (int)game.Game.Level("Level_Grove_2_Challenge").TimesWon);
+			Assert.Equal("Level_Grove_2", (string)game.Game.Location("Level_Grove_2").ActiveLevelID);
+			game.NothingThrown();
+		}
+
+		// Job 19 -----------------------------------------------------------------------------------
+
+		[Fact]
+		public void Job19_ACompetitionFromTheServerIsPlayedOutScoredOnTheLeaderboardRewardedAndNamed()
+		{
+			using EventsGame game = new EventsGame();
+			game.ServerSendsLiveEvent(k_scoreAttack, -60, k_day);
+			Assert.Equal("Level_Event_ScorePuzzle_1", (string)game.Events.GetCompetitionDefinition().levelId);
+			WinTheEventUnlockLevel(game);
+
+			// The competition's button shows the lives; a newcomer gets the welcome, whose Enter plays.
+			Assert.True((bool)game.MapUI.CompetitionEventButton.gameObject.activeSelf);
+			Assert.Equal("5", (string)game.MapUI.CompetitionEventButton.LivesLeftLabel.text);
+			game.Run("click CompetitionEventButton");
+			Assert.True((bool)game.MapUI.CompetitionWelcome.gameObject.activeSelf);
+			game.Run("click Component_NGUI_ModalChallengeWelcome.OnEnterClicked", "wait 4");
+			Assert.True((bool)game.Events.HasPlayerEnteredCurrentCompetitionEvent());
+			Assert.Equal("Level_Event_ScorePuzzle_1", (string)game.Game.Game.CurrentLevel.ID);
+
+			// The generator fills the free play area with the competition's pieces; full, it gives no more.
+			dynamic puzzle = game.Instance("BrataRen.MergeDragons.BrataRen.Game.EventsKind2.GGScorePuzzleLevelController");
+			dynamic generator = Assert.Single(game.Objects("ScorePuzzle_Generator"));
+			game.Tap(generator);
+			game.Run("wait 2");
+			Assert.Equal(3, game.Objects("Dreamflower_1").Count);
+			Assert.False((bool)puzzle.IsPlayAreaFree());
+			game.Tap(generator);
+			game.Run("wait 2");
+			Assert.Equal(3, game.Objects("Dreamflower_1").Count);
+
+			// Pieces put on the sticky board stay; one dropped on its like there merges the three: points.
+			List<dynamic> Queue() => game.Objects("Dreamflower_1").Where(p => !(bool)p.m_metaCell.Anchor.IsSticky).ToList();
+			string PutOnBoard(dynamic piece, int x) => game.Run("drag " + EventsGame.At((float)piece.X, (float)piece.Y) + " " + game.AtCell(x, 4), "wait 2");
+			PutOnBoard(Queue()[0], 0);
+			PutOnBoard(Queue()[0], 1);
+			Assert.True((bool)game.Cell(0, 4).Occupant.m_metaCell.Anchor.IsSticky);
+			PutOnBoard(Queue()[0], 0);
+			Assert.Single(game.Objects("Dreamflower_2"));
+			int points = (int)game.Game.Game.CurrentLevel.Points;
+			Assert.True(points > 0);
+
+			// The board full and no merge left for the queue: no moves; the banner's Finish ends the game and
+			// sends the score to the competition's leaderboard under a made-up player name.
+			Assert.True((bool)puzzle.IsPlayAreaFree());
+			game.Tap(generator);
+			game.Run("wait 2");
+			PutOnBoard(Queue()[0], 1);
+			Assert.False((bool)puzzle.InPlayingState());
+			game.Run("click GGScorePuzzleLevelController.Event_NoMoves_FinishButtonPressed", "wait 2");
+			Assert.True((bool)puzzle.FinishedTheLevel);
+			Assert.Equal(points, (int)game.Events.GetCurrentCompetitionSaveData().m_cumulativeScore);
+			Assert.StartsWith("Player", (string)game.Game.Get("BrataRen.MergeDragons.BrataRen.Game.EventsKind2.GGLeaderboardController", "PlayerName"));
+
+			// Next: the reward wheel, a free spin (landing on the gem wheel's slot gives that wheel's free spin).
+			game.Run("click GGScorePuzzleBannerView.OnNextClicked", "wait 1", "click Component_NGUI_ModalStickyRewards.OnSpinPressed", "wait 6");
+			dynamic wheel = game.InLevelUI.CompetitionRewards;
+			if ((int)EventsGame.Field(wheel, "_result") < 0)
+				game.Run("click Component_NGUI_ModalStickyRewards.OnSpinPressed", "wait 6");
+			Assert.Equal(200, game.Premium);
+			game.Run("click Component_NGUI_ModalStickyRewards.OnCollectedPressed", "frames 30");
+			string reward = BringHome(game).Last();
+			game.OkayDialogs();
+
+			// The first play asks for the player's name for the leaderboard, then the level ends.
+			Assert.True(game.ModalShowing("CompetitionSetNameModal"));
+			game.Run("type Input Dragonrider", "click Component_NGUI_ModalCompetitionSetName.SubmitName", "wait 5");
+			Assert.Equal("Dragonrider", (string)game.Game.Get("BrataRen.MergeDragons.BrataRen.Game.EventsKind2.GGLeaderboardController", "PlayerName"));
+			Assert.Equal("Scene_WorldMap", game.Game.Scene);
+			Assert.Contains(reward, BringHome(game));
+
+			// Entered, the competition opens its entry, which charges a life a play, and the leaderboard (the
+			// Mock backend's board).
+			game.Run("click CompetitionEventButton", "wait 1");
+			dynamic leaderboard = game.MapUI.CompetitionLeaderboardModal.View;
+			Assert.Equal("Player #1", (string)leaderboard.items[0].labelName.text);
+			Assert.Equal("100", (string)leaderboard.items[0].labelScore.text);
+			int lives = (int)game.Game.Get("Currencies", "Life");
+			game.Run("click Component_NGUI_ModalCompetitionEnter.EnterScoreAttack", "wait 4");
+			Assert.Equal(lives - 1, (int)game.Game.Get("Currencies", "Life"));
+			Assert.Equal("Level_Event_ScorePuzzle_1", (string)game.Game.Game.CurrentLevel.ID);
+			game.NothingThrown();
+		}
+
+		// Job 20 -----------------------------------------------------------------------------------
+
+		[Fact]
+		public void Job20_TheEventGachaGivesAFreeChestOfWeightedRewardsThenChargesGems()
+		{
+			using EventsGame game = new EventsGame();
+			game.ServerSendsLiveEvent(k_moonEvent, -60, k_day);
+			WinTheEventUnlockLevel(game);
+			EnterTheLiveEvent(game);
+
+			// The gacha shows its three tiers from the event's data; the small one is free at first.
+			game.Run("click InLevel_UIEventHandler.OpenGacha");
+			dynamic gacha = game.InLevelUI.GachaShop;
+			Assert.Equal("0", (string)gacha.costLabel_Small.text);
+			Assert.Equal("15", (string)gacha.costLabel_Medium.text);
+			Assert.Equal("20-30", (string)gacha.resourceRewardCountLabel_Large.text);
+
+			// The free pull: a wooden chest holding 2-4 moondust and 1-2 draws of the small tier's rewards.
+			int gems = game.Premium;
+			game.Run("click Component_NGUI_Gacha.OnSmallGachaClicked", "wait 2");
+			Assert.Equal(gems, game.Premium);
+			dynamic chest = Assert.Single(game.Objects("Chest_1"));
+			List<string> loot = ((IEnumerable)chest.CustomLootBundle.PrefabLoot).Cast<dynamic>().Select(g => (string)g.name).ToList();
+			Assert.InRange(loot.Count(l => l == "Event_Moondust_1"), 2, 4);
+			Assert.InRange(loot.Count(l => l == "Grass_2") + loot.Count(l => l == "Magic_Coin_1_Root") / 2, 1, 2);
+			Assert.False((bool)game.Game.Call("BrataRen.MergeDragons.GGGachaManager", "IsGachaFree"));
+
+			// The next small pull costs its gems, after the purchase confirmation.
+			game.Run("click InLevel_UIEventHandler.OpenGacha", "click Component_NGUI_Gacha.OnSmallGachaClicked");
+			Assert.Equal(gems, game.Premium);
+			game.Run("click Component_NGUI_ModalConfirmPurchase.ConfirmButtonPressed", "wait 2");
+			Assert.Equal(gems - 5, game.Premium);
+			Assert.Equal(2, game.Objects("Chest_1").Count);
+
+			// Without the gems no pull is made: the gacha stays open and the game says gems are short.
+			game.Console("SetPremium", 3);
+			game.Run("click InLevel_UIEventHandler.OpenGacha", "click Component_NGUI_Gacha.OnSmallGachaClicked", "frames 5");
+			Assert.Equal(3, game.Premium);
+			Assert.Equal(2, game.Objects("Chest_1").Count);
+			Assert.True((bool)gacha.GetComponent(game.Game.Type("Component_NGUI_UITransition")).IsShowing);
+			Assert.NotNull(game.Game.Get("GuiManager", "m_currentModal"));
+			game.NothingThrown();
+		}
+
+		// Rules the event jobs rest on --------------------------------------------------------------
+
+		/// <summary>
+		/// A live event's reward tiers come as cumulative thresholds: each tier's width is its threshold minus
+		/// the one before, progress is counted inside the tier reached, and past the last threshold the tier
+		/// index runs one past the last tier with the bar full (which is what ends the event's rewards).
+		/// </summary>
+		[Fact]
+		public void EventTiersAreCumulativeThresholdsAndProgressIsCountedInsideTheTierReached()
+		{
+			var tiers = new List<BrataRen.Framework.Services.GameBackend.LiveEvent.LiveEventRewardTierRO>
+			{
+				new BrataRen.Framework.Services.GameBackend.LiveEvent.LiveEventRewardTierRO(10, "Chest_1"),
+				new BrataRen.Framework.Services.GameBackend.LiveEvent.LiveEventRewardTierRO(25, "Chest_2"),
+				new BrataRen.Framework.Services.GameBackend.LiveEvent.LiveEventRewardTierRO(60, "Chest_3"),
+			};
+			var liveEvent = new BrataRen.Framework.Services.GameBackend.LiveEvent.LiveEventRO
+			{
+				Name = "rule_event", StartDateTimestamp = 0, EndDateTimestamp = 1,
+				RewardData = new BrataRen.Framework.Services.GameBackend.LiveEvent.LiveEventRewardRO("r", tiers),
+				CustomData = "{\"level_name\":\"Level_Event_1\"}",
+			};
+			var definition = new BrataRen.MergeDragons.GGEventDefinition(liveEvent);
+			Assert.Equal("Level_Event_1", definition.GetLevelId());
+			Assert.Equal(new[] { 10, 15, 35 }, definition.GetRewardTierSegments());
+			Assert.Equal(3, definition.GetMaxLevel());
+
+			(int level, int points, int width, string reward) At(int currency)
+			{
+				var p = definition.GetEventProgress(currency);
+				return (p.level, p.progressInCurrentTier, p.pointsInCurrentTier, p.rewardId);
+			}
+			Assert.Equal((0, 0, 10, "Chest_1"), At(0));
+			Assert.Equal((0, 9, 10, "Chest_1"), At(9));
+			Assert.Equal((1, 0, 15, "Chest_2"), At(10));   // a threshold reached opens the next tier
+			Assert.Equal((2, 34, 35, "Chest_3"), At(59));
+			Assert.Equal((2, 35, 35, "Chest_3"), At(60));   // the last threshold: the bar is full ...
+			Assert.Equal((3, 35, 35, "Chest_3"), At(80));   // ... and beyond it the level runs past the last tier
+
+			// The tiers crossed between two levels, the end one included, none beyond the last.
+			Assert.Equal(new[] { "Chest_2", "Chest_3" }, definition.GetRewardTiersBetween(1, 3).Select(t => t.rewardId));
+			Assert.Null(definition.GetRewardTierAtIndex(3));
+		}
+
+		/// <summary>
+		/// The competition's rules: the leaderboard reward is the first whose ranking bound the rank is under
+		/// (none past the last), the spinner level is the first score threshold not reached (the last one at
+		/// and above it), and each spinner slot draws from its own items at that level (level -1 items fit any
+		/// level; an empty slot gets the fallback item).
+		/// </summary>
+		[Fact]
+		public void CompetitionRewardsGoByRankAndTheSpinnerByScoreLevelAndSlot()
+		{
+			var rewards = new[]
+			{
+				new BrataRen.MergeDragons.BrataRen.Game.EventsKind2.LeaderboardReward { object_id = "Chest_3", ranking_required = 2 },
+				new BrataRen.MergeDragons.BrataRen.Game.EventsKind2.LeaderboardReward { object_id = "Chest_2", ranking_required = 6 },
+				new BrataRen.MergeDragons.BrataRen.Game.EventsKind2.LeaderboardReward { object_id = "Chest_1", ranking_required = 21 },
+			};
+			string RewardFor(int rank) => BrataRen.MergeDragons.BrataRen.Game.EventsKind2.GGCompetitionDefinitionUtils.GetRewardFromRank(rewards, rank)?.object_id;
+			Assert.Equal("Chest_3", RewardFor(1));
+			Assert.Equal("Chest_2", RewardFor(2));
+			Assert.Equal("Chest_1", RewardFor(20));
+			Assert.Null(RewardFor(21));
+
+			int[] thresholds = { 100, 300, 600 };
+			int LevelFor(int score) => BrataRen.MergeDragons.BrataRen.Game.EventsKind2.GGCompetitionDefinitionUtils.GetLevelFromScore(thresholds, score);
+			Assert.Equal(0, LevelFor(0));
+			Assert.Equal(1, LevelFor(100));
+			Assert.Equal(2, LevelFor(599));
+			Assert.Equal(2, LevelFor(5000));
+
+			SpinnerItem Item(string id, int level, int slot) => new SpinnerItem { object_id = id, weight = 1, level = level, slot = slot };
+			var data = new BrataRen.MergeDragons.BrataRen.Game.EventsKind2.GGEventCustomData2
+			{
+				level_thresholds = thresholds,
+				standard_spinner_items = new[] { Item("Grass_1", 1, 1), Item("Grass_3", 3, 1), Item("Chest_1", -1, 2) },
+			};
+			string[] low = BrataRen.MergeDragons.BrataRen.Game.EventsKind2.GGCompetitionDefinitionUtils.GenerateStandardSpinnerItems(data, 50);
+			string[] high = BrataRen.MergeDragons.BrataRen.Game.EventsKind2.GGCompetitionDefinitionUtils.GenerateStandardSpinnerItems(data, 700);
+			Assert.Equal(10, low.Length);
+			Assert.Equal(("Grass_1", "Chest_1", "Dreamflower_3"), (low[0], low[1], low[2]));
+			Assert.Equal(("Grass_3", "Chest_1"), (high[0], high[1]));
+		}
+
+		/// <summary>
+		/// Event currency that jumps several tiers grants every tier crossed; an event that ends with four or
+		/// more tiers reached offers the next tier's reward for gems (15% of the points it lacks, rounded up),
+		/// refused without the gems, once; at the last tier no more currency is taken.
+		/// </summary>
+		[Fact]
+		public void EventCurrencyGrantsEveryTierCrossedAndAnEventOverWithFourTiersOffersTheNextRewardOnce()
+		{
+			using EventsGame game = new EventsGame();
+			string smallTiers = k_moonEvent.Replace("\"Tier\": 5,", "\"Tier\": 1,").Replace("\"Tier\": 15,", "\"Tier\": 2,")
+				.Replace("\"Tier\": 30,", "\"Tier\": 3,").Replace("\"Tier\": 60,", "\"Tier\": 4,");
+			game.ServerSendsLiveEvent(smallTiers, -60, k_day);
+			WinTheEventUnlockLevel(game);
+			EnterTheLiveEvent(game);
+
+			// 5 moondust at once cross the first four thresholds (1, 2, 3, 4): four rewards go home.
+			game.Tap(game.Objects("Event_Moondust_2")[0]);
+			game.Run("wait 3");
+			game.OkayDialogs();
+			Assert.Equal(new[] { "Chest_1", "Chest_2", "Dragon_Crimson_0", "Chest_3" }, BringHome(game));
+			Assert.Equal(4, (int)game.Events.GetCurrentEvent().GetEventProgress(5).level);
+			game.Run("click Obj_NormalLevel_ExitButton", "click Component_NGUI_ModalLevelOptions.Event_WorldButtonPressed", "wait 3");
+
+			// Over: the camp shows the last chance at the fifth reward, 96 - 1 points short: 15 gems.
+			game.ServerSendsLiveEvent(smallTiers, -2 * k_day, -60);
+			game.Run("click CampButton", "wait 3");
+			dynamic over = game.InLevelUI.LiveEventModal_EventOver;
+			Assert.True(game.ModalShowing("LiveEventModal_EventOver"));
+			Assert.Equal("15", (string)over.ButtonDescription.text);
+			game.Console("SetPremium", 10);
+			game.Run("click Component_NGUI_ModalLiveEvent_EventOver.OnPurchaseClicked");
+			Assert.Equal(10, game.Premium);
+			game.OkayDialogs();
+			game.Console("SetPremium", 50);
+			game.Run("click Component_NGUI_ModalLiveEvent_EventOver.OnPurchaseClicked");
+			Assert.Equal(35, game.Premium);
+			Assert.Equal(101, (int)game.Events.GetCurrentEventCurrency());
+			Assert.Contains("Dragon_Crimson_1_Root", BringHome(game));
+
+			// At the last tier, currency is no longer taken.
+			Assert.Empty((IEnumerable)game.Events.RecieveEventCurrency(5));
+			Assert.Equal(101, (int)game.Events.GetCurrentEventCurrency());
+
+			// The offer was made once: the next visit to camp does not bring it back.
+			game.OkayDialogs();
+			game.Run("wait 4");
+			game.Run("click Obj_HomeArea_ExitToWorldButton", "wait 3", "click CampButton", "wait 3");
+			Assert.False(game.ModalShowing("LiveEventModal_EventOver"));
+			game.NothingThrown();
+		}
+
+		/// <summary>
+		/// A player who comes back after the event is over meets the event-over offer on the map; turned down
+		/// there (after the "are you sure"), it just closes and the map stays.
+		/// </summary>
+		[Fact]
+		public void TheEventOverOfferTurnedDownOnTheMapJustCloses()
+		{
+			string smallTiers = k_moonEvent.Replace("\"Tier\": 5,", "\"Tier\": 1,").Replace("\"Tier\": 15,", "\"Tier\": 2,")
+				.Replace("\"Tier\": 30,", "\"Tier\": 3,").Replace("\"Tier\": 60,", "\"Tier\": 4,");
+			string dataPath;
+			using (EventsGame first = new EventsGame { KeepData = true })
+			{
+				dataPath = first.Game.DataPath;
+				first.ServerSendsLiveEvent(smallTiers, -60, k_day);
+				WinTheEventUnlockLevel(first);
+				EnterTheLiveEvent(first);
+				first.Tap(first.Objects("Event_Moondust_2")[0]);
+				first.Run("wait 3");
+				first.OkayDialogs();
+				first.Run("click Obj_NormalLevel_ExitButton", "click Component_NGUI_ModalLevelOptions.Event_WorldButtonPressed", "wait 3");
+				// The event's end moves to the past (the server's word) while the player is on the map; the game is left.
+				first.ServerSendsLiveEvent(smallTiers, -2 * k_day, -60);
+				first.Run("quit");
+			}
+
+			// The next start (the Mock backend has no event then): the map shows the offer from the saved event.
+			using EventsGame game = new EventsGame(dataPath);
+			Assert.Null(game.Events.GetCurrentEvent());
+			Assert.True((bool)game.MapUI.LiveEventModal_EventOver.transitioner.IsShowing);
+			Assert.Equal("15", (string)game.MapUI.LiveEventModal_EventOver.ButtonDescription.text);
+			game.Run("click Component_NGUI_ModalLiveEvent_EventOver.OnCloseClicked", "frames 30", "click Component_NGUI_ModalDialog2ButtonPlain.MainButtonPressed", "wait 2");
+			Assert.False((bool)game.MapUI.LiveEventModal_EventOver.transitioner.IsShowing);
+			Assert.Equal("Scene_WorldMap", game.Game.Scene);
+			Assert.DoesNotContain("Dragon_Crimson_1_Root", BringHome(game));
+			game.NothingThrown();
+		}
+
+		/// <summary>
+		/// When a challenge's clock runs out, more time is offered: the first extra minute is free, the next
+		/// costs 50 gems; turning it down with the time up ends the try.
+		/// </summary>
+		[Fact]
+		public void AChallengeOutOfTimeOffersAFreeMinuteThenSellsTimeAndEndsWhenTurnedDown()
+		{
+			using EventsGame game = new EventsGame();
+			game.Console("ToggleLevelUnlocks");
+			game.Run("click Loc_Level_Grove_2", "click PlayButton", "wait 3", "click Component_NGUI_ModalChallengeIntro.StartLevel");
+			game.DismissTips();
+			dynamic clock = game.Instance("GGChallengeLevelController");
+
+			string RunOutOfTime()
+			{
+				string shown = "";
+				for (int i = 0; i < 40 && !(bool)game.InLevelUI.ModalBuyTime.gameObject.activeSelf; i++)
+				{
+					shown += game.Run("wait 30");
+					shown += game.DismissTips();
+					// The shop tutorial that the clock's last 30% brings waits for the shop to be opened.
+					if (clock.ShopTutorialState.ToString() == "ShowShopButton")
+						shown += game.Run("click InLevel_UIEventHandler.ShowUberShop", "frames 5", "click Component_NGUI_UberShop.CloseShopClicked", "frames 5");
+				}
+				return shown;
+			}
+
+			RunOutOfTime();
+			dynamic buyTime = game.InLevelUI.ModalBuyTime;
+			Assert.True((bool)buyTime.SpecialFreeBadge.activeSelf);
+			Assert.Equal("+1 minute", (string)buyTime.TimeAddedLabel.text);
+			int gems = game.Premium;
+			game.Run("click Component_NGUI_ModalBuyTime.OnConfirmClicked", "frames 2");
+			Assert.Equal(gems, game.Premium);
+			Assert.InRange((float)clock.TimeLeftInSeconds, 55f, 60f);
+
+			RunOutOfTime();
+			Assert.False((bool)buyTime.SpecialFreeBadge.activeSelf);
+			Assert.Equal("50", (string)buyTime.GemCostLabel.text);
+			game.Run("click Component_NGUI_ModalBuyTime.OnConfirmClicked", "frames 2");
+			Assert.Equal(gems - 50, game.Premium);
+
+			RunOutOfTime();
+			Assert.Equal("100", (string)buyTime.GemCostLabel.text);
+			game.Run("click Component_NGUI_ModalBuyTime.OnCancelClicked");
+			Assert.Equal("Resetting", game.Game.Game.CurrentLevel.State.ToString());
+			Assert.Equal(0, (int)game.Game.Level("Level_Grove_2_Challenge").TimesWon);
+			game.NothingThrown();
+		}
+
+		/// <summary>
+		/// A dupe offer needs the gems (without them the case stays, unbought), and an offer left until its
+		/// time is up takes the case away.
+		/// </summary>
+		[Fact]
+		public void ADupeCaseStaysUnboughtWithoutGemsAndGoesWhenItsTimeIsUp()
+		{
+			using EventsGame game = new EventsGame();
+			game.Game.Set("GGProgressionDupeController", "ExpireSeconds", 2);
+			game.EnterCamp();
+			game.Console("ToggleAlwaysProgressionDupe");
+			game.Console("SetPremium", 5);
+			game.MergeThree("Grass_1");
+			dynamic glassCase = Assert.Single(game.Objects("ProgressionDupe_Case_1x1"));
+
+			for (int i = 0; i < 3 && !game.ModalShowing("Modal_ProgressionDupeOffer"); i++)
+				game.Tap(glassCase);
+			game.Run("click Modal_ProgressionDupeOffer.OnPurchase", "frames 5");
+			Assert.Equal(5, game.Premium);
+			Assert.Single(game.Objects("ProgressionDupe_Case_1x1"));
+			Assert.Empty(game.Objects("ProgressionDupe_Case_Purchased_1x1"));
+			game.OkayDialogs();
+
+			// Its timer runs on the clock: past its two seconds the case is gone.
+			System.Threading.Thread.Sleep(2500);
+			game.Run("wait 3");
+			Assert.Empty(game.Objects("ProgressionDupe_Case_1x1"));
+			game.NothingThrown();
+			game.LeaveCamp();
+		}
+
+		/// <summary>
+		/// The daily request is drawn from the quests the player's progress allows (a level won opens the
+		/// stone quest), never the previous one twice when another is possible, and a camp visit after the next
+		/// day's 07:00 brings a new one.
+		/// </summary>
+		[Fact]
+		public void TheDailyRequestFollowsProgressAvoidsRepeatsAndRefreshesTheNextMorning()
+		{
+			using EventsGame game = new EventsGame();
+			dynamic quests = game.Game.Game.DailyQuestManager;
+			game.EnterCamp();
+			game.LeaveCamp();
+			game.EnterCamp();
+			game.Run("wait 4");
+			game.DismissTips();
+			// No level won: only the grass quest is open, so it comes again.
+			Assert.Equal("dq_grass", (string)quests.quest.activeQuestInfo.questId);
+			Assert.Equal("dq_grass", (string)quests.ChooseNewQuest().questId);
+			Assert.Equal("dq_grass", (string)quests.quest.previousQuestId);
+			Assert.False((bool)quests.ShouldRefresh());
+			game.LeaveCamp();
+
+			// With a level won, the stone quest opens, and the one just had is left out.
+			game.Console("ToggleLevelUnlocks");
+			game.WinLevel("Level_Grasslands_1");
+			game.EnterCamp();
+			Assert.Equal("dq_stone", (string)quests.ChooseNewQuest().questId);
+			Assert.Equal("dq_grass", (string)quests.ChooseNewQuest().questId);
+
+			// Refreshed at 06:00 yesterday: 07:00 today has passed, so the next visit brings a new request.
+			quests.quest.lastRefreshTime = DateTime.Today.AddDays(-1).AddHours(6);
+			Assert.True((bool)quests.ShouldRefresh());
+			quests.quest.playerHasLookedAtQuest = true;
+			game.LeaveCamp();
+			game.EnterCamp();
+			Assert.False((bool)quests.ShouldRefresh());
+			Assert.False((bool)quests.quest.playerHasLookedAtQuest);
+			Assert.Equal("dq_stone", (string)quests.quest.activeQuestInfo.questId);
+			game.NothingThrown();
+			game.LeaveCamp();
+		}
+	}
+}
