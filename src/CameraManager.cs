@@ -143,19 +143,6 @@ public class CameraManager : Singleton<CameraManager>
 		}
 	}
 
-	/// <summary>
-	/// How far a fade-out has come: 0 clear, 1 black.
-	/// </summary>
-	public float FadeAmount
-	{
-		get
-		{
-			if( m_fadeSecondsTotal <= 0f )
-				return 0f;
-			return Mathf.Clamp01( m_fadeSecondsElapsed / m_fadeSecondsTotal );
-		}
-	}
-
 	static float ScreenAspect
 	{
 		get { return ( Screen.height > 0 ) ? (float)Screen.width / (float)Screen.height : 1f; }

@@ -95,8 +95,6 @@ public class Component_FilledWithDeath : MonoBehaviour
 	/// </summary>
 	public bool NeedsMoreHealing { get { return !m_revived && !IsImmune() && m_HP_Target > 0; } }
 
-	public int OriginalDeadLevel { get { return m_originalDeadLevel; } }
-
 	/// <summary>
 	/// Land whose dead level takes no healing hits.
 	/// </summary>
@@ -268,6 +266,27 @@ public class Component_FilledWithDeath : MonoBehaviour
 		Board board = Singleton<Board>.Instance;
 		cell.DeathComponent = null;
 
+		if( cell.Occupant != null )
+			cell.Occupant.TryRemoveDeathComponents();
+
+		foreach( Cell neighbor in board.GetCellRing( cell, 1 ) )
+			if( neighbor != null && neighbor.Occupant != null )
+				neighbor.Occupant.NeighborCellJustRevived( cell );
+	}
+
+	/// <summary>
+	/// A revived cell leaves the board's dead cells for its living ones as this component goes, at
+	/// the end of the frame it was healed in, so code walking Board.DeadCells may heal as it goes.
+	/// </summary>
+	void OnDestroy()
+	{
+		if( !m_revived || !m_isCell || Game.IsChangingScenes || Game.IsShuttingDown || !Singleton<Board>.Exists )
+			return;
+		Cell cell = GetComponent<Cell>();
+		if( cell == null )
+			return;
+
+		Board board = Singleton<Board>.Instance;
 		// The dying-land effect is keyed by the living count, so it is removed before that changes.
 		board.TryRemoveLevelDyingVFX();
 		board.DeadCells.Remove( cell );
@@ -277,13 +296,6 @@ public class Component_FilledWithDeath : MonoBehaviour
 			board.LivingCells.Add( cell );
 		if( !cell.Occupied && !board.EmptyLivingCells.Contains( cell ) )
 			board.EmptyLivingCells.Add( cell );
-
-		if( cell.Occupant != null )
-			cell.Occupant.TryRemoveDeathComponents();
-
-		foreach( Cell neighbor in board.GetCellRing( cell, 1 ) )
-			if( neighbor != null && neighbor.Occupant != null )
-				neighbor.Occupant.NeighborCellJustRevived( cell );
 
 		// The land the level heals at its end (InstantHeal) counts for no goal, as for AllLandHealed.
 		if( Game.Instance.CurrentLevel.State == LevelStateID.Playing )

@@ -1679,8 +1679,8 @@ public class DrawnObject : MonoBehaviour, IComparable
                 {
                     MatchState = MatchStateID.Idle;
                     Cell anchor = m_metaCell.Anchor;
-                    // Landing on a keyhole cell unlocks that fog group's dungeon.
-                    if (anchor.IsKeyhole)
+                    // Landing on a keyhole cell unlocks that fog group's dungeon, once.
+                    if (anchor.IsKeyhole && !anchor.IsUnlocked)
                     {
                         FogGroupID groupId = anchor.KeyedFogGroupId;
                         BrataRen.MergeDragons.CloudDungeon.UnlockCloudDungeon(groupId);
@@ -2209,7 +2209,7 @@ public class DrawnObject : MonoBehaviour, IComparable
                 if (m_metaCell != null)
                 {
                     Cell anchor = m_metaCell.Anchor;
-                    if (anchor.IsKeyhole)
+                    if (anchor.IsKeyhole && !anchor.IsUnlocked)
                     {
                         FogGroupID groupId = anchor.KeyedFogGroupId;
                         BrataRen.MergeDragons.CloudDungeon.UnlockCloudDungeon(groupId);

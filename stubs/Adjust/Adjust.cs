@@ -23,7 +23,6 @@ namespace com.adjust.sdk
 		Verbose = 1,
 		Debug,
 		Info,
-		Warn,
 		Error,
 		Assert,
 		Suppress

@@ -80,11 +80,6 @@ namespace GameSparks.Core
 			return Convert.ToDouble(value, CultureInfo.InvariantCulture);
 		}
 
-		public double? GetNumber(string key)
-		{
-			return GetDouble(key);
-		}
-
 		public bool? GetBoolean(string key)
 		{
 			object value = Get(key);

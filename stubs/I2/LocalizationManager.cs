@@ -73,30 +73,10 @@ namespace I2.Loc
 			return System.Array.IndexOf(s_rtlCodes, lang) >= 0;
 		}
 
-		public static List<string> GetAllLanguages()
-		{
-			Load();
-			return new List<string>(s_languages);
-		}
-
 		public static bool HasLanguage(string language)
 		{
 			Load();
 			return s_languages.Contains(language);
-		}
-
-		/// <summary>The code of the named language, or "" when there is no such language.</summary>
-		public static string GetLanguageCode(string language)
-		{
-			Load();
-			int index = s_languages.IndexOf(language);
-			return index >= 0 ? s_codes[index] : string.Empty;
-		}
-
-		/// <summary>The current language's text for the term (the term itself when it has none).</summary>
-		public static string GetTranslation(string Term)
-		{
-			return GetTermTranslation(Term, IsRight2Left, 0, false);
 		}
 
 		/// <summary>

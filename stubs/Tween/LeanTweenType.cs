@@ -1,5 +1,5 @@
 // Stand-in for LeanTween's LeanTweenType: the easing curves a tween can follow (those the game uses).
 public enum LeanTweenType
 {
-	notUsed, linear, easeOutQuad, easeInQuad, easeInOutQuad, easeOutCubic, easeInOutCubic, easeOutBack
+	linear, easeOutQuad, easeInQuad, easeInOutQuad, easeOutCubic, easeInOutCubic, easeOutBack
 }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3 }
 
 	public struct Touch
 	{
@@ -19,12 +19,11 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+		None = 0, Return = 13, Escape = 27, Space = 32,
 		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Delete = 127, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
-		F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-		Menu = 319, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
+		Delete = 127,
+		F1 = 282, F2, F3,
+		Menu = 319
 	}
 
 	public static class Input
@@ -75,17 +74,10 @@ namespace UnityEngine
 
 		public static Vector3 mousePosition => new Vector3(s_pointer.x, s_pointer.y, 0f);
 		public static bool GetMouseButton(int button) => button == 0 && s_held;
-		public static bool GetMouseButtonDown(int button) => button == 0 && s_down;
-		public static bool GetMouseButtonUp(int button) => button == 0 && s_up;
 		public static int touchCount => s_touches.Length;
 		public static Touch[] touches => (Touch[])s_touches.Clone();
 		public static Touch GetTouch(int index) => s_touches[index];
-		public static bool touchSupported => true;
-		public static bool multiTouchEnabled { get; set; } = true;
-		public static bool simulateMouseWithTouches { get; set; } = true;
 		public static Vector3 acceleration => s_acceleration;
-		public static bool anyKey => s_keysDown.Count > 0 || s_held;
-		public static bool anyKeyDown => s_keysDown.Count > 0 || s_down;
 
 		static string Name(KeyCode key) => key.ToString();   // key names compare case-insensitively ("escape", "Escape")
 		public static bool GetKey(string name) => s_keysDown.Contains(name);
@@ -96,8 +88,5 @@ namespace UnityEngine
 		public static bool GetKeyUp(KeyCode key) => GetKeyUp(Name(key));
 		public static bool GetButton(string name) => s_keysDown.Contains(name);
 		public static bool GetButtonDown(string name) => s_keysDown.Contains(name);
-		public static bool GetButtonUp(string name) => s_keysUp.Contains(name);
-		public static float GetAxis(string name) => 0f;
-		public static float GetAxisRaw(string name) => 0f;
 	}
 }

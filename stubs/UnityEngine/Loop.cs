@@ -121,7 +121,6 @@ namespace UnityEngine
 			int index = SceneNames.IndexOf(scene);
 			Application.s_loadedLevelName = scene;
 			Application.s_loadedLevel = index;
-			Time.s_timeSinceLevelLoad = 0f;
 			Build(() => LevelLoadRequested?.Invoke(scene));
 			foreach (MonoBehaviour mb in s_behaviours.ToArray())
 				if (mb.isActiveAndEnabled) Send(mb, "OnLevelWasLoaded", index);
@@ -152,7 +151,6 @@ namespace UnityEngine
 		// ---------------------------------------------------------------- registry
 		internal static void Register(GameObject go) => s_objects.Add(go);
 		internal static IEnumerable<GameObject> SceneObjects() => s_objects.Where(g => g.InScene).ToArray();
-		internal static IEnumerable<MonoBehaviour> Behaviours => s_behaviours;
 		internal static void RequestLevel(string name) => s_pendingLevel = name;
 
 		internal static Component AddComponent(GameObject go, Type type)
@@ -467,8 +465,6 @@ namespace UnityEngine
 		public static float unscaledTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad => s_timeSinceLevelLoad;
-		internal static float s_timeSinceLevelLoad;
 		public static int frameCount { get; private set; }
 		public static float timeScale { get => s_timeScale; set => s_timeScale = Math.Max(0f, value); }
 
@@ -480,12 +476,11 @@ namespace UnityEngine
 			time += deltaTime;
 			unscaledTime += dt;
 			realtimeSinceStartup += dt;
-			s_timeSinceLevelLoad += deltaTime;
 		}
 
 		internal static void ResetTime()
 		{
-			time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = s_timeSinceLevelLoad = 0f;
+			time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
 			frameCount = 0;
 			s_timeScale = 1f;
 		}

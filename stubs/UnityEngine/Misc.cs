@@ -70,11 +70,10 @@ namespace UnityEngine
 
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-		LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
+		OSXPlayer = 1, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13
 	}
 
-	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+	public enum NetworkReachability { ReachableViaLocalAreaNetwork = 2 }
 
 	public enum SystemLanguage
 	{
@@ -237,7 +236,6 @@ namespace UnityEngine
 			if (typeof(Object).IsAssignableFrom(type)) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
 			return JsonConvert.DeserializeObject(json, type, s_settings);
 		}
-		public static void FromJsonOverwrite(string json, object objectToOverwrite) => JsonConvert.PopulateObject(json, objectToOverwrite, s_settings);
 	}
 
 	// ---- attributes (markers the engine reads; SerializeField / NonSerialized decide what Instantiate copies)
@@ -265,7 +263,7 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.Analytics
 {
-	public enum AnalyticsResult { Ok = 0, NotInitialized = 1, AnalyticsDisabled = 2, TooManyItems = 3, SizeLimitReached = 4, TooManyRequests = 5, InvalidData = 6, UnsupportedPlatform = 7 }
+	public enum AnalyticsResult { Ok = 0, TooManyRequests = 5 }
 
 	// Stand-in for the engine's analytics: accepts the event, sends nothing.
 	public static class Analytics

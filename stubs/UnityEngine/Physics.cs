@@ -63,8 +63,6 @@ namespace UnityEngine
 		}
 		public Vector2[] points { get => m_paths.Count > 0 ? (Vector2[])m_paths[0].Clone() : new Vector2[0]; set { if (m_paths.Count == 0) m_paths.Add(null); m_paths[0] = (Vector2[])value.Clone(); } }
 		public int pathCount { get => m_paths.Count; set { while (m_paths.Count < value) m_paths.Add(new Vector2[0]); if (m_paths.Count > value) m_paths.RemoveRange(value, m_paths.Count - value); } }
-		public Vector2[] GetPath(int index) => (Vector2[])m_paths[index].Clone();
-		public void SetPath(int index, Vector2[] points) { pathCount = Math.Max(pathCount, index + 1); m_paths[index] = (Vector2[])points.Clone(); }
 		public override Bounds bounds { get { var all = m_paths.SelectMany(p => p).Select(p => p + offset).ToArray(); return all.Length == 0 ? base.bounds : BoundsOf(all); } }
 		public override bool OverlapPoint(Vector2 point)
 		{

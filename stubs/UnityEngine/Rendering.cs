@@ -68,7 +68,6 @@ namespace UnityEngine
 		Material m_shared = s_default;   // as in the engine, a renderer starts with the default material
 		bool m_instanced;
 		public bool enabled { get; set; } = true;
-		public bool isVisible => enabled && (object)gameObject != null && gameObject.activeInHierarchy;
 		public int sortingLayerID { get; set; }
 		public string sortingLayerName { get; set; } = "Default";
 		public int sortingOrder { get; set; }
@@ -106,8 +105,6 @@ namespace UnityEngine
 	{
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
-		public bool flipX { get; set; }
-		public bool flipY { get; set; }
 		protected override Vector3 LocalSize => sprite != null ? sprite.bounds.size : Vector3.zero;
 		protected override Vector3 LocalCenter => sprite != null ? sprite.bounds.center : Vector3.zero;
 	}
@@ -120,8 +117,6 @@ namespace UnityEngine
 		public bool orthographic { get; set; } = true;
 		public float orthographicSize { get; set; } = 5f;
 		public float fieldOfView { get; set; } = 60f;
-		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
 		public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
 		public int pixelWidth => Mathf.RoundToInt(Screen.width * rect.width);
 		public int pixelHeight => Mathf.RoundToInt(Screen.height * rect.height);
@@ -149,7 +144,7 @@ namespace UnityEngine
 		public Vector3 ScreenToWorldPoint(Vector3 s) => ViewportToWorldPoint(ScreenToViewportPoint(s));
 	}
 
-	public enum TextAnchor { UpperLeft = 0, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { MiddleCenter = 4 }
 
 	public sealed class Font : Object
 	{
@@ -164,7 +159,6 @@ namespace UnityEngine
 		public string text { get; set; } = "";
 		public Font font { get; set; }
 		public int fontSize { get; set; }
-		public float characterSize { get; set; } = 1f;
 		public TextAnchor anchor { get; set; }
 		public Color color { get; set; } = Color.white;
 	}
@@ -182,13 +176,11 @@ namespace UnityEngine
 		public float duration { get; set; } = 5f;
 		public float startLifetime { get; set; } = 5f;
 		public float startSize { get; set; } = 1f;
-		public int particleCount => 0;
 
 		bool Running => m_playing && (loop || Time.time - m_startTime < duration + startLifetime);
 		void CheckAutoPlay() { if (!m_played && playOnAwake && (object)gameObject != null && gameObject.activeInHierarchy) Play(false); }
 		public bool isPlaying { get { CheckAutoPlay(); return Running; } }
 		public bool isStopped { get { CheckAutoPlay(); return !Running; } }
-		public bool IsAlive() { CheckAutoPlay(); return Running; }
 
 		IEnumerable<ParticleSystem> Family(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
 		public void Play() => Play(true);

@@ -34,8 +34,6 @@ namespace Tests.Framework
                 Registered.Add(i_request);
                 i_successHandler(new RegisterResponse(new ABTestInstanceData("test-a", "B", JObject.Parse("{\"speed\":2}"), "running", "1", null, "0", "9", "active", "1.0", "1")), "{}");
             }
-            public void NotifyStatus(NotifyStatusRequest i_request, ABTestServiceConsts.InternalNotifyStatusSuccessHandler i_successHandler, ABTestServiceConsts.InternalNotifyStatusErrorHandler i_errorHandler) { }
-            public void GetTestStatus(GetTestStatusRequest i_request, ABTestServiceConsts.InternalGetTestStatusSuccessHandler i_successHandler, ABTestServiceConsts.InternalGetTestStatusErrorHandler i_errorHandler) { }
         }
 
         readonly List<string> calls = new List<string>();
@@ -139,18 +137,6 @@ namespace Tests.Framework
             Assert.Equal(-1, garbled.ErrorCode);
             Assert.Equal("Bad Gateway", garbled.ErrorMessage);
             Assert.Equal("UNKNOWN", RegisterError(new FakeHttpAdapter { Error = HttpError.Timeout }).ErrorMessage);
-        }
-
-        [Fact]
-        public void Api_Adapter_Over_The_Engine_Network_Fails_Without_An_Allowed_Host()
-        {
-            using (new FrameworkTestEnv())
-            {
-                ErrorResponse error = null;
-                new BrataRenABTestAPIAdapter().GetTestStatus(new GetTestStatusRequest("app", "1", "android", "u", "t"), (r, raw) => { }, (e, payload) => error = e);
-                Assert.True(FrameworkTestEnv.StepUntil(() => error != null, 20));
-                Assert.Equal(-1, error.ErrorCode);
-            }
         }
     }
 }

@@ -157,11 +157,8 @@ namespace Tests.Framework
                 Assert.Equal(3, friends.Length);
 
                 string noEvent = null;
-                bool? active = null;
                 backend.GetLiveEventBackendService().GetActiveLiveEvent(e => { }, ex => noEvent = ex.Message);
-                backend.LiveEventService.IsLiveEventActive("e1", isActive => active = isActive, ex => { });
                 Assert.NotNull(noEvent);
-                Assert.False(active);
             }
         }
 

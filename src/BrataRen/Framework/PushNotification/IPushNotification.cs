@@ -9,9 +9,6 @@ namespace BrataRen.Framework.PushNotification
 	public interface IPushNotification : IService
 	{
 		void Register();
-		bool IsRegistered();
-		bool IsAvailable();
 		bool HasPermission();
-		string GetToken();
 	}
 }

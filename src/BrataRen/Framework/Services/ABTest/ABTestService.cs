@@ -34,14 +34,11 @@ namespace BrataRen.Framework.Services.ABTest
         private readonly IABTestAPIAdapter apiAdapter;
         private readonly RegisterSuccessCallback onRegisterSuccess;
         private readonly RegisterErrorCallback onRegisterError;
-        /// <summary>
-        /// Kept for the app; no flow of this client leaves a test, so it is not called.
-        /// </summary>
-        private readonly ExitTestCallback onExitTest;
         private readonly ABTestBootFlowCompletedCallback onBootFlowCompleted;
         private ABTestUserData userData;
         private bool isLoading;
 
+        /// <remarks>No flow of this client leaves a test, so i_onExitTest is taken but never called.</remarks>
         internal ABTestService(string i_appID, IABTestAPIAdapter i_apiAdapter, RegisterSuccessCallback i_onRegisterSuccess, RegisterErrorCallback i_onRegisterError,
             ExitTestCallback i_onExitTest, ABTestBootFlowCompletedCallback i_onBootFlowCompleted)
         {
@@ -49,7 +46,6 @@ namespace BrataRen.Framework.Services.ABTest
             apiAdapter = i_apiAdapter;
             onRegisterSuccess = i_onRegisterSuccess;
             onRegisterError = i_onRegisterError;
-            onExitTest = i_onExitTest;
             onBootFlowCompleted = i_onBootFlowCompleted;
         }
 

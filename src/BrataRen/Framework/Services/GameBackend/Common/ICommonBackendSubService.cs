@@ -11,6 +11,5 @@ namespace BrataRen.Framework.Services.GameBackend.Common
 		/// Reports the payload back with the server time in seconds and in milliseconds.
 		/// </summary>
 		void GetCurrentServerUTC(string i_callbackPayload, Action<string, double?, double?> onSuccess, Action<GameBackendServiceException> onError);
-		void GetApplicationSettings(string i_applicationID, Action<RemoteAppSettings> onSuccess, Action<GameBackendServiceException> onError);
 	}
 }

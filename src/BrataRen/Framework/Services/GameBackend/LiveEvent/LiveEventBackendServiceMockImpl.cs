@@ -3,8 +3,9 @@ using UnityEngine;
 
 namespace BrataRen.Framework.Services.GameBackend.LiveEvent {
 	/// <summary>
-	/// The mock backend has no live events: every lookup answers at once, through onError or as
-	/// not active, so callers waiting on a callback go on.
+	/// The mock backend has no live events: the active live event is answered at once through
+	/// onError, so the start, which waits on it, goes on. The other methods are empty and never
+	/// call back.
 	/// </summary>
 	public class LiveEventBackendServiceMockImpl : ILiveEventBackendService {
 		public LiveEventBackendServiceMockImpl() {}
@@ -12,7 +13,6 @@ namespace BrataRen.Framework.Services.GameBackend.LiveEvent {
 		#region Methods of ILiveEventBackendService
 
 		public void GetLiveEvent(string i_id, Action<LiveEventRO> onSuccess, Action<GameBackendServiceException> onError) {
-			onError(new GameBackendServiceException("The mock backend has no live event " + i_id + "."));
 		}
 
 		public void GetActiveLiveEvent(Action<LiveEventRO> onSuccess, Action<GameBackendServiceException> onError) {
@@ -20,7 +20,6 @@ namespace BrataRen.Framework.Services.GameBackend.LiveEvent {
 		}
 
 		public void IsLiveEventActive(string i_id, Action<bool> onSuccess, Action<GameBackendServiceException> onError) {
-			onSuccess(false);
 		}
 
 		#endregion Methods of ILiveEventBackendService

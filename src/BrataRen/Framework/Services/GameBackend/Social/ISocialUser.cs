@@ -10,10 +10,7 @@ namespace BrataRen.Framework.Services.GameBackend.Social
 		string Id { get; set; }
 		string SocialNetworkUserId { get; set; }
 		string SocialNetworkType { get; set; }
-		bool IsOnline { get; set; }
 		string Name { get; set; }
-		string AvatarUrl { get; set; }
-		bool IsInvited { get; set; }
 		IDictionary<string, string> Data { get; set; }
 	}
 }
