@@ -96,6 +96,37 @@ namespace Tests
 		/// <summary>The errors the game put up on screen for the developer (GuiManager.ErrorMessage).</summary>
 		public List<string> ErrorMessages { get { return ((IEnumerable)Get("GuiManager", "MessageQueue")).Cast<object>().Select(m => (string)((dynamic)m).Message).ToList(); } }
 
+		/// <summary>The scene's one object of that type (Singleton&lt;T&gt;.Instance).</summary>
+		public dynamic Instance(string type)
+		{
+			return Type("Singleton`1").MakeGenericType(Type(type)).GetProperty("Instance", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy).GetValue(null);
+		}
+
+		/// <summary>The drawn objects of that prefab (DrawnObject.GetAllDrawnObjects).</summary>
+		public List<dynamic> Objects(string prefab)
+		{
+			return ((IEnumerable)Call("DrawnObject", "GetAllDrawnObjects")).Cast<dynamic>().Where(o => (string)o.Definition.PrefabName == prefab).ToList();
+		}
+
+		/// <summary>The game's developer console (a scene object): its commands prepare a state.</summary>
+		public dynamic Console { get { return Call("UnityEngine.Object", "FindObjectOfType", Type("ConsoleCommands")); } }
+
+		/// <summary>Into a level from the world map, past its level-start tip; what the host printed.</summary>
+		public string EnterLevel(string levelID)
+		{
+			string shown = Run("click Loc_" + levelID, "click PlayButton", "wait 3");
+			for (int i = 0; i < 4 && (bool)Instance("InLevel_UIEventHandler").TomeTipWindowComponent.IsShowing; i++)
+				shown += Run("click NGUI_TomeTipDialog.Tapped");
+			return shown + Run("wait 1");
+		}
+
+		/// <summary>Nothing thrown by the game's scripts and no error put up for the developer.</summary>
+		public void NothingWentWrong()
+		{
+			List<string> wrong = Exceptions.Select(e => e.ToString()).Concat(ErrorMessages).ToList();
+			Assert.True(wrong.Count == 0, string.Join("\n", wrong));
+		}
+
 		public dynamic Location(string levelID)
 		{
 			return ((IEnumerable)Get("WorldMapManager", "Instance").WorldMapLocations).Cast<dynamic>().First(l => l.m_levelID == levelID);

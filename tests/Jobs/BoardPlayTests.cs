@@ -29,12 +29,6 @@ namespace Tests.Jobs
 
 		public string Run(params string[] commands) { return Game.Run(commands); }
 
-		/// <summary>Into a level from the world map, past its level-start tip.</summary>
-		public string EnterLevel(string levelID)
-		{
-			return PastTips(Run("click Loc_" + levelID, "click PlayButton", "wait 3"));
-		}
-
 		/// <summary>Into the camp from the world map.</summary>
 		public string EnterCamp()
 		{
@@ -62,17 +56,12 @@ namespace Tests.Jobs
 
 		string PastTips(string shown)
 		{
-			for (int i = 0; i < 4 && (bool)Instance("InLevel_UIEventHandler").TomeTipWindowComponent.IsShowing; i++)
+			for (int i = 0; i < 4 && (bool)Game.Instance("InLevel_UIEventHandler").TomeTipWindowComponent.IsShowing; i++)
 				shown += Run("click NGUI_TomeTipDialog.Tapped");
 			return shown + Run("wait 1");
 		}
 
-		public dynamic Instance(string type)
-		{
-			return Game.Type("Singleton`1").MakeGenericType(Game.Type(type)).GetProperty("Instance", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy).GetValue(null);
-		}
-
-		public dynamic Board { get { return Instance("Board"); } }
+		public dynamic Board { get { return Game.Instance("Board"); } }
 		public dynamic Level { get { return Game.Game.CurrentLevel; } }
 		public dynamic Cell(int x, int y) { return Board.GetCell(x, y, false, false); }
 
@@ -93,11 +82,6 @@ namespace Tests.Jobs
 		/// <summary>A drag from cell to cell, then a second for the object to settle where it was dropped.</summary>
 		public string Drag(int x1, int y1, int x2, int y2) { return Run("drag " + At(x1, y1) + " " + At(x2, y2), "wait 1"); }
 		public string Tap(int x, int y) { return Run("tap " + At(x, y)); }
-
-		public List<dynamic> Objects(string prefab)
-		{
-			return AllObjects().Where(o => (string)o.Definition.PrefabName == prefab).ToList();
-		}
 
 		public dynamic Goal(string localID)
 		{
@@ -121,13 +105,6 @@ namespace Tests.Jobs
 
 		public int DeadCells { get { return (int)Board.DeadCells.Count; } }
 		public int Currency(string name) { return (int)Game.Get("Currencies", name); }
-
-		/// <summary>Nothing thrown by the game's scripts and no error put up for the developer.</summary>
-		public void NothingWentWrong()
-		{
-			List<string> wrong = Game.Exceptions.Select(e => e.ToString()).Concat(Game.ErrorMessages).ToList();
-			Assert.True(wrong.Count == 0, string.Join("\n", wrong));
-		}
 	}
 
 	public class BoardPlayTests
@@ -140,7 +117,7 @@ namespace Tests.Jobs
 		public void Job4_ThreeDraggedTogetherOnWitheredLandMergeHealItAndTheOutputChainsOn()
 		{
 			using BoardGame game = new BoardGame();
-			game.EnterLevel(k_level);
+			game.Game.EnterLevel(k_level);
 			int dead = game.DeadCells;
 			Assert.True((bool)game.Cell(1, 7).Dead);
 
@@ -158,9 +135,9 @@ namespace Tests.Jobs
 			game.Drag(4, 0, 1, 6);
 			game.Run("wait 5");
 			Assert.Equal("Grass_3", game.On(1, 6));
-			Assert.Empty(game.Objects("Grass_1"));
-			Assert.Empty(game.Objects("Grass_2"));
-			Assert.Equal(3, game.Objects("Grass_3").Count);
+			Assert.Empty(game.Game.Objects("Grass_1"));
+			Assert.Empty(game.Game.Objects("Grass_2"));
+			Assert.Equal(3, game.Game.Objects("Grass_3").Count);
 			// The land under every merged object lives again.
 			foreach ((int x, int y) in new[] { (0, 6), (1, 6), (2, 6), (1, 7), (2, 7) })
 				Assert.False((bool)game.Cell(x, y).Dead, "cell " + x + "," + y);
@@ -169,7 +146,7 @@ namespace Tests.Jobs
 			Assert.True((bool)game.Goal("G1_Grass2").Complete);
 			Assert.False((bool)game.Goal("G1_Grass4").Complete);
 			Assert.True((int)game.Level.Points > 0);
-			game.NothingWentWrong();
+			game.Game.NothingWentWrong();
 		}
 
 		// Job 5 ------------------------------------------------------------------------------------
@@ -180,7 +157,7 @@ namespace Tests.Jobs
 			using BoardGame game = new BoardGame();
 			game.EnterCamp();
 			int coins = game.Currency("Emblems");
-			int dragons = game.Objects("Dragon_Crimson_1_Root").Count;
+			int dragons = game.Game.Objects("Dragon_Crimson_1_Root").Count;
 
 			// A copper coin flies to the coin bar.
 			game.Tap(1, 1);
@@ -192,7 +169,7 @@ namespace Tests.Jobs
 			HashSet<ulong> before = new HashSet<ulong>(game.AllObjects().Select(o => (ulong)o.GUID));
 			game.Tap(1, 2);
 			game.Run("wait 3");
-			Assert.Empty(game.Objects("Chest_2"));
+			Assert.Empty(game.Game.Objects("Chest_2"));
 			List<string> loot = game.AllObjects().Where(o => !before.Contains((ulong)o.GUID)).Select(o => (string)o.Definition.PrefabName)
 				.Where(p => p != "Life_Essence_Root" && p != "Magic_Coin_1_Root").ToList();
 			Assert.InRange(loot.Count, 3, 4);
@@ -201,8 +178,8 @@ namespace Tests.Jobs
 			// The egg hatches into its dragon.
 			game.Tap(10, 3);
 			game.Run("wait 3");
-			Assert.Empty(game.Objects("Dragon_Crimson_0").Where(e => (int)e.m_metaCell.m_xIndex == 10 && (int)e.m_metaCell.m_yIndex == 3));
-			Assert.Equal(dragons + 1, game.Objects("Dragon_Crimson_1_Root").Count);
+			Assert.Empty(game.Game.Objects("Dragon_Crimson_0").Where(e => (int)e.m_metaCell.m_xIndex == 10 && (int)e.m_metaCell.m_yIndex == 3));
+			Assert.Equal(dragons + 1, game.Game.Objects("Dragon_Crimson_1_Root").Count);
 
 			// Selling asks first; confirmed, the nest goes for its coins.
 			coins = game.Currency("Emblems");
@@ -210,9 +187,9 @@ namespace Tests.Jobs
 			Assert.Contains("modals: ModalDialogGeneric2Button", game.Run("click Button_Sell"));
 			Assert.Equal("Nest_Crimson_1", game.On(2, 7));
 			game.Run("click Component_NGUI_ModalDialog2ButtonPlain.MainButtonPressed", "wait 2");
-			Assert.Empty(game.Objects("Nest_Crimson_1"));
+			Assert.Empty(game.Game.Objects("Nest_Crimson_1"));
 			Assert.Equal(coins + 10, game.Currency("Emblems"));
-			game.NothingWentWrong();
+			game.Game.NothingWentWrong();
 		}
 
 		// Job 6 ------------------------------------------------------------------------------------
@@ -234,11 +211,11 @@ namespace Tests.Jobs
 
 			// Left alone, the whelps harvest the grass tufts: life essence drops beside them, and each
 			// harvest spends one of a whelp's actions.
-			List<dynamic> whelps = game.Objects("Dragon_Crimson_1_Root");
+			List<dynamic> whelps = game.Game.Objects("Dragon_Crimson_1_Root");
 			int actions = whelps.Sum(w => (int)w.m_workCapacityLeft);
-			int coins = game.Objects("Magic_Coin_1_Root").Count;
+			int coins = game.Game.Objects("Magic_Coin_1_Root").Count;
 			game.Run("wait 60");
-			Assert.True(game.Objects("Life_Essence_Root").Count + game.Objects("Magic_Coin_1_Root").Count > coins);
+			Assert.True(game.Game.Objects("Life_Essence_Root").Count + game.Game.Objects("Magic_Coin_1_Root").Count > coins);
 			Assert.InRange(whelps.Sum(w => (int)w.m_workCapacityLeft), 0, actions - 1);
 
 			// A hut bought from the build menu goes up as a building site, which the whelps build.
@@ -247,11 +224,11 @@ namespace Tests.Jobs
 				.Single(i => (string)GameStart.Field(i, "m_itemDefinition").SaveID == "build_house_1").Event_Pressed();
 			game.Game.Call("Component_NGUI_BuildMenu", "HideBuildMenu");
 			game.Run("frames 2");
-			Assert.Single(game.Objects("BuildSite_1x1"));
-			for (int i = 0; i < 30 && game.Objects("BuildSite_1x1").Count > 0; i++)
+			Assert.Single(game.Game.Objects("BuildSite_1x1"));
+			for (int i = 0; i < 30 && game.Game.Objects("BuildSite_1x1").Count > 0; i++)
 				game.Run("wait 20");
-			Assert.Empty(game.Objects("BuildSite_1x1"));
-			List<dynamic> huts = game.Objects("MonsterHouse_1");
+			Assert.Empty(game.Game.Objects("BuildSite_1x1"));
+			List<dynamic> huts = game.Game.Objects("MonsterHouse_1");
 			Assert.Equal(2, huts.Count);
 
 			// Whelps with all their actions spent go to sleep in a hut.
@@ -262,7 +239,7 @@ namespace Tests.Jobs
 			Assert.Equal(whelps.Count, sleepers.Count);
 			foreach (dynamic dragon in sleepers)
 				Assert.Equal("Sleep", GameStart.Field(dragon, "MonsterState").ToString());
-			game.NothingWentWrong();
+			game.Game.NothingWentWrong();
 		}
 
 		// Job 7 ------------------------------------------------------------------------------------
@@ -271,7 +248,7 @@ namespace Tests.Jobs
 		public void Job7_GoalsMetByPlayAndByGemsWinTheLevelWithAllStarsAndItsScoreTier()
 		{
 			using BoardGame game = new BoardGame();
-			game.EnterLevel(k_level);
+			game.Game.EnterLevel(k_level);
 			dynamic data = game.Level.Data;
 			int gems = game.Currency("Premium");
 
@@ -311,7 +288,7 @@ namespace Tests.Jobs
 			Assert.Equal(3, (int)data.MaxStarsAchieved);
 			Assert.Equal(points, (int)data.HighScore);
 			Assert.True((bool)game.Game.Location("Level_Grasslands_2").gameObject.activeSelf);
-			game.NothingWentWrong();
+			game.Game.NothingWentWrong();
 		}
 
 		/// <summary>
@@ -323,7 +300,7 @@ namespace Tests.Jobs
 		{
 			using BoardGame game = new BoardGame();
 			game.Game.Level("Level_Grasslands_3").TimesWon = 1;
-			game.EnterLevel(k_level);
+			game.Game.EnterLevel(k_level);
 			game.Drag(3, 1, 2, 2);
 			game.Drag(3, 3, 2, 3);
 			game.Drag(0, 0, 0, 2);
@@ -335,7 +312,7 @@ namespace Tests.Jobs
 
 			List<dynamic> rewards = ((IEnumerable)game.Game.Get("Component_NGUI_BringHomeMenu", "NGUI_MenuItems")).Cast<dynamic>().ToList();
 			Assert.NotEmpty(rewards);
-			Assert.True((bool)game.Instance("InLevel_UIEventHandler").BringHomeMenu_Container.gameObject.activeSelf);
+			Assert.True((bool)game.Game.Instance("InLevel_UIEventHandler").BringHomeMenu_Container.gameObject.activeSelf);
 			dynamic chosen = rewards.First(r => (bool)r.m_free);
 			string prefab = chosen.m_drawnObjectDef.PrefabName;
 			chosen.Event_Pressed();
@@ -344,13 +321,13 @@ namespace Tests.Jobs
 			Assert.Equal("Scene_WorldMap", game.Game.Scene);
 
 			game.EnterCamp();
-			int before = game.Objects(prefab).Count;
+			int before = game.Game.Objects(prefab).Count;
 			dynamic orb = game.AllObjects().Single(o => o.GetComponent(game.Game.Type("LootOrb")) != null);
 			game.TapOn(orb);
 			game.Run("wait 3");
 			Assert.Empty(game.AllObjects().Where(o => o.GetComponent(game.Game.Type("LootOrb")) != null));
-			Assert.True(game.Objects(prefab).Count >= before + (int)chosen.m_count);
-			game.NothingWentWrong();
+			Assert.True(game.Game.Objects(prefab).Count >= before + (int)chosen.m_count);
+			game.Game.NothingWentWrong();
 		}
 
 		/// <summary>
@@ -361,7 +338,7 @@ namespace Tests.Jobs
 		public void Job7_TheLandHealedAtTheEndOfAWinCountsForNoGoal()
 		{
 			using BoardGame game = new BoardGame();
-			game.EnterLevel(k_level);
+			game.Game.EnterLevel(k_level);
 			int dead = game.DeadCells;
 			game.Drag(3, 1, 2, 2);
 			game.Drag(3, 3, 2, 3);
@@ -375,7 +352,7 @@ namespace Tests.Jobs
 			game.Tap(3, 3);
 			game.Run("wait 3");
 			Assert.Equal(2, (int)game.Game.Level(k_level).MaxStarsAchieved);
-			game.NothingWentWrong();
+			game.Game.NothingWentWrong();
 		}
 
 		// Job 8 ------------------------------------------------------------------------------------
@@ -409,7 +386,7 @@ namespace Tests.Jobs
 			dynamic label = fogMap.FogAreas[game.Enum("FogGroupID", "B")];
 			game.TapOn(label); // the first time, it is selected (and a tip tells of things that stay put)
 			game.TapOn(label);
-			dynamic panel = game.Instance("InLevel_UIEventHandler").FogGoals_PremiumLand_InfoPanel.GetComponent(game.Game.Type("Component_NGUI_PremiumLand"));
+			dynamic panel = game.Game.Instance("InLevel_UIEventHandler").FogGoals_PremiumLand_InfoPanel.GetComponent(game.Game.Type("Component_NGUI_PremiumLand"));
 			Assert.True((bool)panel.gameObject.activeSelf);
 			Assert.True((bool)panel.PurchaseButton.isEnabled);
 			game.Run("click Component_NGUI_PremiumLand.Event_PurchaseButtonPressed", "wait 1");
@@ -429,7 +406,7 @@ namespace Tests.Jobs
 			Assert.False((bool)game.Cell(8, 2).IsLockedKeyhole);
 			// Opened, it is land like any other.
 			game.Drag(8, 2, 9, 2);
-			game.Run("drag " + game.PointOf(game.Objects("Stone_1_Root").Single()) + " " + game.At(8, 2), "wait 2");
+			game.Run("drag " + game.PointOf(game.Game.Objects("Stone_1_Root").Single()) + " " + game.At(8, 2), "wait 2");
 			Assert.Equal("Stone_1_Root", game.On(8, 2));
 
 			// Three sprouts merged; the camp is left and entered again: all is as it was.
@@ -437,7 +414,7 @@ namespace Tests.Jobs
 			game.Run("wait 3");
 			Assert.Equal("Grass_2", game.On(2, 6));
 			Dictionary<(int, int), string> before = game.StandingObjects();
-			int dragons = game.Objects("Dragon_Crimson_1_Root").Count;
+			int dragons = game.Game.Objects("Dragon_Crimson_1_Root").Count;
 			game.Run("click Obj_HomeArea_ExitToWorldButton", "wait 3");
 			Assert.Equal("Scene_WorldMap", game.Game.Scene);
 			game.EnterCamp();
@@ -446,8 +423,8 @@ namespace Tests.Jobs
 			// (The dragons fly about and may have dropped something since: what stood, stands.)
 			Dictionary<(int, int), string> after = game.StandingObjects();
 			Assert.All(before, p => Assert.Equal(p.Value, after.GetValueOrDefault(p.Key)));
-			Assert.Equal(dragons, game.Objects("Dragon_Crimson_1_Root").Count);
-			game.NothingWentWrong();
+			Assert.Equal(dragons, game.Game.Objects("Dragon_Crimson_1_Root").Count);
+			game.Game.NothingWentWrong();
 		}
 	}
 
@@ -461,7 +438,7 @@ namespace Tests.Jobs
 
 		public ClearedBoard()
 		{
-			Game.EnterLevel("Level_Grasslands_1");
+			Game.Game.EnterLevel("Level_Grasslands_1");
 			Clear();
 		}
 
@@ -510,9 +487,9 @@ namespace Tests.Jobs
 			Game.Run("frames 2");
 			Assert.True((bool)stones[0].TryFindAndTriggerAnyMerges());
 			Game.Run("wait 5");
-			Assert.Equal(outputs, Game.Objects("Stone_2_Root").Count);
-			Assert.Equal(leftovers, Game.Objects("Stone_1_Root").Count);
-			Game.NothingWentWrong();
+			Assert.Equal(outputs, Game.Game.Objects("Stone_2_Root").Count);
+			Assert.Equal(leftovers, Game.Game.Objects("Stone_1_Root").Count);
+			Game.Game.NothingWentWrong();
 		}
 
 		/// <summary>

@@ -38,14 +38,6 @@ namespace Tests.Jobs
 		public dynamic Enum(string type, string name) { return System.Enum.Parse(Game.Type(type), name); }
 		public static List<dynamic> List(object collection) { return ((IEnumerable)collection).Cast<dynamic>().ToList(); }
 
-		public dynamic Instance(string type)
-		{
-			return Game.Type("Singleton`1").MakeGenericType(Game.Type(type)).GetProperty("Instance", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy).GetValue(null);
-		}
-
-		/// <summary>The game's developer console (a scene object): its setters prepare a state.</summary>
-		public dynamic Console { get { return Call("UnityEngine.Object", "FindObjectOfType", Game.Type("ConsoleCommands")); } }
-
 		public int Currency(string name) { return (int)Get("Currencies", name); }
 		public int Cap(string currency) { return (int)Get("Currencies", "CurrencyCaps")[Enum("CurrencyID", currency)]; }
 
@@ -76,13 +68,6 @@ namespace Tests.Jobs
 			Assert.True((int)queue.Count > 0, "no note for the developer");
 			Assert.StartsWith(expected, (string)GameStart.Field(queue.Peek(), "m_message"));
 			queue.Dequeue();
-		}
-
-		/// <summary>Nothing thrown by the game's scripts and no error put up for the developer.</summary>
-		public void NothingWentWrong()
-		{
-			Assert.Empty(Game.Exceptions.Select(e => e.ToString()));
-			Assert.Empty(DeveloperNotes);
 		}
 
 		/// <summary>The confirm button of the purchase confirmation on screen.</summary>
@@ -131,7 +116,7 @@ namespace Tests.Jobs
 
 		public void CloseUberShop()
 		{
-			Instance("InLevel_UIEventHandler").UberShop.CloseShopClicked();
+			Game.Instance("InLevel_UIEventHandler").UberShop.CloseShopClicked();
 			Run("wait 1");
 		}
 
@@ -159,7 +144,7 @@ namespace Tests.Jobs
 		/// <summary>Taps the tome tips away.</summary>
 		public void PastTips()
 		{
-			for (int i = 0; i < 4 && (bool)Instance("InLevel_UIEventHandler").TomeTipWindowComponent.IsShowing; i++)
+			for (int i = 0; i < 4 && (bool)Game.Instance("InLevel_UIEventHandler").TomeTipWindowComponent.IsShowing; i++)
 				Run("click NGUI_TomeTipDialog.Tapped");
 		}
 
@@ -176,7 +161,7 @@ namespace Tests.Jobs
 		{
 			string shown = Run("click Loc_" + levelID, "click PlayButton", "wait 3");
 			PastTips();
-			Console.Win();
+			Game.Console.Win();
 			for (int i = 0; i < 60 && GameStart.Field(Game.Game.CurrentLevel, "m_pointsTallyState").ToString() != "WaitForContinueTap"; i++)
 				shown += Run("wait 1");
 			return shown + Run("tap 0 0", "wait 2");
@@ -230,18 +215,18 @@ namespace Tests.Jobs
 
 			// Over the cap nothing comes back; below it one per period (Component_EnergyAppointment), up to the cap.
 			int period = (int)game.Get("Currencies", "k_energyEveryNSeconds");
-			game.Console.SetEnergySecsLeft(-period - 1); // two periods have passed
+			game.Game.Console.SetEnergySecsLeft(-period - 1); // two periods have passed
 			game.Run("frames 70");
 			Assert.Equal(energy - 2, game.Currency("Energy"));
 			int cap = game.Cap("Energy");
-			game.Console.SetEnergy(cap - 3);
-			game.Console.SetEnergySecsLeft(-period - 1);
+			game.Game.Console.SetEnergy(cap - 3);
+			game.Game.Console.SetEnergySecsLeft(-period - 1);
 			game.Run("frames 70");
 			Assert.Equal(cap - 1, game.Currency("Energy"));
-			game.Console.SetEnergySecsLeft(-10 * period);
+			game.Game.Console.SetEnergySecsLeft(-10 * period);
 			game.Run("frames 70");
 			Assert.Equal(cap, game.Currency("Energy"));
-			game.NothingWentWrong();
+			game.Game.NothingWentWrong();
 		}
 
 		[Fact]
@@ -249,7 +234,7 @@ namespace Tests.Jobs
 		{
 			using EconomyGame game = new EconomyGame();
 			int cap = game.Cap("Energy");
-			game.Console.SetEnergy(1);
+			game.Game.Console.SetEnergy(1);
 			int gems = game.Currency("Premium");
 			string shown = game.Run("click Loc_Level_Grasslands_1", "click PlayButton");
 			Assert.Equal("WorldMap", game.State);
@@ -258,7 +243,7 @@ namespace Tests.Jobs
 			game.Confirm();
 			Assert.Equal(cap, game.Currency("Energy"));
 			Assert.Equal(gems - (cap - 1) * (int)game.Get("Currencies", "k_energyCostInPremium"), game.Currency("Premium"));
-			game.NothingWentWrong();
+			game.Game.NothingWentWrong();
 		}
 
 		[Fact]
@@ -274,7 +259,7 @@ namespace Tests.Jobs
 			int huts = game.Count("MonsterHouse_1");
 
 			// Short of gems: the confirmation sends the player to the gems instead; the building waits.
-			game.Console.SetPremium(1);
+			game.Game.Console.SetPremium(1);
 			site.Event_SpeedUpClicked();
 			game.Confirm();
 			Assert.Equal(game.Text("Dialog_NotEnoughGems_Title"), game.DismissDialog());
@@ -283,7 +268,7 @@ namespace Tests.Jobs
 			game.Run("click CloseButton");
 
 			// With them: paid, the build is a second from done, and the next work of a dragon finishes the hut.
-			game.Console.SetPremium(100);
+			game.Game.Console.SetPremium(100);
 			site.Event_SpeedUpClicked();
 			game.Confirm();
 			Assert.Equal(100 - (int)GameStart.Field(site, "m_speedUpCost"), game.Currency("Premium")); // the hut's speed-up price (2)
@@ -293,7 +278,7 @@ namespace Tests.Jobs
 			game.Run("wait 2");
 			Assert.Equal(huts + 1, game.Count("MonsterHouse_1"));
 			Assert.Equal(0, game.Count("BuildSite_1x1"));
-			game.NothingWentWrong();
+			game.Game.NothingWentWrong();
 		}
 
 		// Job 10: shops ----------------------------------------------------------------------------
@@ -316,7 +301,7 @@ namespace Tests.Jobs
 			Assert.Equal((price + 2).ToString(), (string)eggRow.m_cost.text);
 
 			game.Run("click Tab_Build", "wait 1");
-			Assert.False((bool)game.Instance("InLevel_UIEventHandler").EggMenu_Container.gameObject.activeSelf);
+			Assert.False((bool)game.Game.Instance("InLevel_UIEventHandler").EggMenu_Container.gameObject.activeSelf);
 			dynamic hutRow = EconomyGame.List((object)game.Get("Component_NGUI_BuildMenu", "NGUI_MenuItems")).Single(r => (string)r.m_itemName.text == "Dragon Hut");
 			int sites = game.Count("BuildSite_1x1"), coins = game.Currency("Emblems"), hutPrice = hutRow.CurrentCost;
 			hutRow.Event_Pressed(); // coins buy at once
@@ -324,7 +309,7 @@ namespace Tests.Jobs
 			Assert.Equal(coins - hutPrice, game.Currency("Emblems"));
 			Assert.Equal(sites + 1, game.Count("BuildSite_1x1"));
 			game.CloseUberShop();
-			game.NothingWentWrong();
+			game.Game.NothingWentWrong();
 		}
 
 		[Fact]
@@ -334,8 +319,8 @@ namespace Tests.Jobs
 			game.ToCamp();
 			game.ToWorldMap();
 			game.ToCamp(); // the trader's timed shop comes with the second visit to camp
-			game.Console.SetCoins(500);
-			game.Console.SetPremium(500);
+			game.Game.Console.SetCoins(500);
+			game.Game.Console.SetPremium(500);
 			game.OpenUberShopTab("Tab_TimedShop");
 			List<dynamic> rows = EconomyGame.List((object)game.Get("Component_NGUI_TimedShopMenu", "NGUI_MenuItems"));
 			Assert.Equal(3, rows.Count); // the mystery slot waits
@@ -373,7 +358,7 @@ namespace Tests.Jobs
 			game.Confirm();
 			Assert.Equal(1, (int)entries[3].m_timesPurchased);
 			game.CloseUberShop();
-			game.NothingWentWrong();
+			game.Game.NothingWentWrong();
 		}
 
 		// Job 11: premium purchases ----------------------------------------------------------------
@@ -410,7 +395,7 @@ namespace Tests.Jobs
 			game.Run("wait 2");
 			Assert.Equal(gems + (int)pack.NumberOfGems, game.Currency("Premium"));
 			Assert.Equal(chests + 1, game.Count("Chest_2"));
-			Assert.True((bool)game.Instance("InLevel_UIEventHandler").BoughtGemsModal.m_transitioner.IsShowing);
+			Assert.True((bool)game.Game.Instance("InLevel_UIEventHandler").BoughtGemsModal.m_transitioner.IsShowing);
 			Assert.True((bool)game.Get("InnerMetrics", "HasEverFailedIapVerification"));
 			Assert.Equal(verifiedCents, (int)game.Get("InnerMetrics", "DollarsSpentVerified"));
 
@@ -419,7 +404,7 @@ namespace Tests.Jobs
 			game.OkayOnDeveloperNote("OnPurchaseFailed: FAIL");
 			Assert.Equal(game.Text("Dialog_Purcahase_Declined_Title"), game.DismissDialog());
 			Assert.Equal(gems + (int)pack.NumberOfGems, game.Currency("Premium"));
-			game.NothingWentWrong();
+			game.Game.NothingWentWrong();
 		}
 
 		[Fact]
@@ -431,7 +416,7 @@ namespace Tests.Jobs
 			context.PutData("mdsettingsctx", "sttg/iapvpolicy", 1, true); // VERIFICATION_POLICY_SYNC: check, then credit
 			int gems = game.Currency("Premium");
 			game.ApproveNextPurchase("tiny", EconomyGame.Receipt("tiny"));
-			game.Console.TestPurchase(); // the developer console's store purchase of the test pack
+			game.Game.Console.TestPurchase(); // the developer console's store purchase of the test pack
 			game.Run("wait 1");
 			game.OkayOnDeveloperNote("OnPurchaseFailed: FAIL. Product: 'tiny', PurchaseFailureReason: ProductUnavailable");
 			Assert.Equal(game.Text("Dialog_Purcahase_Unavailable_Title"), game.DismissDialog());
@@ -440,11 +425,11 @@ namespace Tests.Jobs
 
 			// A receipt that cannot be read is refused before anything is sent.
 			game.ApproveNextPurchase("tiny", "not a receipt");
-			game.Console.TestPurchase();
+			game.Game.Console.TestPurchase();
 			game.OkayOnDeveloperNote("OnPurchaseFailed: FAIL. Product: 'tiny', PurchaseFailureReason: ProductUnavailable");
 			Assert.Equal(game.Text("Dialog_Purcahase_Unavailable_Title"), game.DismissDialog());
 			Assert.Equal(gems, game.Currency("Premium"));
-			game.NothingWentWrong();
+			game.Game.NothingWentWrong();
 		}
 
 		// Job 12: offers ---------------------------------------------------------------------------
@@ -460,7 +445,7 @@ namespace Tests.Jobs
 			Assert.Equal(0, game.Count("TimedBundleChest_1"));
 
 			// The camp's tenth star (the console's stars; the goals report the total): the first chest falls, its timer runs.
-			game.Console.AddCampStars(10);
+			game.Game.Console.AddCampStars(10);
 			game.Call("BrataRen.MergeDragons.GGServices", "GetStatsManager").Update("hometotalstar", (int)game.Game.Game.CurrentLevel.Data.GoalsCompleteInAllChains);
 			game.Run("wait 2");
 			Assert.Equal(1, game.Count("TimedBundleChest_1"));
@@ -469,11 +454,11 @@ namespace Tests.Jobs
 
 			// A tap offers its contents for 100 gems; short of them, nothing is bought.
 			dynamic chest = game.Object("TimedBundleChest_1");
-			dynamic offer = game.Instance("InLevel_UIEventHandler").ModalTimedBundle;
+			dynamic offer = game.Game.Instance("InLevel_UIEventHandler").ModalTimedBundle;
 			game.TapUntil((object)chest, () => (bool)offer.m_transitioner.IsShowing);
 			Assert.Matches("modals: .*ModalTimedBundle", game.Run("screen"));
 			Assert.Equal("100", (string)offer.Label_Price.text);
-			game.Console.SetPremium(50);
+			game.Game.Console.SetPremium(50);
 			offer.Event_BuyClicked();
 			Assert.Equal(game.Text("Dialog_NotEnoughGems_Title"), game.DismissDialog());
 			Assert.Equal(50, game.Currency("Premium"));
@@ -481,7 +466,7 @@ namespace Tests.Jobs
 			game.Run("click CloseButton", "wait 1");
 
 			// With the gems: bought, its timer stops, and the next tap opens it into an orb with its seven things.
-			game.Console.SetPremium(150);
+			game.Game.Console.SetPremium(150);
 			offer.Event_BuyClicked();
 			game.Run("wait 1");
 			Assert.Equal(50, game.Currency("Premium"));
@@ -490,7 +475,7 @@ namespace Tests.Jobs
 			game.TapUntil((object)chest, () => game.Count("TimedBundleChest_1") == 0);
 			game.Run("wait 2");
 			Assert.Equal(7, (int)game.Object("Loot_Orb_1_Root").CustomLootBundle.Count);
-			game.NothingWentWrong();
+			game.Game.NothingWentWrong();
 		}
 
 		[Fact]
@@ -502,8 +487,8 @@ namespace Tests.Jobs
 			dynamic bundles = game.Call("BrataRen.MergeDragons.GGServices", "GetBundleManager");
 			bundles.StartBundleTimer("starter_pack_bundle", true); // the starter chest opened: its offer runs
 			dynamic bundle = bundles.GetBundle("starter_pack_bundle");
-			game.Instance("InLevel_UIEventHandler").ShowTimedBundle(bundle); // what tapping its vault shows while the offer runs
-			dynamic offer = game.Instance("InLevel_UIEventHandler").ModalTimedBundle;
+			game.Game.Instance("InLevel_UIEventHandler").ShowTimedBundle(bundle); // what tapping its vault shows while the offer runs
+			dynamic offer = game.Game.Instance("InLevel_UIEventHandler").ModalTimedBundle;
 			int gems = game.Currency("Premium");
 
 			offer.Event_BuyClicked(); // to the store, which answers unpaid
@@ -512,13 +497,13 @@ namespace Tests.Jobs
 			Assert.False((bool)game.Get("ShopSaveManager", "DidPurchaseStarterPack"));
 
 			game.ApproveNextPurchase("starter_pack", EconomyGame.Receipt("starter_pack"));
-			game.Instance("InLevel_UIEventHandler").ShowTimedBundle(bundle);
+			game.Game.Instance("InLevel_UIEventHandler").ShowTimedBundle(bundle);
 			offer.Event_BuyClicked();
 			game.Run("wait 1");
 			Assert.True((bool)game.Get("ShopSaveManager", "DidPurchaseStarterPack"));
 			Assert.True((bool)game.Call("BrataRen.MergeDragons.GGServices", "GetTimerManager").GetTimer("starter_pack_bundle").Stopped);
 			Assert.Equal(gems, game.Currency("Premium")); // the pack's gems come with its contents, from the vault
-			game.NothingWentWrong();
+			game.Game.NothingWentWrong();
 		}
 
 		// Job 14: daily chests and gems ------------------------------------------------------------
@@ -555,7 +540,7 @@ namespace Tests.Jobs
 			Assert.Equal(woodenChests + 2, game.Count("Chest_1"));
 			Assert.Equal(ironChests + 1, game.Count("Chest_2"));
 			Assert.Equal(3, (int)game.Call(chests, "GetTotalChestsCollected"));
-			game.NothingWentWrong();
+			game.Game.NothingWentWrong();
 		}
 
 		// Job 16: daily pass (with job 14's daily gems) --------------------------------------------
@@ -567,7 +552,7 @@ namespace Tests.Jobs
 			game.OpenUberShopTab("Tab_Gems");
 			dynamic passRow = EconomyGame.List((object)game.Get("Component_NGUI_PremiumCurrencyMenu", "NGUI_MenuItems")).Single(r => (bool)r.m_premiumCurrencyAmount_small.gameObject.activeSelf);
 			Assert.Equal("30 " + game.Text("Days") + " x 20", (string)passRow.m_premiumCurrencyAmount_small.text);
-			dynamic hud = game.Instance("InLevel_UIEventHandler").DailyPassHudButton;
+			dynamic hud = game.Game.Instance("InLevel_UIEventHandler").DailyPassHudButton;
 			int gems = game.Currency("Premium");
 
 			// The channel's pay answers unpaid: no pass.
@@ -584,13 +569,13 @@ namespace Tests.Jobs
 			Assert.Equal((1, 29), ((int)pass.DaysCollected, (int)pass.DaysLeftToCollect));
 			Assert.Equal(gems + 20, game.Currency("Premium"));
 			Assert.False((bool)hud.activeSelf); // today's are in
-			dynamic dialog = game.Instance("InLevel_UIEventHandler").Modal_CollectDailyGems;
+			dynamic dialog = game.Game.Instance("InLevel_UIEventHandler").Modal_CollectDailyGems;
 			Assert.Equal(game.Text("Dialog_CollectDailyGems_Body").Replace("{0}", "1").Replace("{1}", "0").Replace("{2}", "29"), (string)dialog.BodyText.text);
 			dialog.Event_OkayClicked();
 
 			// The next day the HUD button shows; a press collects that day's gems, once.
-			game.Console.DailyPass_ClearToday();
-			game.Instance("HUDButtonSpotManager").UpdateButtonVisibility();
+			game.Game.Console.DailyPass_ClearToday();
+			game.Game.Instance("HUDButtonSpotManager").UpdateButtonVisibility();
 			Assert.True((bool)hud.activeSelf);
 			game.Run("click DailyPassHudButton", "wait 1");
 			Assert.Equal(gems + 40, game.Currency("Premium"));
@@ -604,7 +589,7 @@ namespace Tests.Jobs
 			pass.LastUpdatedTime = DateTime.Now.AddDays(-4);
 			Assert.True((bool)game.Call("DailyPass", "HasGemsToCollectToday"));
 			Assert.Equal((2, 25, 3), ((int)pass.DaysCollected, (int)pass.DaysLeftToCollect, (int)pass.DaysMissed));
-			game.NothingWentWrong();
+			game.Game.NothingWentWrong();
 		}
 
 		// Job 15: victory chests -------------------------------------------------------------------
@@ -657,7 +642,7 @@ namespace Tests.Jobs
 			Assert.Equal(firstOnBoard + 1, game.Count(first));
 			Assert.Equal(0, (int)game.Call(k_victoryChests, "NumberOfOccupiedSlots"));
 			Assert.Equal(gems - price, game.Currency("Premium"));
-			game.NothingWentWrong();
+			game.Game.NothingWentWrong();
 		}
 	}
 }

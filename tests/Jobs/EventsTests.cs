@@ -35,23 +35,6 @@ namespace Tests.Jobs
 
 		public string Run(params string[] commands) { return Game.Run(commands); }
 
-		public dynamic Instance(string type)
-		{
-			return Game.Type("Singleton`1").MakeGenericType(Game.Type(type)).GetProperty("Instance", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy).GetValue(null);
-		}
-
-		/// <summary>A command of the developer console (ConsoleCommands), with its arguments.</summary>
-		public void Console(string command, params object[] args)
-		{
-			object console = Game.Call("UnityEngine.Object", "FindObjectOfType", Game.Type("ConsoleCommands"));
-			console.GetType().GetMethods().First(m => m.Name == command && m.GetParameters().Length == args.Length).Invoke(console, args);
-		}
-
-		public List<dynamic> Objects(string prefab)
-		{
-			return ((IEnumerable)Game.Call("DrawnObject", "GetAllDrawnObjects")).Cast<dynamic>().Where(o => (string)o.Definition.PrefabName == prefab).ToList();
-		}
-
 		public static string At(float x, float y)
 		{
 			return x.ToString("0.###", CultureInfo.InvariantCulture) + " " + y.ToString("0.###", CultureInfo.InvariantCulture);
@@ -66,7 +49,7 @@ namespace Tests.Jobs
 			return At((float)p.x, (float)p.y);
 		}
 
-		public dynamic Cell(int x, int y) { return Instance("Board").GetCell(x, y, false, false); }
+		public dynamic Cell(int x, int y) { return Game.Instance("Board").GetCell(x, y, false, false); }
 
 		/// <summary>
 		/// A merge as a player makes one: one of the objects of that prefab on the board is dragged onto free
@@ -74,7 +57,7 @@ namespace Tests.Jobs
 		/// </summary>
 		public string MergeThree(string prefab)
 		{
-			List<(int x, int y)> at = Objects(prefab).Where(o => o.m_metaCell != null).Select(o => ((int)o.m_metaCell.m_xIndex, (int)o.m_metaCell.m_yIndex)).ToList();
+			List<(int x, int y)> at = Game.Objects(prefab).Where(o => o.m_metaCell != null).Select(o => ((int)o.m_metaCell.m_xIndex, (int)o.m_metaCell.m_yIndex)).ToList();
 			(int x, int y)[] steps = { (1, 0), (-1, 0), (0, 1), (0, -1) };
 			foreach ((int x, int y) c in at)
 			{
@@ -101,7 +84,7 @@ namespace Tests.Jobs
 			throw new InvalidOperationException("no three " + prefab + " to merge");
 		}
 
-		public dynamic InLevelUI { get { return Instance("InLevel_UIEventHandler"); } }
+		public dynamic InLevelUI { get { return Game.Instance("InLevel_UIEventHandler"); } }
 
 		/// <summary>Taps through the tome tips that are up.</summary>
 		public string DismissTips()
@@ -124,7 +107,7 @@ namespace Tests.Jobs
 		public string EnterCamp() { return Run("click CampButton", "wait 3") + DismissTips(); }
 		public string LeaveCamp() { return Run("click Obj_HomeArea_ExitToWorldButton", "wait 3"); }
 
-		public bool ModalShowing(string modalField) { return (bool)((dynamic)Field(InLevelUI, modalField)).gameObject.activeSelf && IsShowing(Field(InLevelUI, modalField)); }
+		public bool ModalShowing(string modalField) { return (bool)((dynamic)GameStart.Field(InLevelUI, modalField)).gameObject.activeSelf && IsShowing(GameStart.Field(InLevelUI, modalField)); }
 
 		static bool IsShowing(dynamic component)
 		{
@@ -132,11 +115,9 @@ namespace Tests.Jobs
 			return transition != null && (bool)transition.IsShowing;
 		}
 
-		public static dynamic Field(object target, string name) { return GameStart.Field(target, name); }
-
 		public int Premium { get { return (int)Game.Get("Currencies", "Premium"); } }
 
-		public dynamic Events { get { return Instance("BrataRen.MergeDragons.GGEventManager"); } }
+		public dynamic Events { get { return Game.Instance("BrataRen.MergeDragons.GGEventManager"); } }
 
 		/// <summary>
 		/// The game server's answer to the live event request (GGEventManager.LoadEvent asks the backend's
@@ -156,23 +137,14 @@ namespace Tests.Jobs
 		/// <summary>A level won from the map, through the developer console's Win; back on the map after the win screens.</summary>
 		public string WinLevel(string levelID)
 		{
-			string shown = Run("click Loc_" + levelID, "click PlayButton", "wait 3");
-			for (int i = 0; i < 4 && (bool)InLevelUI.TomeTipWindowComponent.IsShowing; i++)
-				shown += Run("click NGUI_TomeTipDialog.Tapped");
-			Console("Win");
+			string shown = Game.EnterLevel(levelID);
+			Game.Console.Win();
 			for (int i = 0; i < 6 && Game.Scene != "Scene_WorldMap"; i++)
 				shown += Run("wait 5", "tap 0 0");
 			return shown + Run("wait 2");
 		}
 
-		public dynamic MapUI { get { return Instance("WorldMap_UIEventHandler"); } }
-
-		/// <summary>Nothing thrown by the game's scripts.</summary>
-		public void NothingThrown()
-		{
-			List<Exception> thrown = Game.Exceptions;
-			Assert.True(thrown.Count == 0, string.Join("\n", thrown));
-		}
+		public dynamic MapUI { get { return Game.Instance("WorldMap_UIEventHandler"); } }
 	}
 
 	public class EventsTests
@@ -193,7 +165,7 @@ namespace Tests.Jobs
 			game.Run("wait 4");
 			game.DismissTips();
 			Assert.True((bool)quests.HasQuest());
-			dynamic ship = Assert.Single(game.Objects("Kala_Ship"));
+			dynamic ship = Assert.Single(game.Game.Objects("Kala_Ship"));
 			string wanted = (string)quests.quest.activeQuestInfo.requestedItemId;
 			int requested = (int)quests.GetRequestItemCount();
 			// Play brings what the camp lacks: three of the next smaller objects merge into one more.
@@ -210,31 +182,31 @@ namespace Tests.Jobs
 			Assert.True((bool)quests.quest.playerHasLookedAtQuest);
 
 			// Give now: the camp's items fly into the ship, and the request is complete.
-			int before = game.Objects(wanted).Count;
+			int before = game.Game.Objects(wanted).Count;
 			game.Run("click Modal_DailyQuest.OnGiveNow", "wait 3");
 			Assert.Equal(requested, (int)quests.GetCollectedItemCount());
 			Assert.True((bool)quests.IsCompleted());
-			Assert.Equal(before - requested, game.Objects(wanted).Count);
+			Assert.Equal(before - requested, game.Game.Objects(wanted).Count);
 
 			// Claiming it leaves the trader's bag, with the reward inside; a tap opens it.
 			string reward = (string)quests.quest.activeQuestInfo.rewardedItemId;
 			int rewardCount = (int)quests.GetRewardItemCount();
-			int rewardsBefore = game.Objects(reward).Count;
+			int rewardsBefore = game.Game.Objects(reward).Count;
 			game.Tap(ship);
 			Assert.True((bool)quests.ShouldShowCompleteQuestButton());
 			Assert.True((bool)game.InLevelUI.DailyQuestModal.collectRewardButton.gameObject.activeSelf);
 			game.Run("click Modal_DailyQuest.OnCollectReward", "wait 2");
 			Assert.False((bool)quests.HasQuest());
 			Assert.Equal(1, (int)quests.GetNumOfHelp());
-			dynamic bag = Assert.Single(game.Objects("QuestGiver_Rucksack"));
+			dynamic bag = Assert.Single(game.Game.Objects("QuestGiver_Rucksack"));
 			game.Tap(bag);
 			game.DismissTips();
-			if (game.Objects("QuestGiver_Rucksack").Count > 0)
+			if (game.Game.Objects("QuestGiver_Rucksack").Count > 0)
 				game.Tap(bag);
 			game.Run("wait 3");
-			Assert.Empty(game.Objects("QuestGiver_Rucksack"));
-			Assert.Equal(rewardsBefore + rewardCount, game.Objects(reward).Count);
-			game.NothingThrown();
+			Assert.Empty(game.Game.Objects("QuestGiver_Rucksack"));
+			Assert.Equal(rewardsBefore + rewardCount, game.Game.Objects(reward).Count);
+			game.Game.NothingWentWrong();
 			game.LeaveCamp();
 		}
 
@@ -246,12 +218,12 @@ namespace Tests.Jobs
 			using EventsGame game = new EventsGame();
 			game.EnterCamp();
 			// The developer console makes the (small) dupe chance certain.
-			game.Console("ToggleAlwaysProgressionDupe");
-			game.Console("SetPremium", 50);
+			game.Game.Console.ToggleAlwaysProgressionDupe();
+			game.Game.Console.SetPremium(50);
 
 			game.MergeThree("Grass_1");
-			dynamic glassCase = Assert.Single(game.Objects("ProgressionDupe_Case_1x1"));
-			dynamic dupes = game.Instance("GGProgressionDupeController");
+			dynamic glassCase = Assert.Single(game.Game.Objects("ProgressionDupe_Case_1x1"));
+			dynamic dupes = game.Game.Instance("GGProgressionDupeController");
 			string timerId = (string)dupes.GetTimerId(glassCase);
 			dynamic timer = game.Game.Call("BrataRen.MergeDragons.GGServices", "GetTimerManager").GetTimer(timerId);
 			Assert.Equal("STARTED", timer.Status.ToString());
@@ -267,18 +239,18 @@ namespace Tests.Jobs
 			int x = (int)glassCase.m_metaCell.m_xIndex, y = (int)glassCase.m_metaCell.m_yIndex;
 			game.Run("click Modal_ProgressionDupeOffer.OnPurchase", "wait 1");
 			Assert.Equal(40, game.Premium);
-			Assert.Empty(game.Objects("ProgressionDupe_Case_1x1"));
-			dynamic bought = Assert.Single(game.Objects("ProgressionDupe_Case_Purchased_1x1"));
+			Assert.Empty(game.Game.Objects("ProgressionDupe_Case_1x1"));
+			dynamic bought = Assert.Single(game.Game.Objects("ProgressionDupe_Case_Purchased_1x1"));
 			Assert.True((bool)game.Game.Call("ShopSaveManager", "HasPurchasedProgressionDupe", timerId));
 			Assert.Null(game.Game.Call("BrataRen.MergeDragons.GGServices", "GetTimerManager").GetTimer(timerId));
 			game.Tap(bought);
 			game.DismissTips();
-			if (game.Objects("ProgressionDupe_Case_Purchased_1x1").Count > 0)
+			if (game.Game.Objects("ProgressionDupe_Case_Purchased_1x1").Count > 0)
 				game.Tap(bought);
 			game.Run("wait 3");
-			Assert.Empty(game.Objects("ProgressionDupe_Case_Purchased_1x1"));
+			Assert.Empty(game.Game.Objects("ProgressionDupe_Case_Purchased_1x1"));
 			Assert.Equal("Grass_2", (string)game.Cell(x, y).Occupant.Definition.PrefabName);
-			game.NothingThrown();
+			game.Game.NothingWentWrong();
 			game.LeaveCamp();
 		}
 
@@ -330,7 +302,7 @@ namespace Tests.Jobs
 		/// <summary>Events open to players who have won Level_Grove_1 (MDConsts.EVENT_UNLOCK_LEVEL).</summary>
 		static void WinTheEventUnlockLevel(EventsGame game)
 		{
-			game.Console("ToggleLevelUnlocks");
+			game.Game.Console.ToggleLevelUnlocks();
 			game.WinLevel("Level_Grove_1");
 			Assert.Equal(1, (int)game.Game.Level("Level_Grove_1").TimesWon);
 		}
@@ -387,13 +359,13 @@ namespace Tests.Jobs
 			Assert.True((bool)game.InLevelUI.EventProgressBar.gameObject.activeSelf);
 
 			// A moondust heap's tap pays 5: the first tier (5) is reached and its chest goes home.
-			game.Tap(game.Objects("Event_Moondust_2")[0]);
+			game.Tap(game.Game.Objects("Event_Moondust_2")[0]);
 			game.Run("wait 3");
 			Assert.Equal(5, (int)game.Events.GetCurrentEventCurrency());
 			Assert.Equal("0/10", (string)game.InLevelUI.EventProgressBar.progressLabel.text);
 			// Three moondust merge into a heap, which pays 5 more.
 			game.MergeThree("Event_Moondust_1");
-			game.Tap(game.Objects("Event_Moondust_2").First(o => (int)o.m_metaCell.m_xIndex != 6));
+			game.Tap(game.Game.Objects("Event_Moondust_2").First(o => (int)o.m_metaCell.m_xIndex != 6));
 			game.Run("wait 3");
 			Assert.Equal(10, (int)game.Events.GetCurrentEventCurrency());
 			Assert.Equal(new[] { "Chest_1" }, BringHome(game));
@@ -407,7 +379,7 @@ namespace Tests.Jobs
 			Assert.False((bool)game.MapUI.EventButton.gameObject.activeSelf);
 			Assert.False((bool)game.MapUI.LiveEventModal_EventOver.gameObject.activeSelf);
 			Assert.True((bool)game.Events.GetEventSaveDataForCurrentEvent().m_hasUserSeenEventOverPopup);
-			game.NothingThrown();
+			game.Game.NothingWentWrong();
 		}
 
 		static string[] BringHome(EventsGame game)
@@ -422,7 +394,7 @@ namespace Tests.Jobs
 		public void Job18_AChallengeOnTheMapIsWonAgainstTheClockForItsRewardAndTheMapThenShowsItsLevel()
 		{
 			using EventsGame game = new EventsGame();
-			game.Console("ToggleLevelUnlocks");
+			game.Game.Console.ToggleLevelUnlocks();
 			dynamic location = game.Game.Location("Level_Grove_2");
 			Assert.Equal("Level_Grove_2_Challenge", (string)location.ActiveLevelID);
 
@@ -438,7 +410,7 @@ namespace Tests.Jobs
 			Assert.Equal("2m 30s", (string)intro.TimeLimit.text);
 			game.Run("click Component_NGUI_ModalChallengeIntro.StartLevel");
 			game.DismissTips();
-			dynamic clock = game.Instance("GGChallengeLevelController");
+			dynamic clock = game.Game.Instance("GGChallengeLevelController");
 			float left = (float)clock.TimeLeftInSeconds;
 			Assert.InRange(left, 140f, 150f);
 
@@ -456,7 +428,7 @@ namespace Tests.Jobs
 			// Won, the location shows its regular level.
 			Assert.Equal(1, (int)game.Game.Level("Level_Grove_2_Challenge").TimesWon);
 			Assert.Equal("Level_Grove_2", (string)game.Game.Location("Level_Grove_2").ActiveLevelID);
-			game.NothingThrown();
+			game.Game.NothingWentWrong();
 		}
 
 		// Job 19 -----------------------------------------------------------------------------------
@@ -479,24 +451,24 @@ namespace Tests.Jobs
 			Assert.Equal("Level_Event_ScorePuzzle_1", (string)game.Game.Game.CurrentLevel.ID);
 
 			// The generator fills the free play area with the competition's pieces; full, it gives no more.
-			dynamic puzzle = game.Instance("BrataRen.MergeDragons.BrataRen.Game.EventsKind2.GGScorePuzzleLevelController");
-			dynamic generator = Assert.Single(game.Objects("ScorePuzzle_Generator"));
+			dynamic puzzle = game.Game.Instance("BrataRen.MergeDragons.BrataRen.Game.EventsKind2.GGScorePuzzleLevelController");
+			dynamic generator = Assert.Single(game.Game.Objects("ScorePuzzle_Generator"));
 			game.Tap(generator);
 			game.Run("wait 2");
-			Assert.Equal(3, game.Objects("Dreamflower_1").Count);
+			Assert.Equal(3, game.Game.Objects("Dreamflower_1").Count);
 			Assert.False((bool)puzzle.IsPlayAreaFree());
 			game.Tap(generator);
 			game.Run("wait 2");
-			Assert.Equal(3, game.Objects("Dreamflower_1").Count);
+			Assert.Equal(3, game.Game.Objects("Dreamflower_1").Count);
 
 			// Pieces put on the sticky board stay; one dropped on its like there merges the three: points.
-			List<dynamic> Queue() => game.Objects("Dreamflower_1").Where(p => !(bool)p.m_metaCell.Anchor.IsSticky).ToList();
+			List<dynamic> Queue() => game.Game.Objects("Dreamflower_1").Where(p => !(bool)p.m_metaCell.Anchor.IsSticky).ToList();
 			string PutOnBoard(dynamic piece, int x) => game.Run("drag " + EventsGame.At((float)piece.X, (float)piece.Y) + " " + game.AtCell(x, 4), "wait 2");
 			PutOnBoard(Queue()[0], 0);
 			PutOnBoard(Queue()[0], 1);
 			Assert.True((bool)game.Cell(0, 4).Occupant.m_metaCell.Anchor.IsSticky);
 			PutOnBoard(Queue()[0], 0);
-			Assert.Single(game.Objects("Dreamflower_2"));
+			Assert.Single(game.Game.Objects("Dreamflower_2"));
 			int points = (int)game.Game.Game.CurrentLevel.Points;
 			Assert.True(points > 0);
 
@@ -515,7 +487,7 @@ namespace Tests.Jobs
 			// Next: the reward wheel, a free spin (landing on the gem wheel's slot gives that wheel's free spin).
 			game.Run("click GGScorePuzzleBannerView.OnNextClicked", "wait 1", "click Component_NGUI_ModalStickyRewards.OnSpinPressed", "wait 6");
 			dynamic wheel = game.InLevelUI.CompetitionRewards;
-			if ((int)EventsGame.Field(wheel, "_result") < 0)
+			if ((int)GameStart.Field(wheel, "_result") < 0)
 				game.Run("click Component_NGUI_ModalStickyRewards.OnSpinPressed", "wait 6");
 			Assert.Equal(200, game.Premium);
 			game.Run("click Component_NGUI_ModalStickyRewards.OnCollectedPressed", "frames 30");
@@ -539,7 +511,7 @@ namespace Tests.Jobs
 			game.Run("click Component_NGUI_ModalCompetitionEnter.EnterScoreAttack", "wait 4");
 			Assert.Equal(lives - 1, (int)game.Game.Get("Currencies", "Life"));
 			Assert.Equal("Level_Event_ScorePuzzle_1", (string)game.Game.Game.CurrentLevel.ID);
-			game.NothingThrown();
+			game.Game.NothingWentWrong();
 		}
 
 		// Job 20 -----------------------------------------------------------------------------------
@@ -563,7 +535,7 @@ namespace Tests.Jobs
 			int gems = game.Premium;
 			game.Run("click Component_NGUI_Gacha.OnSmallGachaClicked", "wait 2");
 			Assert.Equal(gems, game.Premium);
-			dynamic chest = Assert.Single(game.Objects("Chest_1"));
+			dynamic chest = Assert.Single(game.Game.Objects("Chest_1"));
 			List<string> loot = ((IEnumerable)chest.CustomLootBundle.PrefabLoot).Cast<dynamic>().Select(g => (string)g.name).ToList();
 			Assert.InRange(loot.Count(l => l == "Event_Moondust_1"), 2, 4);
 			Assert.InRange(loot.Count(l => l == "Grass_2") + loot.Count(l => l == "Magic_Coin_1_Root") / 2, 1, 2);
@@ -574,16 +546,16 @@ namespace Tests.Jobs
 			Assert.Equal(gems, game.Premium);
 			game.Run("click Component_NGUI_ModalConfirmPurchase.ConfirmButtonPressed", "wait 2");
 			Assert.Equal(gems - 5, game.Premium);
-			Assert.Equal(2, game.Objects("Chest_1").Count);
+			Assert.Equal(2, game.Game.Objects("Chest_1").Count);
 
 			// Without the gems no pull is made: the gacha stays open and the game says gems are short.
-			game.Console("SetPremium", 3);
+			game.Game.Console.SetPremium(3);
 			game.Run("click InLevel_UIEventHandler.OpenGacha", "click Component_NGUI_Gacha.OnSmallGachaClicked", "frames 5");
 			Assert.Equal(3, game.Premium);
-			Assert.Equal(2, game.Objects("Chest_1").Count);
+			Assert.Equal(2, game.Game.Objects("Chest_1").Count);
 			Assert.True((bool)gacha.GetComponent(game.Game.Type("Component_NGUI_UITransition")).IsShowing);
 			Assert.NotNull(game.Game.Get("GuiManager", "m_currentModal"));
-			game.NothingThrown();
+			game.Game.NothingWentWrong();
 		}
 
 		// Rules the event jobs rest on --------------------------------------------------------------
@@ -687,7 +659,7 @@ namespace Tests.Jobs
 			EnterTheLiveEvent(game);
 
 			// 5 moondust at once cross the first four thresholds (1, 2, 3, 4): four rewards go home.
-			game.Tap(game.Objects("Event_Moondust_2")[0]);
+			game.Tap(game.Game.Objects("Event_Moondust_2")[0]);
 			game.Run("wait 3");
 			game.OkayDialogs();
 			Assert.Equal(new[] { "Chest_1", "Chest_2", "Dragon_Crimson_0", "Chest_3" }, BringHome(game));
@@ -700,11 +672,11 @@ namespace Tests.Jobs
 			dynamic over = game.InLevelUI.LiveEventModal_EventOver;
 			Assert.True(game.ModalShowing("LiveEventModal_EventOver"));
 			Assert.Equal("15", (string)over.ButtonDescription.text);
-			game.Console("SetPremium", 10);
+			game.Game.Console.SetPremium(10);
 			game.Run("click Component_NGUI_ModalLiveEvent_EventOver.OnPurchaseClicked");
 			Assert.Equal(10, game.Premium);
 			game.OkayDialogs();
-			game.Console("SetPremium", 50);
+			game.Game.Console.SetPremium(50);
 			game.Run("click Component_NGUI_ModalLiveEvent_EventOver.OnPurchaseClicked");
 			Assert.Equal(35, game.Premium);
 			Assert.Equal(101, (int)game.Events.GetCurrentEventCurrency());
@@ -719,7 +691,7 @@ namespace Tests.Jobs
 			game.Run("wait 4");
 			game.Run("click Obj_HomeArea_ExitToWorldButton", "wait 3", "click CampButton", "wait 3");
 			Assert.False(game.ModalShowing("LiveEventModal_EventOver"));
-			game.NothingThrown();
+			game.Game.NothingWentWrong();
 		}
 
 		/// <summary>
@@ -738,7 +710,7 @@ namespace Tests.Jobs
 				first.ServerSendsLiveEvent(smallTiers, -60, k_day);
 				WinTheEventUnlockLevel(first);
 				EnterTheLiveEvent(first);
-				first.Tap(first.Objects("Event_Moondust_2")[0]);
+				first.Tap(first.Game.Objects("Event_Moondust_2")[0]);
 				first.Run("wait 3");
 				first.OkayDialogs();
 				first.Run("click Obj_NormalLevel_ExitButton", "click Component_NGUI_ModalLevelOptions.Event_WorldButtonPressed", "wait 3");
@@ -756,7 +728,7 @@ namespace Tests.Jobs
 			Assert.False((bool)game.MapUI.LiveEventModal_EventOver.transitioner.IsShowing);
 			Assert.Equal("Scene_WorldMap", game.Game.Scene);
 			Assert.DoesNotContain("Dragon_Crimson_1_Root", BringHome(game));
-			game.NothingThrown();
+			game.Game.NothingWentWrong();
 		}
 
 		/// <summary>
@@ -767,10 +739,10 @@ namespace Tests.Jobs
 		public void AChallengeOutOfTimeOffersAFreeMinuteThenSellsTimeAndEndsWhenTurnedDown()
 		{
 			using EventsGame game = new EventsGame();
-			game.Console("ToggleLevelUnlocks");
+			game.Game.Console.ToggleLevelUnlocks();
 			game.Run("click Loc_Level_Grove_2", "click PlayButton", "wait 3", "click Component_NGUI_ModalChallengeIntro.StartLevel");
 			game.DismissTips();
-			dynamic clock = game.Instance("GGChallengeLevelController");
+			dynamic clock = game.Game.Instance("GGChallengeLevelController");
 
 			string RunOutOfTime()
 			{
@@ -806,7 +778,7 @@ namespace Tests.Jobs
 			game.Run("click Component_NGUI_ModalBuyTime.OnCancelClicked");
 			Assert.Equal("Resetting", game.Game.Game.CurrentLevel.State.ToString());
 			Assert.Equal(0, (int)game.Game.Level("Level_Grove_2_Challenge").TimesWon);
-			game.NothingThrown();
+			game.Game.NothingWentWrong();
 		}
 
 		/// <summary>
@@ -819,24 +791,24 @@ namespace Tests.Jobs
 			using EventsGame game = new EventsGame();
 			game.Game.Set("GGProgressionDupeController", "ExpireSeconds", 2);
 			game.EnterCamp();
-			game.Console("ToggleAlwaysProgressionDupe");
-			game.Console("SetPremium", 5);
+			game.Game.Console.ToggleAlwaysProgressionDupe();
+			game.Game.Console.SetPremium(5);
 			game.MergeThree("Grass_1");
-			dynamic glassCase = Assert.Single(game.Objects("ProgressionDupe_Case_1x1"));
+			dynamic glassCase = Assert.Single(game.Game.Objects("ProgressionDupe_Case_1x1"));
 
 			for (int i = 0; i < 3 && !game.ModalShowing("Modal_ProgressionDupeOffer"); i++)
 				game.Tap(glassCase);
 			game.Run("click Modal_ProgressionDupeOffer.OnPurchase", "frames 5");
 			Assert.Equal(5, game.Premium);
-			Assert.Single(game.Objects("ProgressionDupe_Case_1x1"));
-			Assert.Empty(game.Objects("ProgressionDupe_Case_Purchased_1x1"));
+			Assert.Single(game.Game.Objects("ProgressionDupe_Case_1x1"));
+			Assert.Empty(game.Game.Objects("ProgressionDupe_Case_Purchased_1x1"));
 			game.OkayDialogs();
 
 			// Its timer runs on the clock: past its two seconds the case is gone.
 			System.Threading.Thread.Sleep(2500);
 			game.Run("wait 3");
-			Assert.Empty(game.Objects("ProgressionDupe_Case_1x1"));
-			game.NothingThrown();
+			Assert.Empty(game.Game.Objects("ProgressionDupe_Case_1x1"));
+			game.Game.NothingWentWrong();
 			game.LeaveCamp();
 		}
 
@@ -863,7 +835,7 @@ namespace Tests.Jobs
 			game.LeaveCamp();
 
 			// With a level won, the stone quest opens, and the one just had is left out.
-			game.Console("ToggleLevelUnlocks");
+			game.Game.Console.ToggleLevelUnlocks();
 			game.WinLevel("Level_Grasslands_1");
 			game.EnterCamp();
 			Assert.Equal("dq_stone", (string)quests.ChooseNewQuest().questId);
@@ -878,7 +850,7 @@ namespace Tests.Jobs
 			Assert.False((bool)quests.ShouldRefresh());
 			Assert.False((bool)quests.quest.playerHasLookedAtQuest);
 			Assert.Equal("dq_stone", (string)quests.quest.activeQuestInfo.questId);
-			game.NothingThrown();
+			game.Game.NothingWentWrong();
 			game.LeaveCamp();
 		}
 	}

@@ -50,17 +50,9 @@ namespace Tests.Jobs
 		dynamic Get(string type, string member) { return m_game.Get(type, member); }
 		dynamic Call(string type, string method, params object[] args) { return m_game.Call(type, method, args); }
 		object Enum(string type, string value) { return System.Enum.Parse(T(type), value); }
-		static dynamic Field(object target, string name) { return GameStart.Field(target, name); }
 		dynamic Game { get { return m_game.Game; } }
-		dynamic Console { get { return Instance("ConsoleCommands"); } }
 		dynamic Db { get { return Call("BrataRen.MergeDragons.GGServices", "GetDB"); } }
 		string GameState { get { return Get("Game", "GameState").ToString(); } }
-
-		/// <summary>The scene's one object of that type (Singleton&lt;T&gt;.Instance).</summary>
-		dynamic Instance(string type)
-		{
-			return T("Singleton`1").MakeGenericType(T(type)).GetProperty("Instance", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy).GetValue(null);
-		}
 
 		/// <summary>The active components of that type in the scene.</summary>
 		List<dynamic> Found(string type)
@@ -125,11 +117,8 @@ namespace Tests.Jobs
 		/// <summary>Into a level or camp from the map (energy topped up with the console), past its level-start tip.</summary>
 		void EnterLevel(string levelID)
 		{
-			Console.SetEnergy(100);
-			Run("click Loc_" + levelID, "click PlayButton", "wait 3");
-			for (int i = 0; i < 4 && (bool)Instance("InLevel_UIEventHandler").TomeTipWindowComponent.IsShowing; i++)
-				Run("click NGUI_TomeTipDialog.Tapped");
-			Run("wait 1");
+			m_game.Console.SetEnergy(100);
+			m_game.EnterLevel(levelID);
 			Assert.Equal(levelID, (string)Game.CurrentLevel.ID);
 		}
 
@@ -182,8 +171,8 @@ namespace Tests.Jobs
 				Call("BrataRen.MergeDragons.GGSaveLoad", "CloudSaveAll", (Action<bool>)(ok => uploaded = ok));
 				Assert.True(uploaded);
 				Assert.NotNull(cloud.lastSuccessfullSync);
-				Instance("HUD_Button_CloudSettings").RefreshVisualState();
-				Assert.True((bool)Instance("HUD_Button_CloudSettings").Container_Connected.activeSelf);
+				m_game.Instance("HUD_Button_CloudSettings").RefreshVisualState();
+				Assert.True((bool)m_game.Instance("HUD_Button_CloudSettings").Container_Connected.activeSelf);
 
 				// Another device of the same player: the cloud now holds a save.
 				cloud.Deactivate();
@@ -193,10 +182,10 @@ namespace Tests.Jobs
 				dynamic mismatch = answers.Last()[1];
 				Assert.Equal((int)Get("LevelDataManager", "TotalStarsEarned"), (int)mismatch.remoteMetadata.stars);
 
-				Instance("WorldMap_UIEventHandler").ShowCloudSaveFoundDialog(mismatch);
+				m_game.Instance("WorldMap_UIEventHandler").ShowCloudSaveFoundDialog(mismatch);
 				shown = Run("frames 10", "screen");
 				Assert.Matches("modals: .*CloudSaveFoundModal", shown);
-				dynamic found = Instance("WorldMap_UIEventHandler").CloudSaveFoundModal;
+				dynamic found = m_game.Instance("WorldMap_UIEventHandler").CloudSaveFoundModal;
 				Assert.Equal("Stars: " + mismatch.remoteMetadata.stars, (string)found.m_label_starProgress_cloud.text);
 				Assert.True((bool)found.m_cloudSaveArea_normal.activeSelf); // saved by this very version
 
@@ -215,7 +204,7 @@ namespace Tests.Jobs
 				cloud.Deactivate();
 				cloud.Activate("token-of-a-signed-in-player", (dynamic)answered);
 				Assert.Equal("Fail_Mismatch", answers.Last()[0].ToString());
-				Instance("WorldMap_UIEventHandler").ShowCloudSaveFoundDialog((dynamic)answers.Last()[1]);
+				m_game.Instance("WorldMap_UIEventHandler").ShowCloudSaveFoundDialog((dynamic)answers.Last()[1]);
 				shown = Run("frames 10", "click Modal_CloudSaveFound.Event_ButtonPress_KeepLocalSave", "frames 30");
 				Assert.Contains("CloudSaveUploadChoiceModal", shown);
 				Run("click Modal_CloudSaveUploadChoice.Event_ButtonPress_Upload", "frames 30");
@@ -254,7 +243,7 @@ namespace Tests.Jobs
 			Game.CloudSaveManager.ResolveMismatch(broken, (dynamic)Enum("BrataRen.MergeDragons.GGCloudSaveMismatch+Action", "LoadFromRemote"), (Action<bool>)(ok => loaded = ok));
 			Assert.False(loaded);
 			Assert.False((bool)Game.CloudSaveManager.isActive);
-			Instance("WorldMap_UIEventHandler").CloudSaveFoundModal.Event_RetrieveCloudSaveFailed();
+			m_game.Instance("WorldMap_UIEventHandler").CloudSaveFoundModal.Event_RetrieveCloudSaveFailed();
 			Run("frames 10");
 			Assert.Equal("Load Failed | Your cloud save could not be loaded. | Okay", Dialog);
 			CloseDialogs();
@@ -275,7 +264,7 @@ namespace Tests.Jobs
 			Assert.False((bool)Get("Game", "ChildModeOn"));
 			string shown = Run("click ChildModeButton", "frames 10", "screen");
 			Assert.Contains("Child mode is now - Off -", shown);
-			dynamic gate = Instance("WorldMap_UIEventHandler").GetComponentInChildren(T("Modal_ChildModeToggle"), true);
+			dynamic gate = m_game.Instance("WorldMap_UIEventHandler").GetComponentInChildren(T("Modal_ChildModeToggle"), true);
 			Run("click ToggleButton", "frames 10");
 			string firstCode = gate.m_codeLabel.text;
 			Assert.Matches("^(zero|one|two|three|four|five|six|seven|eight|nine)( (zero|one|two|three|four|five|six|seven|eight|nine)){3}$", firstCode);
@@ -289,11 +278,11 @@ namespace Tests.Jobs
 			{
 				Assert.True((bool)Get("Game", "ChildModeOn"));
 				Assert.True((Dialog ?? "").StartsWith("Child Mode On"), Dialog + WhatWentWrong());
-				Assert.True((bool)Instance("Component_NGUI_PremiumPurchaseButton").m_childLockIcon.activeSelf);
+				Assert.True((bool)m_game.Instance("Component_NGUI_PremiumPurchaseButton").m_childLockIcon.activeSelf);
 				CloseDialogs();
 				Run("click PremiumPurchaseButton", "frames 10");
 				Assert.StartsWith("Child Mode |", Dialog);
-				Assert.False((bool)Instance("WorldMap_UIEventHandler").PremiumMenu_Menu.activeInHierarchy);
+				Assert.False((bool)m_game.Instance("WorldMap_UIEventHandler").PremiumMenu_Menu.activeInHierarchy);
 				Assert.True((bool)Call("SaveData_Settings", "GetSaveDataObject").m_childModeOn);
 				CloseDialogs();
 
@@ -323,8 +312,8 @@ namespace Tests.Jobs
 		[Fact]
 		public void Job24_SoundMusicAndTapToConfirm_FollowTheirToggles()
 		{
-			dynamic audio = Instance("AudioManager");
-			dynamic music = Instance("MusicManager");
+			dynamic audio = m_game.Instance("AudioManager");
+			dynamic music = m_game.Instance("MusicManager");
 			Func<int> players = () => Found("Component_PlayingAudio").Count(p => ((string)p.gameObject.name).StartsWith("AudioPlayer3D"));
 			try
 			{
@@ -382,21 +371,21 @@ namespace Tests.Jobs
 		public void Job25_Job26_DragonBook_ListsTheDragons_AndNamingRefusesAProfaneName()
 		{
 			EnterLevel("Level_Home");
-			Console.SpawnObjectType("Dragon_Crimson_2_Root", 2);
+			m_game.Console.SpawnObjectType("Dragon_Crimson_2_Root", 2);
 			Run("frames 30");
-			Console.SpawnObjectType("Dragon_Crimson_1_Root", 1);
+			m_game.Console.SpawnObjectType("Dragon_Crimson_1_Root", 1);
 			Run("wait 2");
 			Assert.True((int)Get("Monster", "TotalDragonPower") >= 5);
 			string shown = Run("click DragonBookButton", "frames 10", "screen");
 			Assert.Matches("modals: .*Modal_DragonBook", shown);
-			dynamic book = Instance("InLevel_UIEventHandler").Modal_DragonBook;
+			dynamic book = m_game.Instance("InLevel_UIEventHandler").Modal_DragonBook;
 			Assert.Equal(Get("Monster", "TotalDragonPower").ToString(), (string)book.m_dragonPowerNumber.text);
 			List<dynamic> rows = ((IEnumerable)book.m_grid.GetComponentsInChildren(T("ScrollItem_DragonBookDragon"))).Cast<dynamic>().ToList();
 			Assert.Equal((int)Get("Monster", "Monsters").Count, rows.Count);
 			Assert.All(rows, r => Assert.Equal("Tap to set a name", (string)r.m_dragonName.text));
 
 			dynamic row = rows[0];
-			dynamic dragon = Field(row, "m_dragon");
+			dynamic dragon = GameStart.Field(row, "m_dragon");
 			row.Event_NameClicked();
 			Run("frames 10");
 			Assert.False((bool)book.gameObject.activeSelf);
@@ -440,7 +429,7 @@ namespace Tests.Jobs
 			coinChest.m_discoveryState = (dynamic)Enum("DiscoveryItemStateID", "NONE");
 			dynamic discoveries = Get("Menu_ItemsDiscovered", "NewDiscoveryList");
 			discoveries.Clear();
-			Console.SpawnObjectType("Magic_Coin_4_Root", 1);
+			m_game.Console.SpawnObjectType("Magic_Coin_4_Root", 1);
 			Run("wait 2");
 			Assert.Equal("JustDiscoveredAndUnlockable", coinChest.m_discoveryState.ToString());
 			Assert.Equal(1, (int)discoveries.Count);
@@ -449,7 +438,7 @@ namespace Tests.Jobs
 
 			string shown = Run("click HUD_Button_Discovery.Pressed", "frames 10", "screen");
 			Assert.Contains("DiscoveryMenu", shown);
-			dynamic menu = Instance("InLevel_UIEventHandler").DiscoveryMenu;
+			dynamic menu = m_game.Instance("InLevel_UIEventHandler").DiscoveryMenu;
 			Assert.Equal("Coins", (string)menu.m_labelChain.text);
 			dynamic chain = Get("DiscoveryChain", "DiscoveryChains")["Coins"];
 			Assert.Equal(4, (int)chain.ChainSize);
@@ -472,10 +461,10 @@ namespace Tests.Jobs
 		[Fact]
 		public void Job27_TheLevelStartTip_PagesThrough_AndShowsOnlyOnce()
 		{
-			Console.ResetTutorial();
-			Console.SetEnergy(100);
+			m_game.Console.ResetTutorial();
+			m_game.Console.SetEnergy(100);
 			Run("click Loc_Level_Grasslands_1", "click PlayButton", "wait 3");
-			dynamic tip = Instance("InLevel_UIEventHandler").TomeTipWindowComponent;
+			dynamic tip = m_game.Instance("InLevel_UIEventHandler").TomeTipWindowComponent;
 			Assert.True((bool)tip.IsShowing);
 			Assert.Equal("Tip_Welcome", (string)tip.m_currentTomeTip.ID);
 			Assert.Equal("1/2", (string)tip.m_label_pageCount.text);
@@ -493,10 +482,10 @@ namespace Tests.Jobs
 
 			ToWorldMap();
 			Run("click Loc_Level_Grasslands_1", "click PlayButton", "wait 3");
-			Assert.False((bool)Instance("InLevel_UIEventHandler").TomeTipWindowComponent.IsShowing);
+			Assert.False((bool)m_game.Instance("InLevel_UIEventHandler").TomeTipWindowComponent.IsShowing);
 			dynamic welcome = Get("TomeTip", "Tips")["Tip_Welcome"];
 			Assert.False((bool)welcome.Show());
-			Console.ResetTutorial();
+			m_game.Console.ResetTutorial();
 			Assert.True((bool)welcome.Show());
 			Run("click NGUI_TomeTipDialog.Tapped", "click NGUI_TomeTipDialog.Tapped", "wait 1");
 			ToWorldMap();
@@ -515,7 +504,7 @@ namespace Tests.Jobs
 		public void Job28_Enemies_ComeThroughRiftsAndOnslaughts_AndADragonShootsThemDown()
 		{
 			int exceptions = m_game.Exceptions.Count;
-			Console.ToggleLevelUnlocks();
+			m_game.Console.ToggleLevelUnlocks();
 			try
 			{
 				EnterLevel("Level_Grasslands_3");
@@ -523,9 +512,9 @@ namespace Tests.Jobs
 			}
 			finally
 			{
-				Console.EnemiesOn();
+				m_game.Console.EnemiesOn();
 				ToWorldMap();
-				Console.ToggleLevelUnlocks(); // the map's locked levels hide again
+				m_game.Console.ToggleLevelUnlocks(); // the map's locked levels hide again
 			}
 			Assert.False((bool)m_game.Location("Level_Grasslands_3").gameObject.activeSelf);
 		}
@@ -536,27 +525,27 @@ namespace Tests.Jobs
 			Assert.Single(Objects("Enemy_Spawn_Nexus_0_Root"));
 			dynamic enemies = Get("Enemy", "Enemies");
 
-			Console.ForceAnEnemy();
+			m_game.Console.ForceAnEnemy();
 			Run("frames 2");
 			Assert.Single(Objects("Nexus_Zomblin1_Root"));
 			Run("wait 6");
 			Assert.Empty(Objects("Nexus_Zomblin1_Root"));
 			Assert.Equal(1, (int)enemies.Count);
 
-			Console.NextOnslaught();
+			m_game.Console.NextOnslaught();
 			Run("wait 30");
 			Assert.True((int)enemies.Count >= 3, "enemies after a wave: " + enemies.Count);
 			dynamic saved = Game.CurrentLevel.GetSaveDataObject();
 			Assert.True((bool)saved.m_enemyDirector_exists);
 			Assert.True((int)saved.m_enemyDirector.m_onslaughtWave >= 2);
 
-			Console.EnemiesOff(); // the console sends every enemy to dying and stops the spawns
+			m_game.Console.EnemiesOff(); // the console sends every enemy to dying and stops the spawns
 			Assert.All(((IEnumerable)enemies).Cast<dynamic>(), e => Assert.Equal("Dying", e.State.ToString()));
 			Run("wait 8"); // rifts already open still let theirs out
-			Console.ForceAnEnemy();
+			m_game.Console.ForceAnEnemy();
 			Run("wait 6");
 			Assert.True((int)enemies.Count >= 1);
-			Console.SpawnObjectType("Dragon_Crimson_2_Root", 1);
+			m_game.Console.SpawnObjectType("Dragon_Crimson_2_Root", 1);
 			bool shot = false;
 			for (int i = 0; i < 1200 && (int)enemies.Count > 0; i++)
 			{
@@ -564,8 +553,8 @@ namespace Tests.Jobs
 				shot |= Found("Component_Projectile").Count > 0;
 			}
 			Assert.True(shot);
-			Assert.True(0 == (int)enemies.Count, string.Join(", ", ((IEnumerable)enemies).Cast<dynamic>().Select(e => "enemy " + Field(e, "EnemyState") + " hp " + e.HP + " at " + e.transform.position))
-				+ string.Join(", ", ((IEnumerable)Get("Monster", "Monsters")).Cast<dynamic>().Select(m => " dragon " + Field(m, "MonsterState") + " at " + m.transform.position)));
+			Assert.True(0 == (int)enemies.Count, string.Join(", ", ((IEnumerable)enemies).Cast<dynamic>().Select(e => "enemy " + GameStart.Field(e, "EnemyState") + " hp " + e.HP + " at " + e.transform.position))
+				+ string.Join(", ", ((IEnumerable)Get("Monster", "Monsters")).Cast<dynamic>().Select(m => " dragon " + GameStart.Field(m, "MonsterState") + " at " + m.transform.position)));
 			Assert.Equal("", string.Join("\n", m_game.Exceptions.Skip(exceptions).Select(e => e.GetType().Name + ": " + e.Message)));
 		}
 
@@ -589,7 +578,7 @@ namespace Tests.Jobs
 				EnterLevel("Level_Home");
 				ToWorldMap(); // the camp's goal set comes from its save
 				EnterLevel("Level_Home");
-				Console.AddCampStars(9);
+				m_game.Console.AddCampStars(9);
 				Run("wait 3");
 				Assert.Equal(9, (int)Game.CurrentLevel.Data.GoalsCompleteInAllChains);
 				Assert.Empty(Found("Component_AlarmBonus"));
@@ -741,16 +730,16 @@ namespace Tests.Jobs
 			Assert.Contains("label \"+55\"", shown);
 			Run("click Component_NGUI_ModalRateApp.Event_Button_RemindMe", "frames 30");
 			Assert.NotNull(rate.RemindRequestedAt);
-			Assert.True((bool)Instance("WorldMap_UIEventHandler").RateButton.activeSelf);
+			Assert.True((bool)m_game.Instance("WorldMap_UIEventHandler").RateButton.activeSelf);
 
 			Run("click RateButton", "frames 10", "click Component_NGUI_ModalRateApp.Event_Button_Yes", "frames 10");
-			Assert.False((bool)Instance("WorldMap_UIEventHandler").RateButton.activeSelf);
+			Assert.False((bool)m_game.Instance("WorldMap_UIEventHandler").RateButton.activeSelf);
 			Assert.Equal(new[] { "UniRate Error: NetworkError" }, DismissDevMessages().Select(m => m.Split('\n')[0].Trim()));
 			Run("frames 10");
 			Assert.StartsWith("Thank You! | Thanks for rating the game!", Dialog);
 			CloseDialogs();
 
-			Console.ShowPreRateDialog();
+			m_game.Console.ShowPreRateDialog();
 			Run("frames 10");
 			Assert.Contains("Having Fun? | Are you enjoying the game?", Dialog);
 			Run("click Component_NGUI_ModalDialog2ButtonPlain.RedButtonPressed", "frames 30");
@@ -774,7 +763,7 @@ namespace Tests.Jobs
 		{
 			Func<bool> pipShows = () => ((IEnumerable)Get("GuiManager", "UIRoot").GetComponentsInChildren(T("UISprite"), true)).Cast<dynamic>().Single(x => (string)x.name == "Pip").enabled;
 			Assert.False(pipShows());
-			dynamic desk = Instance("GGHelpshiftDelegate");
+			dynamic desk = m_game.Instance("GGHelpshiftDelegate");
 			desk.didReceiveNotificationCount("2");
 			Assert.True(pipShows());
 			desk.didReceiveNotificationCount("0");
@@ -785,7 +774,7 @@ namespace Tests.Jobs
 			Assert.False(pipShows());
 
 			EnterLevel("Level_Home");
-			dynamic discuss = Instance("Discuss_Button");
+			dynamic discuss = m_game.Instance("Discuss_Button");
 			Assert.False((bool)discuss.ButtonContainerObj.activeSelf);
 			TextWriter output = System.Console.Out;
 			StringWriter printed = new StringWriter();
@@ -820,7 +809,7 @@ namespace Tests.Jobs
 			Run("click Modal_CloudSaveSettings.Event_ButtonPress_ConnectFacebook", "frames 30");
 			Assert.Equal("Sign-in Failed | Signing in did not work. Please try again. | Okay", Dialog);
 			Assert.False((bool)Game.CloudSaveManager.isActive);
-			Assert.True((bool)Instance("HUD_Button_CloudSettings").Container_Disconnected.activeSelf);
+			Assert.True((bool)m_game.Instance("HUD_Button_CloudSettings").Container_Disconnected.activeSelf);
 			CloseDialogs();
 
 			dynamic facebook = Call("BrataRen.MergeDragons.GGServices", "GetFacebookAdapter");
@@ -856,22 +845,22 @@ namespace Tests.Jobs
 
 			EnterLevel("Level_Home");
 			int stones = Objects("Stone_3_Root").Count;
-			Console.SpawnObjectType("Stone_3_Root", 2);
+			m_game.Console.SpawnObjectType("Stone_3_Root", 2);
 			Run("wait 2");
 			Assert.Equal(stones + 2, Objects("Stone_3_Root").Count);
 			dynamic premium = Enum("CurrencyID", "Premium");
 			int gems = Get("Currencies", "CurrencyAmounts")[premium];
-			Console.SetPremium(gems + 7);
+			m_game.Console.SetPremium(gems + 7);
 			Assert.Equal(gems + 7, (int)Get("Currencies", "CurrencyAmounts")[premium]);
 
-			dynamic board = Instance("Board");
+			dynamic board = m_game.Instance("Board");
 			int dead = board.DeadCells.Count;
-			Console.KillTiles(4);
+			m_game.Console.KillTiles(4);
 			Assert.Equal(dead + 4, (int)board.DeadCells.Count);
-			Console.HealTiles(3);
+			m_game.Console.HealTiles(3);
 			Run("frames 2");
 			Assert.Equal(dead + 1, (int)board.DeadCells.Count);
-			Console.HealAllLand();
+			m_game.Console.HealAllLand();
 			Run("frames 2");
 			Assert.Equal(0, (int)board.DeadCells.Count);
 
@@ -880,7 +869,7 @@ namespace Tests.Jobs
 			Assert.False((bool)ui.activeSelf);
 			Run("key ToggleUI");
 			Assert.True((bool)ui.activeSelf);
-			Console.SetPremium(gems);
+			m_game.Console.SetPremium(gems);
 			ToWorldMap();
 		}
 

@@ -27,8 +27,7 @@ namespace Tests.Jobs
 
 		static void NothingWentWrong(GameStart game, string printed)
 		{
-			Assert.Empty(game.Exceptions);
-			Assert.Empty(game.ErrorMessages);
+			game.NothingWentWrong();
 			Assert.DoesNotMatch("(^|\n)[!?] ", printed);
 		}
 
@@ -186,7 +185,7 @@ namespace Tests.Jobs
 				Assert.True((bool)game.Location(k_nextLevel).gameObject.activeSelf);
 				Assert.False((bool)game.Location("Level_Grasslands_3").gameObject.activeSelf);
 				dynamic starSet = game.Location(k_level).transform.Find("StarSet").GetComponent(game.Type("Component_MapStarSet"));
-				List<dynamic> pairs = ((IEnumerable)Field(starSet, "m_starPairs")).Cast<dynamic>().ToList();
+				List<dynamic> pairs = ((IEnumerable)GameStart.Field(starSet, "m_starPairs")).Cast<dynamic>().ToList();
 				Assert.Equal(3, pairs.Count);
 				Assert.Equal(new[] { true, true, false }, pairs.Select(p => (bool)p.Star_Filled.activeSelf).ToArray());
 				Assert.All(pairs, p => Assert.True((bool)p.Star_Unfilled.activeSelf));
@@ -263,10 +262,8 @@ namespace Tests.Jobs
 
 		static IEnumerable<dynamic> Cells(GameStart game, string list = "AllCells")
 		{
-			return ((IEnumerable)Field(game.Get("Board", "Instance"), list)).Cast<dynamic>();
+			return ((IEnumerable)GameStart.Field(game.Get("Board", "Instance"), list)).Cast<dynamic>();
 		}
-
-		static dynamic Field(object target, string name) { return GameStart.Field(target, name); }
 
 		/// <summary>Every cell of the board: where, dead or alive, and what stands on it.</summary>
 		static List<string> BoardState(GameStart game)
@@ -298,7 +295,7 @@ namespace Tests.Jobs
 				Dictionary<(int, int), int> fog = MapLayer(k_camp, "Fog");
 				IEnumerable<(int x, int y)> openLand = MapLayer(k_camp, "Ground").Keys.Where(t => !fog.ContainsKey(t)).Concat(MapLayer("Level_Home_PlinthOnly", "Ground").Keys);
 				Assert.Equal(tiles(openLand), where(Cells(game)));
-				dynamic fogMap = Field(game.Get("Board", "Instance"), "m_fogMap");
+				dynamic fogMap = GameStart.Field(game.Get("Board", "Instance"), "m_fogMap");
 				Assert.All(fog.Keys, t => Assert.True((bool)fogMap.FoggedAt(t.Item1, t.Item2)));
 				Assert.Equal(new[] { "A", "B", "C", "Key_A" }, ((IEnumerable)fogMap.FogAreas.Keys).Cast<object>().Select(k => k.ToString()).OrderBy(k => k).ToArray());
 				Assert.Equal(tiles(MapLayer(k_camp, "Keys").Keys), where(Cells(game).Where(c => (bool)c.IsKeyhole)));
