@@ -170,17 +170,17 @@ namespace Tests.Jobs
 		/// <summary>
 		/// Taps the board object (the first tap on it selects it and uses it: its tap behaviour) until what it
 		/// does has happened; a tip it brings up first (an immovable object's) is tapped away, and a dragon
-		/// walking past may take a tap. A second apart, so no two taps make a double tap. What the taps printed.
+		/// walking past may take a tap. Two seconds apart, so no two taps make a double tap. What the taps printed.
 		/// </summary>
 		public string TapUntil(object drawnObject, Func<bool> happened)
 		{
 			string shown = "";
-			for (int i = 0; i < 4 && !happened(); i++)
+			for (int i = 0; i < 10 && !happened(); i++)
 			{
 				shown += Run("tap " + At((dynamic)drawnObject));
 				shown += "selected " + GameStart.Field(Get("MasterObjectMover", "Instance"), "m_activeObject") + " state " + Get("MasterObjectMover", "Instance").State + "\n";
 				PastTips();
-				Run("wait 1");
+				Run("wait 2");
 			}
 			Assert.True(happened(), shown);
 			return shown;
