@@ -1,11 +1,13 @@
 using System;
+using Newtonsoft.Json;
 using UnityEngine;
 
 namespace BrataRen.Framework.Services.GameBackend.LiveEvent {
 	/// <summary>
-	/// The mock backend has no live events: the active live event is answered at once through
-	/// onError, so the start, which waits on it, goes on. The other methods are empty and never
-	/// call back.
+	/// The mock backend serves the live event record that the project ships (Resources/LiveEvent),
+	/// read as the GameSparks adapter reads the server's answer; without one, the active live event
+	/// is answered at once through onError, so the start, which waits on it, goes on. The other
+	/// methods are empty and never call back.
 	/// </summary>
 	public class LiveEventBackendServiceMockImpl : ILiveEventBackendService {
 		public LiveEventBackendServiceMockImpl() {}
@@ -16,7 +18,12 @@ namespace BrataRen.Framework.Services.GameBackend.LiveEvent {
 		}
 
 		public void GetActiveLiveEvent(Action<LiveEventRO> onSuccess, Action<GameBackendServiceException> onError) {
-			onError(new GameBackendServiceException("The mock backend has no active live event."));
+			TextAsset record = Resources.Load<TextAsset>("LiveEvent");
+			if (record == null) {
+				onError(new GameBackendServiceException("The mock backend has no active live event."));
+				return;
+			}
+			onSuccess(JsonConvert.DeserializeObject<LiveEventRO>(record.text));
 		}
 
 		public void IsLiveEventActive(string i_id, Action<bool> onSuccess, Action<GameBackendServiceException> onError) {
