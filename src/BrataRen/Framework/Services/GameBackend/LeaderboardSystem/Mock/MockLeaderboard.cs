@@ -12,6 +12,8 @@ namespace BrataRen.Framework.Services.GameBackend.LeaderboardSystem.Mock {
 
 		private List<Ranking> _rankings;
 		private Ranking _currentPlayersRanking;
+		private string _name;
+		private static readonly Dictionary<string, Ranking> s_playersRankings = new Dictionary<string, Ranking> ();
 
 		// IMPLEMENTATION
 		public MockLeaderboard() {
@@ -21,7 +23,20 @@ namespace BrataRen.Framework.Services.GameBackend.LeaderboardSystem.Mock {
 
 		// ILEADERBOARD
 
-		public string Name { get; set; }
+		/// <summary>
+		/// The player's ranking is kept per leaderboard name, as a server keeps it: the backend makes
+		/// a new adapter for every request, and the next one for the same leaderboard shows the score
+		/// that was set.
+		/// </summary>
+		public string Name {
+			get { return _name; }
+			set {
+				_name = value;
+				if (value == null) return;
+				if (s_playersRankings.ContainsKey (value)) _currentPlayersRanking = s_playersRankings [value];
+				else s_playersRankings [value] = _currentPlayersRanking;
+			}
+		}
 
 		/// <summary>
 		/// Each read sorts the list and renumbers ranks from 1, so the Rank values passed to the
