@@ -129,7 +129,7 @@ namespace Tests.Framework
         [Fact]
         public void Mock_Adapters_Answer_Profile_Offers_Actions_Push_And_Social()
         {
-            using (new FrameworkTestEnv())
+            using (FrameworkTestEnv env = new FrameworkTestEnv())
             {
                 GameBackendService backend = Start("Mock", AllFeatures);
                 PlayerProfileData profile = null;
@@ -156,8 +156,12 @@ namespace Tests.Framework
                 Assert.True(social.IsConnected);
                 Assert.Equal(3, friends.Length);
 
+                // No live event record in the Resources folder: no active event.
+                string resources = UnityEngine.EngineLoop.ResourcesRoot;
+                UnityEngine.EngineLoop.ResourcesRoot = env.DataPath;
                 string noEvent = null;
                 backend.GetLiveEventBackendService().GetActiveLiveEvent(e => { }, ex => noEvent = ex.Message);
+                UnityEngine.EngineLoop.ResourcesRoot = resources;
                 Assert.NotNull(noEvent);
             }
         }

@@ -2,8 +2,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
-using System.Reflection;
+using Newtonsoft.Json.Linq;
 using Xunit;
 using BrataRen.MergeDragons.BrataRen.Game.EventsKind2;
 
@@ -19,11 +20,45 @@ namespace Tests.Jobs
 		public readonly string Booted;
 		/// <summary>Left for the game's next start (a later EventsGame on the same folder).</summary>
 		public bool KeepData;
+		readonly string m_resources;
 
-		public EventsGame(string dataPath = null)
+		/// <summary>
+		/// A start with the live event record the project ships (Resources/LiveEvent.txt, which the Mock backend
+		/// serves), or another one as the server would schedule it: the project's Resources/ copied for this
+		/// start with that shipped record (liveEvent: its file), changed by schedule, over LiveEvent.txt.
+		/// </summary>
+		public EventsGame(string dataPath = null, string liveEvent = null, Action<JObject> schedule = null)
 		{
 			Game = new GameStart(dataPath);
+			if (liveEvent != null || schedule != null)
+			{
+				string shipped = Game.Get("UnityEngine.EngineLoop", "ResourcesRoot");
+				m_resources = Path.Combine(Path.GetTempPath(), "events-res-" + Guid.NewGuid().ToString("N"));
+				foreach (string file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
+				{
+					string copy = Path.Combine(m_resources, Path.GetRelativePath(shipped, file));
+					Directory.CreateDirectory(Path.GetDirectoryName(copy));
+					File.Copy(file, copy);
+				}
+				JObject record = JObject.Parse(File.ReadAllText(Path.Combine(shipped, liveEvent ?? "LiveEvent.txt")));
+				schedule?.Invoke(record);
+				File.WriteAllText(Path.Combine(m_resources, "LiveEvent.txt"), record.ToString());
+				Game.Set("UnityEngine.EngineLoop", "ResourcesRoot", m_resources);
+			}
 			Booted = Game.Boot();
+		}
+
+		/// <summary>A schedule: the event's teaser, start and end in seconds from now.</summary>
+		public static Action<JObject> Runs(long startsIn, long endsIn, Action<JObject> and = null)
+		{
+			return record =>
+			{
+				long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+				record["TeaserStartDateTimestamp"] = now + startsIn - 3600;
+				record["StartDateTimestamp"] = now + startsIn;
+				record["EndDateTimestamp"] = now + endsIn;
+				and?.Invoke(record);
+			};
 		}
 
 		public void Dispose()
@@ -31,6 +66,8 @@ namespace Tests.Jobs
 			Game.Dispose();
 			if (!KeepData)
 				Game.DeleteData();
+			if (m_resources != null)
+				try { Directory.Delete(m_resources, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
 		}
 
 		public string Run(params string[] commands) { return Game.Run(commands); }
@@ -118,21 +155,6 @@ namespace Tests.Jobs
 		public int Premium { get { return (int)Game.Get("Currencies", "Premium"); } }
 
 		public dynamic Events { get { return Game.Instance("BrataRen.MergeDragons.GGEventManager"); } }
-
-		/// <summary>
-		/// The game server's answer to the live event request (GGEventManager.LoadEvent asks the backend's
-		/// live event service for the active event): the LiveEventRO read from the server's JSON, handed to the
-		/// manager's onSuccess callback. The Mock backend the game is set up with has no live events, so the
-		/// test plays the server's part here; times are seconds from now.
-		/// </summary>
-		public void ServerSendsLiveEvent(string json, long startsIn, long endsIn)
-		{
-			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-			json = json.Replace("{TEASE}", (now + startsIn - 3600).ToString()).Replace("{START}", (now + startsIn).ToString()).Replace("{END}", (now + endsIn).ToString());
-			object liveEvent = Newtonsoft.Json.JsonConvert.DeserializeObject(json, Game.Type("BrataRen.Framework.Services.GameBackend.LiveEvent.LiveEventRO"));
-			object manager = Events;
-			manager.GetType().GetMethod("OnEventSuccess", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(manager, new[] { liveEvent });
-		}
 
 		/// <summary>A level won from the map, through the developer console's Win; back on the map after the win screens.</summary>
 		public string WinLevel(string levelID)
@@ -254,50 +276,14 @@ namespace Tests.Jobs
 			game.LeaveCamp();
 		}
 
-		// The live events the game server hands in (JSON as the backend's live event service returns it) ---------
-
-		/// <summary>
-		/// A resource-collection event on Level_Event_1: five reward tiers (cumulative moondust thresholds), the
-		/// event gacha's three chests, and the moondust objects the event currency is paid in.
-		/// </summary>
-		const string k_moonEvent = """
-			{
-			  "ID": "live_event_moonlit_1", "Name": "moonlit_festival", "Description": "Collect moondust",
-			  "IsActive": true, "Status": 0, "Platform": "android", "AppId": "mergedragonsa", "MinAppVersion": "1.0",
-			  "TeaserStartDateTimestamp": {TEASE}, "StartDateTimestamp": {START}, "EndDateTimestamp": {END},
-			  "RewardData": { "ID": "moonlit_rewards", "Tiers": [
-			    { "Tier": 5, "RewardObjectID": "Chest_1" }, { "Tier": 15, "RewardObjectID": "Chest_2" },
-			    { "Tier": 30, "RewardObjectID": "Dragon_Crimson_0" }, { "Tier": 60, "RewardObjectID": "Chest_3" },
-			    { "Tier": 100, "RewardObjectID": "Dragon_Crimson_1_Root" } ] },
-			  "GachaData": { "GachaTierMap": {
-			    "small": { "PrefabName": "Chest_1", "Cost": 5, "MinResource": 2, "MaxResource": 4, "MinRewards": 1, "MaxRewards": 2,
-			      "Items": [ { "RewardId": "Grass_2", "Weight": 5, "Quantity": 1 }, { "RewardId": "Magic_Coin_1_Root", "Weight": 15, "Quantity": 2 } ] },
-			    "medium": { "PrefabName": "Chest_2", "Cost": 15, "MinResource": 6, "MaxResource": 10, "MinRewards": 2, "MaxRewards": 3,
-			      "Items": [ { "RewardId": "Grass_3", "Weight": 5, "Quantity": 1 }, { "RewardId": "Premium_1_Root", "Weight": 10, "Quantity": 1 } ] },
-			    "large": { "PrefabName": "Chest_3", "Cost": 40, "MinResource": 20, "MaxResource": 30, "MinRewards": 3, "MaxRewards": 4,
-			      "Items": [ { "RewardId": "Dragon_Crimson_0", "Weight": 5, "Quantity": 1 }, { "RewardId": "Premium_2_Root", "Weight": 10, "Quantity": 1 } ] } } },
-			  "ResourceIcon": "Event_Moondust_1",
-			  "CurrencyToPrefabNameDict": { "1": "Event_Moondust_1", "5": "Event_Moondust_2", "20": "Event_Moondust_3" },
-			  "CustomData": "{\"level_name\":\"Level_Event_1\",\"event_type\":\"resource_collection\"}"
-			}
-			""";
-
-		/// <summary>
-		/// A competition ("challenge_level" custom data): the score puzzle, its leaderboard, spinner rewards and
-		/// the generator's pieces.
-		/// </summary>
-		const string k_scoreAttack = """
-			{
-			  "ID": "live_event_score_attack_1", "Name": "score_attack", "Description": "Score attack",
-			  "IsActive": true, "Status": 0, "Platform": "android", "AppId": "mergedragonsa", "MinAppVersion": "1.0",
-			  "TeaserStartDateTimestamp": {TEASE}, "StartDateTimestamp": {START}, "EndDateTimestamp": {END},
-			  "RewardData": { "ID": "score_attack_rewards", "Tiers": [] }, "GachaData": { "GachaTierMap": {} },
-			  "ResourceIcon": "", "CurrencyToPrefabNameDict": {},
-			  "CustomData": "{\"level_name\": \"Level_Event_ScorePuzzle_1\", \"event_type\": \"challenge_level\", \"leaderboard_key\": \"score_attack_1\", \"live_event_id\": \"live_event_score_attack_1\", \"level_thresholds\": [100, 300, 600], \"standard_spinner_items\": [{\"object_id\": \"Grass_1\", \"weight\": 1, \"level\": -1, \"slot\": 1}], \"premium_spinner_items\": [{\"object_id\": \"Chest_2\", \"weight\": 1, \"level\": -1, \"slot\": 1}], \"leaderboard_rewards\": [{\"object_id\": \"Chest_3\", \"quantity\": 1, \"tier\": 1, \"ranking_required\": 2}, {\"object_id\": \"Chest_2\", \"quantity\": 1, \"tier\": 2, \"ranking_required\": 6}, {\"object_id\": \"Chest_1\", \"quantity\": 2, \"tier\": 3, \"ranking_required\": 21}], \"generator_items\": [{\"object_id\": \"Dreamflower_1\", \"weight\": 1}]}"
-			}
-			""";
-
 		const long k_day = 24 * 3600;
+
+		/// <summary>The shipped event with its first four thresholds at 1, 2, 3 and 4 (the last stays 100).</summary>
+		static void SmallTiers(JObject record)
+		{
+			for (int i = 0; i < 4; i++)
+				record["RewardData"]["Tiers"][i]["Tier"] = i + 1;
+		}
 
 		/// <summary>Events open to players who have won Level_Grove_1 (MDConsts.EVENT_UNLOCK_LEVEL).</summary>
 		static void WinTheEventUnlockLevel(EventsGame game)
@@ -320,66 +306,71 @@ namespace Tests.Jobs
 		[Fact]
 		public void Job17_ALiveEventFromTheServerIsEnteredFromTheMapItsCurrencyFillsTheTiersAndItsEndOffersTheNextReward()
 		{
-			using EventsGame game = new EventsGame();
-			// Before the server has an event, the map has no event button.
-			Assert.Null(game.Events.GetCurrentEvent());
-			Assert.False((bool)game.MapUI.EventButton.gameObject.activeSelf);
+			string dataPath;
+			// The server schedules the event to start in an hour.
+			using (EventsGame first = new EventsGame(schedule: EventsGame.Runs(3600, k_day)) { KeepData = true })
+			{
+				dataPath = first.Game.DataPath;
+				// Before the player has opened events, the map has no event button.
+				Assert.NotNull(first.Events.GetCurrentEvent());
+				Assert.False((bool)first.MapUI.EventButton.gameObject.activeSelf);
+				WinTheEventUnlockLevel(first);
 
-			// The server announces an event that starts in an hour.
-			game.ServerSendsLiveEvent(k_moonEvent, 3600, k_day);
-			WinTheEventUnlockLevel(game);
+				// Back on the map: the event button counts down to the start and shows the teaser.
+				Assert.True((bool)first.MapUI.EventButton.gameObject.activeSelf);
+				Assert.StartsWith("Starts in 59 minutes", (string)first.MapUI.EventButton.Label.text);
+				first.Run("click EventButton");
+				Assert.True((bool)first.MapUI.EventTeaserDialog.timeContainer.activeSelf);
+				first.Run("click Modal_EventEntry.OnAffirmativeButtonClick", "quit");
+			}
 
-			// Back on the map: the event button counts down to the start and shows the teaser.
-			Assert.True((bool)game.MapUI.EventButton.gameObject.activeSelf);
-			Assert.StartsWith("Starts in 59 minutes", (string)game.MapUI.EventButton.Label.text);
-			game.Run("click EventButton");
-			Assert.True((bool)game.MapUI.EventTeaserDialog.timeContainer.activeSelf);
-			game.Run("click Modal_EventEntry.OnAffirmativeButtonClick");
+			// The next start, with the event the project ships (running): the button counts down to the end; it
+			// opens the entry popup with one reward disc a tier, the first one highlighted.
+			using (EventsGame game = new EventsGame(dataPath) { KeepData = true })
+			{
+				Assert.StartsWith("Ends in ", (string)game.MapUI.EventButton.Label.text);
+				string shown = game.Run("click EventButton");
+				Assert.Contains("LiveEventModal", shown);
+				dynamic entry = game.MapUI.LiveEventModal;
+				Assert.Equal("0/5", (string)entry.progressLabel.text);
+				Assert.Equal(5, (int)entry.rewardsContainer.transform.childCount);
+				Assert.True((bool)entry.rewardsContainer.transform.GetChild(0).Find("Highlight").gameObject.activeSelf);
+				Assert.False((bool)entry.rewardsContainer.transform.GetChild(1).Find("Highlight").gameObject.activeSelf);
 
-			// Started (the server's next answer): the button counts down to the end; it opens the entry popup
-			// with one reward disc a tier, the first one highlighted.
-			game.ServerSendsLiveEvent(k_moonEvent, -60, k_day);
-			game.Run("click CampButton", "wait 3", "click Obj_HomeArea_ExitToWorldButton", "wait 3");
-			Assert.StartsWith("Ends in 23 hours", (string)game.MapUI.EventButton.Label.text);
-			string shown = game.Run("click EventButton");
-			Assert.Contains("LiveEventModal", shown);
-			dynamic entry = game.MapUI.LiveEventModal;
-			Assert.Equal("0/5", (string)entry.progressLabel.text);
-			Assert.Equal(5, (int)entry.rewardsContainer.transform.childCount);
-			Assert.True((bool)entry.rewardsContainer.transform.GetChild(0).Find("Highlight").gameObject.activeSelf);
-			Assert.False((bool)entry.rewardsContainer.transform.GetChild(1).Find("Highlight").gameObject.activeSelf);
+				// Play: into the event level, free.
+				int energy = (int)game.Game.Get("Currencies", "Energy");
+				game.Run("click Component_NGUI_ModalLiveEvent.OnAffirmativeButtonClick", "wait 3");
+				game.DismissTips();
+				Assert.Equal("Level_Event_1", (string)game.Game.Game.CurrentLevel.ID);
+				Assert.Equal(energy, (int)game.Game.Get("Currencies", "Energy"));
+				Assert.True((bool)game.Events.HasEventBeenStarted("Level_Event_1"));
+				Assert.True((bool)game.InLevelUI.EventProgressBar.gameObject.activeSelf);
 
-			// Play: into the event level, free.
-			int energy = (int)game.Game.Get("Currencies", "Energy");
-			game.Run("click Component_NGUI_ModalLiveEvent.OnAffirmativeButtonClick", "wait 3");
-			game.DismissTips();
-			Assert.Equal("Level_Event_1", (string)game.Game.Game.CurrentLevel.ID);
-			Assert.Equal(energy, (int)game.Game.Get("Currencies", "Energy"));
-			Assert.True((bool)game.Events.HasEventBeenStarted("Level_Event_1"));
-			Assert.True((bool)game.InLevelUI.EventProgressBar.gameObject.activeSelf);
+				// A moondust heap's tap pays 5: the first tier (5) is reached and its chest goes home.
+				game.Tap(game.Game.Objects("Event_Moondust_2")[0]);
+				game.Run("wait 3");
+				Assert.Equal(5, (int)game.Events.GetCurrentEventCurrency());
+				Assert.Equal("0/10", (string)game.InLevelUI.EventProgressBar.progressLabel.text);
+				// Three moondust merge into a heap, which pays 5 more.
+				game.MergeThree("Event_Moondust_1");
+				game.Tap(game.Game.Objects("Event_Moondust_2").First(o => (int)o.m_metaCell.m_xIndex != 6));
+				game.Run("wait 3");
+				Assert.Equal(10, (int)game.Events.GetCurrentEventCurrency());
+				Assert.Equal(new[] { "Chest_1" }, BringHome(game));
+				game.Run("click Obj_NormalLevel_ExitButton", "click Component_NGUI_ModalLevelOptions.Event_WorldButtonPressed", "wait 3");
+				Assert.Equal("Scene_WorldMap", game.Game.Scene);
+				game.Game.NothingWentWrong();
+				game.Run("quit");
+			}
 
-			// A moondust heap's tap pays 5: the first tier (5) is reached and its chest goes home.
-			game.Tap(game.Game.Objects("Event_Moondust_2")[0]);
-			game.Run("wait 3");
-			Assert.Equal(5, (int)game.Events.GetCurrentEventCurrency());
-			Assert.Equal("0/10", (string)game.InLevelUI.EventProgressBar.progressLabel.text);
-			// Three moondust merge into a heap, which pays 5 more.
-			game.MergeThree("Event_Moondust_1");
-			game.Tap(game.Game.Objects("Event_Moondust_2").First(o => (int)o.m_metaCell.m_xIndex != 6));
-			game.Run("wait 3");
-			Assert.Equal(10, (int)game.Events.GetCurrentEventCurrency());
-			Assert.Equal(new[] { "Chest_1" }, BringHome(game));
-			game.Run("click Obj_NormalLevel_ExitButton", "click Component_NGUI_ModalLevelOptions.Event_WorldButtonPressed", "wait 3");
-			Assert.Equal("Scene_WorldMap", game.Game.Scene);
-
-			// The server moves the event's end to the past: the map's next visit finds it over, with fewer than
-			// four tiers reached, so no event-over offer is made and the event is marked seen.
-			game.ServerSendsLiveEvent(k_moonEvent, -2 * k_day, -60);
-			game.Run("click CampButton", "wait 5", "click Obj_HomeArea_ExitToWorldButton", "wait 3");
-			Assert.False((bool)game.MapUI.EventButton.gameObject.activeSelf);
-			Assert.False((bool)game.MapUI.LiveEventModal_EventOver.gameObject.activeSelf);
-			Assert.True((bool)game.Events.GetEventSaveDataForCurrentEvent().m_hasUserSeenEventOverPopup);
-			game.Game.NothingWentWrong();
+			// The next start finds the event over (the server's end is past), with fewer than four tiers reached:
+			// no event button, no event-over offer, and the event is marked seen.
+			using EventsGame over = new EventsGame(dataPath, schedule: EventsGame.Runs(-2 * k_day, -60));
+			Assert.False((bool)over.MapUI.EventButton.gameObject.activeSelf);
+			Assert.False((bool)over.MapUI.LiveEventModal_EventOver.gameObject.activeSelf);
+			Assert.True((bool)over.Events.GetEventSaveDataForCurrentEvent().m_hasUserSeenEventOverPopup);
+			Assert.Equal(10, (int)over.Events.GetCurrentEventCurrency());
+			over.Game.NothingWentWrong();
 		}
 
 		static string[] BringHome(EventsGame game)
@@ -436,8 +427,8 @@ namespace Tests.Jobs
 		[Fact]
 		public void Job19_ACompetitionFromTheServerIsPlayedOutScoredOnTheLeaderboardRewardedAndNamed()
 		{
-			using EventsGame game = new EventsGame();
-			game.ServerSendsLiveEvent(k_scoreAttack, -60, k_day);
+			// The competition the project ships, served in place of LiveEvent.txt.
+			using EventsGame game = new EventsGame(liveEvent: "LiveEvent_Competition.txt");
 			Assert.Equal("Level_Event_ScorePuzzle_1", (string)game.Events.GetCompetitionDefinition().levelId);
 			WinTheEventUnlockLevel(game);
 
@@ -502,11 +493,13 @@ namespace Tests.Jobs
 			Assert.Contains(reward, BringHome(game));
 
 			// Entered, the competition opens its entry, which charges a life a play, and the leaderboard (the
-			// Mock backend's board).
+			// Mock backend's board), where the player stands under the name given with the score played.
 			game.Run("click CompetitionEventButton", "wait 1");
 			dynamic leaderboard = game.MapUI.CompetitionLeaderboardModal.View;
 			Assert.Equal("Player #1", (string)leaderboard.items[0].labelName.text);
 			Assert.Equal("100", (string)leaderboard.items[0].labelScore.text);
+			Assert.Equal("Dragonrider", (string)leaderboard.items[4].labelName.text);
+			Assert.Equal(points.ToString(), (string)leaderboard.items[4].labelScore.text);
 			int lives = (int)game.Game.Get("Currencies", "Life");
 			game.Run("click Component_NGUI_ModalCompetitionEnter.EnterScoreAttack", "wait 4");
 			Assert.Equal(lives - 1, (int)game.Game.Get("Currencies", "Life"));
@@ -520,7 +513,6 @@ namespace Tests.Jobs
 		public void Job20_TheEventGachaGivesAFreeChestOfWeightedRewardsThenChargesGems()
 		{
 			using EventsGame game = new EventsGame();
-			game.ServerSendsLiveEvent(k_moonEvent, -60, k_day);
 			WinTheEventUnlockLevel(game);
 			EnterTheLiveEvent(game);
 
@@ -555,6 +547,46 @@ namespace Tests.Jobs
 			Assert.Equal(2, game.Game.Objects("Chest_1").Count);
 			Assert.True((bool)gacha.GetComponent(game.Game.Type("Component_NGUI_UITransition")).IsShowing);
 			Assert.NotNull(game.Game.Get("GuiManager", "m_currentModal"));
+			game.Game.NothingWentWrong();
+		}
+
+		// Job 12: the event timed offer -------------------------------------------------------------
+
+		[Fact]
+		public void Job12_TheEventTimedOfferIsBoughtOnlyThroughAPaidStorePurchase()
+		{
+			using EventsGame game = new EventsGame();
+			WinTheEventUnlockLevel(game);
+			EnterTheLiveEvent(game);
+
+			// In the event level the offer's button opens it: gems, coins and moondust for the store's price.
+			Assert.True((bool)game.InLevelUI.EventTimedOfferButton.activeSelf);
+			game.Run("click InLevel_UIEventHandler.OpenEventTimedOffer");
+			dynamic offer = game.InLevelUI.EventTimedOfferModal;
+			Assert.True((bool)offer.m_transitioner.IsShowing);
+			Assert.Equal("+60", (string)offer.gemAmountLabel.text);
+			Assert.Equal("+3000", (string)offer.resourceAmountLabel.text);
+
+			// The store answers unpaid: declined, nothing credited, the offer stays.
+			int gems = game.Premium;
+			game.Run("click Component_NGUI_ModalEventTimedOffer.Purchase", "wait 1");
+			dynamic notes = game.Game.Get("GuiManager", "MessageQueue");
+			Assert.StartsWith("OnPurchaseFailed: FAIL. Product: 'event_offer', PurchaseFailureReason: PaymentDeclined", (string)GameStart.Field(notes.Dequeue(), "m_message"));
+			game.OkayDialogs();
+			Assert.Equal(gems, game.Premium);
+			Assert.Equal(0, (int)game.Events.GetCurrentEventCurrency());
+			Assert.Empty(BringHome(game));
+			Assert.True((bool)game.InLevelUI.EventTimedOfferButton.activeSelf);
+
+			// Paid (the test's own approval): the gems, two treasure gems and the moondust, which fills every tier,
+			// whose rewards go home; the offer is gone.
+			game.Game.Call("UnityEngine.Purchasing.StandInStore", "ApproveNextPurchase", "event_offer", EconomyGame.Receipt("event_offer"));
+			game.Run("click InLevel_UIEventHandler.OpenEventTimedOffer", "click Component_NGUI_ModalEventTimedOffer.Purchase", "wait 2");
+			Assert.Equal(gems + 60, game.Premium);
+			Assert.Equal(3000, (int)game.Events.GetCurrentEventCurrency());
+			Assert.Equal(new[] { "Treasure_Gem_1", "Treasure_Gem_1", "Chest_1", "Chest_2", "Dragon_Crimson_0", "Chest_3", "Dragon_Crimson_1_Root" }, BringHome(game));
+			Assert.False((bool)game.InLevelUI.EventTimedOfferButton.activeSelf);
+			game.OkayDialogs();
 			game.Game.NothingWentWrong();
 		}
 
@@ -651,24 +683,26 @@ namespace Tests.Jobs
 		[Fact]
 		public void EventCurrencyGrantsEveryTierCrossedAndAnEventOverWithFourTiersOffersTheNextRewardOnce()
 		{
-			using EventsGame game = new EventsGame();
-			string smallTiers = k_moonEvent.Replace("\"Tier\": 5,", "\"Tier\": 1,").Replace("\"Tier\": 15,", "\"Tier\": 2,")
-				.Replace("\"Tier\": 30,", "\"Tier\": 3,").Replace("\"Tier\": 60,", "\"Tier\": 4,");
-			game.ServerSendsLiveEvent(smallTiers, -60, k_day);
-			WinTheEventUnlockLevel(game);
-			EnterTheLiveEvent(game);
+			string dataPath;
+			using (EventsGame first = new EventsGame(schedule: SmallTiers) { KeepData = true })
+			{
+				dataPath = first.Game.DataPath;
+				WinTheEventUnlockLevel(first);
+				EnterTheLiveEvent(first);
 
-			// 5 moondust at once cross the first four thresholds (1, 2, 3, 4): four rewards go home.
-			game.Tap(game.Game.Objects("Event_Moondust_2")[0]);
-			game.Run("wait 3");
-			game.OkayDialogs();
-			Assert.Equal(new[] { "Chest_1", "Chest_2", "Dragon_Crimson_0", "Chest_3" }, BringHome(game));
-			Assert.Equal(4, (int)game.Events.GetCurrentEvent().GetEventProgress(5).level);
-			game.Run("click Obj_NormalLevel_ExitButton", "click Component_NGUI_ModalLevelOptions.Event_WorldButtonPressed", "wait 3");
+				// 5 moondust at once cross the first four thresholds (1, 2, 3, 4): four rewards go home.
+				first.Tap(first.Game.Objects("Event_Moondust_2")[0]);
+				first.Run("wait 3");
+				first.OkayDialogs();
+				Assert.Equal(new[] { "Chest_1", "Chest_2", "Dragon_Crimson_0", "Chest_3" }, BringHome(first));
+				Assert.Equal(4, (int)first.Events.GetCurrentEvent().GetEventProgress(5).level);
+				first.Run("click Obj_NormalLevel_ExitButton", "click Component_NGUI_ModalLevelOptions.Event_WorldButtonPressed", "wait 3");
+				first.Run("click CampButton", "wait 3", "quit");
+			}
 
-			// Over: the camp shows the last chance at the fifth reward, 96 - 1 points short: 15 gems.
-			game.ServerSendsLiveEvent(smallTiers, -2 * k_day, -60);
-			game.Run("click CampButton", "wait 3");
+			// Over (the next start, back in the camp): the camp shows the last chance at the fifth reward, 96 - 1
+			// points short: 15 gems.
+			using EventsGame game = new EventsGame(dataPath, schedule: EventsGame.Runs(-2 * k_day, -60, SmallTiers));
 			dynamic over = game.InLevelUI.LiveEventModal_EventOver;
 			Assert.True(game.ModalShowing("LiveEventModal_EventOver"));
 			Assert.Equal("15", (string)over.ButtonDescription.text);
@@ -701,27 +735,21 @@ namespace Tests.Jobs
 		[Fact]
 		public void TheEventOverOfferTurnedDownOnTheMapJustCloses()
 		{
-			string smallTiers = k_moonEvent.Replace("\"Tier\": 5,", "\"Tier\": 1,").Replace("\"Tier\": 15,", "\"Tier\": 2,")
-				.Replace("\"Tier\": 30,", "\"Tier\": 3,").Replace("\"Tier\": 60,", "\"Tier\": 4,");
 			string dataPath;
-			using (EventsGame first = new EventsGame { KeepData = true })
+			using (EventsGame first = new EventsGame(schedule: SmallTiers) { KeepData = true })
 			{
 				dataPath = first.Game.DataPath;
-				first.ServerSendsLiveEvent(smallTiers, -60, k_day);
 				WinTheEventUnlockLevel(first);
 				EnterTheLiveEvent(first);
 				first.Tap(first.Game.Objects("Event_Moondust_2")[0]);
 				first.Run("wait 3");
 				first.OkayDialogs();
-				first.Run("click Obj_NormalLevel_ExitButton", "click Component_NGUI_ModalLevelOptions.Event_WorldButtonPressed", "wait 3");
-				// The event's end moves to the past (the server's word) while the player is on the map; the game is left.
-				first.ServerSendsLiveEvent(smallTiers, -2 * k_day, -60);
-				first.Run("quit");
+				first.Run("click Obj_NormalLevel_ExitButton", "click Component_NGUI_ModalLevelOptions.Event_WorldButtonPressed", "wait 3", "quit");
 			}
 
-			// The next start (the Mock backend has no event then): the map shows the offer from the saved event.
-			using EventsGame game = new EventsGame(dataPath);
-			Assert.Null(game.Events.GetCurrentEvent());
+			// The next start, after the event's end: the map shows the offer.
+			using EventsGame game = new EventsGame(dataPath, schedule: EventsGame.Runs(-2 * k_day, -60, SmallTiers));
+			Assert.Equal("Finished", game.Events.GetCurrentEvent().GetEventState().ToString());
 			Assert.True((bool)game.MapUI.LiveEventModal_EventOver.transitioner.IsShowing);
 			Assert.Equal("15", (string)game.MapUI.LiveEventModal_EventOver.ButtonDescription.text);
 			game.Run("click Component_NGUI_ModalLiveEvent_EventOver.OnCloseClicked", "frames 30", "click Component_NGUI_ModalDialog2ButtonPlain.MainButtonPressed", "wait 2");
