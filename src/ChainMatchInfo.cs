@@ -19,7 +19,7 @@ public static class ChainMatchInfo
 		public int Matches;
 		public int LeadersMerging;
 		public Vector3 MostRecentLeaderPosition;
-		public HashSet<ulong> UnsettledOutputs = new HashSet<ulong>();
+		public HashSet<DrawnObject> UnsettledOutputs = new HashSet<DrawnObject>();
 	}
 
 	private static Dictionary<ulong, Chain> s_chains = new Dictionary<ulong, Chain>();
@@ -41,7 +41,7 @@ public static class ChainMatchInfo
 			chain = new Chain();
 			s_chains.Add(key, chain);
 		}
-		chain.UnsettledOutputs.Remove(matchLeader.GUID);
+		chain.UnsettledOutputs.Remove(matchLeader);
 		chain.Matches++;
 		chain.LeadersMerging++;
 		chain.MostRecentLeaderPosition = matchLeader.DrawnObjectPosition;
@@ -55,7 +55,7 @@ public static class ChainMatchInfo
 	{
 		Chain chain;
 		if (s_chains.TryGetValue(output.MatchChainOriginatorGuid, out chain))
-			chain.UnsettledOutputs.Add(output.GUID);
+			chain.UnsettledOutputs.Add(output);
 	}
 
 	/// <summary>
@@ -108,7 +108,7 @@ public static class ChainMatchInfo
 		Chain chain;
 		if (key == 0 || !s_chains.TryGetValue(key, out chain))
 			return;
-		if (!chain.UnsettledOutputs.Remove(obj.GUID))
+		if (!chain.UnsettledOutputs.Remove(obj))
 			return;
 		TryCloseChain(key, chain);
 	}

@@ -131,9 +131,10 @@ namespace Tests.Jobs
 			Assert.Equal(dead, game.DeadCells);
 
 			// ... the third sprout joins them: three merge into a tuft where it was dropped, and that
-			// tuft, linked to the other two, merges on into a flower bush.
+			// tuft, linked to the other two, merges on into a flower bush: a chain, and its text shows.
 			game.Drag(4, 0, 1, 6);
-			game.Run("wait 5");
+			Assert.Contains("text \"Chain!\"", game.Run("wait 1.5", "screen"));
+			game.Run("wait 3.5");
 			Assert.Equal("Grass_3", game.On(1, 6));
 			Assert.Empty(game.Game.Objects("Grass_1"));
 			Assert.Empty(game.Game.Objects("Grass_2"));
