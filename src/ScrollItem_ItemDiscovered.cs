@@ -194,5 +194,12 @@ public class ScrollItem_ItemDiscovered : MonoBehaviour
 
     void TryCreateDiscoveryBonus()
     {
+        // Gems of the three sizes, as many as the item's level in its chain gives; levels past the
+        // arrays give what the last level gives.
+        int rewardLevel = Mathf.Min(m_def.ChainPosition, k_gem1PerRewardLevel.Length - 1);
+        int[] gemsPerSize = { k_gem1PerRewardLevel[rewardLevel], k_gem2PerRewardLevel[rewardLevel], k_gem3PerRewardLevel[rewardLevel] };
+        for(int size = 0; size < gemsPerSize.Length; size++)
+            for(int i = 0; i < gemsPerSize[size]; i++)
+                DrawnObject.CreateInFreeCell(PrefabDB.GetPrefab(PrefabDB.kPrefabNames_Gems[size]), PrefabDB.GetPrefab("ParticleRoot_EarthImpact"), false);
     }
 }

@@ -419,10 +419,10 @@ namespace Tests.Jobs
 
 		/// <summary>
 		/// An item of a chain made for the first time is a discovery: the HUD's discovery button shows, and it
-		/// opens the chain's page with every item of the chain.
+		/// opens the chain's page with every item of the chain; unlocking it there gives its gems.
 		/// </summary>
 		[Fact]
-		public void Job26_ANewChainItem_IsADiscovery_ShownWithItsWholeChain()
+		public void Job26_ANewChainItem_IsADiscovery_ShownWithItsWholeChain_AndUnlockingItGivesGems()
 		{
 			EnterLevel("Level_Home");
 			dynamic coinChest = Get("MatchObjectDefinition", "Definitions")["Magic_Coin_4_Root"];
@@ -443,7 +443,16 @@ namespace Tests.Jobs
 			dynamic chain = Get("DiscoveryChain", "DiscoveryChains")["Coins"];
 			Assert.Equal(4, (int)chain.ChainSize);
 			Assert.Equal("Magic_Coin_4_Root", (string)chain.Chain[3].PrefabName);
-			Assert.Equal(4, ((IEnumerable)menu.m_grid.GetComponentsInChildren(T("ScrollItem_ItemDiscovered"))).Cast<object>().Count());
+			List<dynamic> rows = ((IEnumerable)menu.m_grid.GetComponentsInChildren(T("ScrollItem_ItemDiscovered"))).Cast<dynamic>().ToList();
+			Assert.Equal(4, rows.Count);
+
+			// Unlocking it gives the gems of its level in the chain: for level 4, one of the middle size.
+			string[] gems = { "Premium_1_Root", "Premium_2_Root", "Premium_3_Root" };
+			int[] before = gems.Select(g => Objects(g).Count).ToArray();
+			rows[3].Event_Clicked();
+			Run("wait 2");
+			Assert.Equal("Discovered", coinChest.m_discoveryState.ToString());
+			Assert.Equal(new[] { before[0], before[1] + 1, before[2] }, gems.Select(g => Objects(g).Count).ToArray());
 			menu.CloseAndClear();
 			discoveries.Clear();
 			ToWorldMap();
