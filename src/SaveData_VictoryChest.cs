@@ -60,8 +60,8 @@ public class SaveData_VictoryChest
 	{
 		VictoryChestVO vo = new VictoryChestVO();
 		vo.m_chestPrefabName = m_chestPrefabName;
-		// The stored long is a UTC file time, the same encoding the daily chest timer uses.
-		vo.m_timeUnlockStarted = DateTime.FromFileTimeUtc( m_timeUnlockStarted );
+		// The stored long is a UTC file time, as the daily chest timer's: read back as local time.
+		vo.m_timeUnlockStarted = DateTime.FromFileTime( m_timeUnlockStarted );
 		vo.m_hasStartedUnlocking = m_hasStartedUnlocking;
 		return vo;
 	}

@@ -645,4 +645,51 @@ namespace Tests.Jobs
 			game.Game.NothingWentWrong();
 		}
 	}
+
+	/// <summary>Tests that move the process's time zone: they run alone, after the others.</summary>
+	[CollectionDefinition("Time zone", DisableParallelization = true)]
+	public class TimeZoneCollection { }
+
+	[Collection("Time zone")]
+	public class ChestTimeZoneTests
+	{
+		/// <summary>
+		/// The chests' times are saved as UTC file times and come back as local times, as DateTime.Now that they
+		/// are compared with: nine hours east of UTC, after a restart the daily chest still waits its 23 hours
+		/// and an unlocking victory chest its ten minutes.
+		/// </summary>
+		[Fact]
+		public void ChestTimersHoldAcrossARestartOutsideUtc()
+		{
+			const string daily = "BrataRen.MergeDragons.GGDailyChestsManager";
+			const string victory = "BrataRen.MergeDragons.BrataRen.Game.RetentionChests.Victory.VictoryChestManager";
+			string zone = Environment.GetEnvironmentVariable("TZ");
+			Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+			TimeZoneInfo.ClearCachedData();
+			GameStart first = new GameStart();
+			try
+			{
+				first.Boot();
+				first.Call(daily, "ResetDailyChestTimer");
+				first.Call(victory, "AddNewChestToInventory", "VictoryChest_T1");
+				first.Call(victory, "StartUnlocking", 0);
+				first.Dispose();
+
+				using GameStart next = new GameStart(first.DataPath);
+				next.Boot();
+				Assert.False((bool)next.Call(daily, "IsDailyChestUnlocked"));
+				Assert.InRange((double)next.Call(daily, "GetTimeUntilDailyChestUnlocked").TotalHours, 22.9, 23);
+				dynamic chest = next.Get(victory, "chestsInventory")[0];
+				Assert.Equal("Unlocking", chest.GetState().ToString());
+				Assert.InRange((int)chest.TimeToUnlockInSeconds(), 540, 600);
+				next.NothingWentWrong();
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("TZ", zone);
+				TimeZoneInfo.ClearCachedData();
+				first.DeleteData();
+			}
+		}
+	}
 }

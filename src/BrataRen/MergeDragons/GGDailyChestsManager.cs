@@ -13,7 +13,7 @@ namespace BrataRen.MergeDragons
         //The daily chests that you get.
         private static TimeSpan dailyChestInterval = new TimeSpan( 23, 0, 0 );
         /// <summary>
-        /// Local time is used here, but OnLoad overwrites it with a UTC-based value from the save.
+        /// Local time is used here, as in OnLoad, which reads it back from the save.
         /// </summary>
         private static DateTime timeOfLastDailyChest = DateTime.Now - TimeSpan.FromDays( 5 ); //Now - five days (so that user doesn't have to wait to claim their day-one chest)
         private static int totalDailyFreeChestsReceived = 0;
@@ -23,9 +23,9 @@ namespace BrataRen.MergeDragons
 
         public static void OnLoad( SaveData_PlayerData data )
         {
-            // The value is stored as a UTC file time and read back as a Kind=Utc DateTime, while
-            // the comparisons below use DateTime.Now.
-            timeOfLastDailyChest = DateTime.FromFileTimeUtc( data.timeOfLastDailyChest );
+            // The value is stored as a UTC file time and read back as local time, as the
+            // comparisons below use DateTime.Now.
+            timeOfLastDailyChest = DateTime.FromFileTime( data.timeOfLastDailyChest );
             totalDailyFreeChestsReceived = data.totalDailyChestsReceived;
         }
 
