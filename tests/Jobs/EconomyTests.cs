@@ -642,6 +642,16 @@ namespace Tests.Jobs
 			Assert.Equal(firstOnBoard + 1, game.Count(first));
 			Assert.Equal(0, (int)game.Call(k_victoryChests, "NumberOfOccupiedSlots"));
 			Assert.Equal(gems - price, game.Currency("Premium"));
+
+			// A chest that gets ready while its purchase confirmation is open comes out free from its button too.
+			game.Call(k_victoryChests, "AddNewChestToInventory", first);
+			game.Run("click VictoryChestsEntryButton", "wait 1", "click ChestSlot_0", "wait 1");
+			Assert.Matches("modals: .*VictoryChestPurchaseConfirmation", game.Run("click ChestSlot_0"));
+			slots[0].m_timeUnlockStarted = DateTime.Now - slots[0].TimeToUnlockFromDefinition() - TimeSpan.FromSeconds(1);
+			game.Run("click BuyButton", "wait 2");
+			Assert.Equal(firstOnBoard + 2, game.Count(first));
+			Assert.Equal(0, (int)game.Call(k_victoryChests, "NumberOfOccupiedSlots"));
+			Assert.Equal(gems - price, game.Currency("Premium"));
 			game.Game.NothingWentWrong();
 		}
 	}

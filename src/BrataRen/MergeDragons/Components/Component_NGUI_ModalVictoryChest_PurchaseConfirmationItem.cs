@@ -150,10 +150,6 @@ namespace BrataRen.MergeDragons.Components
                     break;
 
                 case VictoryChestState.Ready:
-                    // CollectChest below indexes the chest again by chestIndex, so its prefab name
-                    // must still be readable after this call.
-                    VictoryChestManager.CollectChest(chestIndex);
-
                     CollectChest();
 
                     transitioner.Hide();
@@ -185,7 +181,7 @@ namespace BrataRen.MergeDragons.Components
                     parentParticles: true, shakeCameraVerticalImpact: true);
             }
 
-            VictoryChestManager.CollectChest(chestIndex, true);
+            VictoryChestManager.CollectChest(chestIndex, chest.GetState() != VictoryChestState.Ready);
             // Hide shows the chest room again, and CloseWindow then hides it, so both windows end
             // up closed.
             Hide();
