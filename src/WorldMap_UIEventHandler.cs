@@ -50,6 +50,17 @@ public class WorldMap_UIEventHandler : Singleton<WorldMap_UIEventHandler>
 
 	#endregion
 
+	/// <summary>
+	/// The channel's SDK (payments) is made here as in InLevel_UIEventHandler, so that gem packs can be
+	/// bought on the map before any level; once made, it stays across scenes.
+	/// </summary>
+	void Awake()
+	{
+		if( GameObject.Find( "GarletraSDK" ) != null )
+			return;
+		new GameObject( "GarletraSDK" ).AddComponent<YcoolSDKManager>();
+	}
+
 	#region Map ready
 
 	/// <summary>

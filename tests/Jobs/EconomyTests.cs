@@ -367,6 +367,17 @@ namespace Tests.Jobs
 		public void Job11_GemPacksAreCreditedOnlyForAPaidPurchaseWhichIsThenChecked()
 		{
 			using EconomyGame game = new EconomyGame();
+			// On the world map before any level, its gem packs go to the channel's pay too: paid (the test's own
+			// approval of the small pack's item "6"), the pack's gems are credited.
+			game.Run("click PremiumPurchaseButton", "wait 1");
+			int mapGems = game.Currency("Premium");
+			dynamic tiny = EconomyGame.List((object)game.Get("Component_NGUI_PremiumCurrencyMenu", "NGUI_MenuItems")).Single(r => (string)GameStart.Field(r, "m_packDefinition").UnityID == "tiny");
+			game.Call("YCoolSDK.ChannelSDK.Common.StandInChannelPay", "ApproveNextPurchase", "6");
+			tiny.Event_Pressed();
+			game.Run("wait 1");
+			Assert.Equal(mapGems + (int)game.Get("PremiumCurrencyPackDefinition", "DefinitionMap")["tiny"].NumberOfGems, game.Currency("Premium"));
+			game.Run("click CloseButton", "wait 1");
+
 			game.OpenUberShopTab("Tab_Gems");
 			dynamic packRow = EconomyGame.List((object)game.Get("Component_NGUI_PremiumCurrencyMenu", "NGUI_MenuItems")).Single(r => (string)r.m_premiumCurrencyAmount.text == "+300");
 			Assert.True((bool)packRow.drawnObjectIcons[0].HasDrawnObject); // its bonus item shows
