@@ -367,6 +367,17 @@ namespace Tests.Jobs
 		public void Job11_GemPacksAreCreditedOnlyForAPaidPurchaseWhichIsThenChecked()
 		{
 			using EconomyGame game = new EconomyGame();
+			// On the world map before any level, its gem packs go to the channel's pay too: paid (the test's own
+			// approval of the small pack's item "6"), the pack's gems are credited.
+			game.Run("click PremiumPurchaseButton", "wait 1");
+			int mapGems = game.Currency("Premium");
+			dynamic tiny = EconomyGame.List((object)game.Get("Component_NGUI_PremiumCurrencyMenu", "NGUI_MenuItems")).Single(r => (string)GameStart.Field(r, "m_packDefinition").UnityID == "tiny");
+			game.Call("YCoolSDK.ChannelSDK.Common.StandInChannelPay", "ApproveNextPurchase", "6");
+			tiny.Event_Pressed();
+			game.Run("wait 1");
+			Assert.Equal(mapGems + (int)game.Get("PremiumCurrencyPackDefinition", "DefinitionMap")["tiny"].NumberOfGems, game.Currency("Premium"));
+			game.Run("click CloseButton", "wait 1");
+
 			game.OpenUberShopTab("Tab_Gems");
 			dynamic packRow = EconomyGame.List((object)game.Get("Component_NGUI_PremiumCurrencyMenu", "NGUI_MenuItems")).Single(r => (string)r.m_premiumCurrencyAmount.text == "+300");
 			Assert.True((bool)packRow.drawnObjectIcons[0].HasDrawnObject); // its bonus item shows
@@ -642,7 +653,64 @@ namespace Tests.Jobs
 			Assert.Equal(firstOnBoard + 1, game.Count(first));
 			Assert.Equal(0, (int)game.Call(k_victoryChests, "NumberOfOccupiedSlots"));
 			Assert.Equal(gems - price, game.Currency("Premium"));
+
+			// A chest that gets ready while its purchase confirmation is open comes out free from its button too.
+			game.Call(k_victoryChests, "AddNewChestToInventory", first);
+			game.Run("click VictoryChestsEntryButton", "wait 1", "click ChestSlot_0", "wait 1");
+			Assert.Matches("modals: .*VictoryChestPurchaseConfirmation", game.Run("click ChestSlot_0"));
+			slots[0].m_timeUnlockStarted = DateTime.Now - slots[0].TimeToUnlockFromDefinition() - TimeSpan.FromSeconds(1);
+			game.Run("click BuyButton", "wait 2");
+			Assert.Equal(firstOnBoard + 2, game.Count(first));
+			Assert.Equal(0, (int)game.Call(k_victoryChests, "NumberOfOccupiedSlots"));
+			Assert.Equal(gems - price, game.Currency("Premium"));
 			game.Game.NothingWentWrong();
+		}
+	}
+
+	/// <summary>Tests that move the process's time zone: they run alone, after the others.</summary>
+	[CollectionDefinition("Time zone", DisableParallelization = true)]
+	public class TimeZoneCollection { }
+
+	[Collection("Time zone")]
+	public class ChestTimeZoneTests
+	{
+		/// <summary>
+		/// The chests' times are saved as UTC file times and come back as local times, as DateTime.Now that they
+		/// are compared with: nine hours east of UTC, after a restart the daily chest still waits its 23 hours
+		/// and an unlocking victory chest its ten minutes.
+		/// </summary>
+		[Fact]
+		public void ChestTimersHoldAcrossARestartOutsideUtc()
+		{
+			const string daily = "BrataRen.MergeDragons.GGDailyChestsManager";
+			const string victory = "BrataRen.MergeDragons.BrataRen.Game.RetentionChests.Victory.VictoryChestManager";
+			string zone = Environment.GetEnvironmentVariable("TZ");
+			Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+			TimeZoneInfo.ClearCachedData();
+			GameStart first = new GameStart();
+			try
+			{
+				first.Boot();
+				first.Call(daily, "ResetDailyChestTimer");
+				first.Call(victory, "AddNewChestToInventory", "VictoryChest_T1");
+				first.Call(victory, "StartUnlocking", 0);
+				first.Dispose();
+
+				using GameStart next = new GameStart(first.DataPath);
+				next.Boot();
+				Assert.False((bool)next.Call(daily, "IsDailyChestUnlocked"));
+				Assert.InRange((double)next.Call(daily, "GetTimeUntilDailyChestUnlocked").TotalHours, 22.9, 23);
+				dynamic chest = next.Get(victory, "chestsInventory")[0];
+				Assert.Equal("Unlocking", chest.GetState().ToString());
+				Assert.InRange((int)chest.TimeToUnlockInSeconds(), 540, 600);
+				next.NothingWentWrong();
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("TZ", zone);
+				TimeZoneInfo.ClearCachedData();
+				first.DeleteData();
+			}
 		}
 	}
 }
