@@ -1,7 +1,8 @@
 // What a player does, as commands read from standard input, and what the screen shows. Each command
 // returns the text it prints; script exceptions (EngineLoop.Exceptions) are printed as they occur.
-//   frames N | wait SECONDS | tap X Y | drag X1 Y1 X2 Y2 | click NAME | click Type.Method
+//   frames N | wait SECONDS | tap X Y | drag X1 Y1 X2 Y2 | click NAME | click PATH | click Type.Method [WORDS...]
 //   type NAME TEXT | key NAME | screen | quit
+// A PATH is the path `screen` prints (or its end), where "Name#2" is the second of several siblings of one name.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -70,7 +71,7 @@ public static class Commands
 				case "wait": Wait(Number(a[1])); break;
 				case "tap": Tap(new Vector2(Number(a[1]), Number(a[2]))); break;
 				case "drag": Drag(new Vector2(Number(a[1]), Number(a[2])), new Vector2(Number(a[3]), Number(a[4]))); break;
-				case "click": Click(a[1]); break;
+				case "click": Click(a[1], a.Skip(2).ToArray()); break;
 				case "type": TypeText(a[1], string.Join(" ", a.Skip(2))); break;
 				case "key": EngineLoop.PressKey(a[1]); Step(FrameTime); Print("key " + a[1]); Modals(); break;
 				case "screen": ShowScreen(); break;
@@ -148,13 +149,13 @@ public static class Commands
 	}
 
 	/// <summary>
-	/// A click on the active object of that name (its UIButton's onClick, or its own OnClick), else
-	/// Type.Method: the public handler run on the active component of that type, else the immediate-mode
-	/// GUI button of that text (the developer messages' Okay).
+	/// A click on the active object of that name or path (its UIButton's onClick, or its own OnClick), else
+	/// Type.Method: the public handler run on the active component of that type with the words as its
+	/// arguments, else the immediate-mode GUI button of that text (the developer messages' Okay).
 	/// </summary>
-	static void Click(string name)
+	static void Click(string name, string[] words)
 	{
-		GameObject go = ActiveObjects().Where(g => g.name == name).OrderByDescending(g => g.GetComponent<UIButton>() != null).FirstOrDefault();
+		GameObject go = ActiveObjects().Where(g => IsAt(g, name)).OrderByDescending(g => g.GetComponent<UIButton>() != null).FirstOrDefault();
 		if (go != null)
 		{
 			if (!UICamera.Click(go))
@@ -162,7 +163,7 @@ public static class Commands
 		}
 		else if (name.Contains('.'))
 		{
-			if (!CallHandler(name.Substring(0, name.LastIndexOf('.')), name.Substring(name.LastIndexOf('.') + 1)))
+			if (!CallHandler(name.Substring(0, name.LastIndexOf('.')), name.Substring(name.LastIndexOf('.') + 1), words))
 				return;
 		}
 		else if (EngineLoop.GuiDrawn.Contains("[" + name + "]"))
@@ -177,17 +178,33 @@ public static class Commands
 		Modals();
 	}
 
-	static bool CallHandler(string typeName, string method)
+	/// <summary>The object's path ends with the given names ("Name#2": the second sibling of that name).</summary>
+	static bool IsAt(GameObject go, string path)
+	{
+		Transform t = go.transform;
+		foreach (string part in path.Split('/').Reverse())
+		{
+			if (t == null || (part != t.name && (!part.StartsWith(t.name) || part != NameOf(t))))
+				return false;
+			t = t.parent;
+		}
+		return true;
+	}
+
+	/// <summary>The public handler on the active component of that type; the words are its first arguments (int, float, bool, string...).</summary>
+	static bool CallHandler(string typeName, string method, string[] words)
 	{
 		Type type = GameTypes().FirstOrDefault(t => (t.Name == typeName || t.FullName == typeName) && typeof(Component).IsAssignableFrom(t));
 		Component target = type == null ? null : UnityEngine.Object.FindObjectOfType(type) as Component;
-		MethodInfo m = type?.GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(x => x.Name == method && x.GetParameters().All(p => p.IsOptional));
+		MethodInfo m = type?.GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(x => x.Name == method && x.GetParameters().Length >= words.Length
+			&& x.GetParameters().Skip(words.Length).All(p => p.IsOptional) && x.GetParameters().Take(words.Length).All(p => typeof(IConvertible).IsAssignableFrom(p.ParameterType)));
 		if (target == null || m == null)
 		{
-			Print("? no active " + typeName + " with a public handler " + method + "()");
+			Print("? no active " + typeName + " with a public handler " + method + "(" + (words.Length > 0 ? words.Length + " arguments" : "") + ")");
 			return false;
 		}
-		try { m.Invoke(target, m.GetParameters().Select(p => p.DefaultValue).ToArray()); }
+		object[] args = m.GetParameters().Select((p, i) => i < words.Length ? Convert.ChangeType(words[i], p.ParameterType, CultureInfo.InvariantCulture) : p.DefaultValue).ToArray();
+		try { m.Invoke(target, args); }
 		catch (TargetInvocationException e) { EngineLoop.Exceptions.Add(e.InnerException ?? e); }
 		return true;
 	}
@@ -306,8 +323,17 @@ public static class Commands
 	{
 		List<string> names = new List<string>();
 		for (Transform t = go.transform; t != null && names.Count < 3; t = t.parent)
-			names.Insert(0, t.name);
+			names.Insert(0, NameOf(t));
 		return string.Join("/", names);
+	}
+
+	/// <summary>The object's name, with "#n" when it is the nth of several children of its parent of that name.</summary>
+	static string NameOf(Transform t)
+	{
+		if (t.parent == null)
+			return t.name;
+		List<Transform> same = Enumerable.Range(0, t.parent.childCount).Select(i => t.parent.GetChild(i)).Where(c => c.name == t.name).ToList();
+		return same.Count > 1 ? t.name + "#" + (same.IndexOf(t) + 1) : t.name;
 	}
 
 	static string Clock()
