@@ -41,6 +41,8 @@ public static partial class Scenes
 		else Debug.LogError("The host has no scene named " + scene);
 
 		foreach (GameObject root in s_roots)
+			PartButtons(root);
+		foreach (GameObject root in s_roots)
 			EngineLoop.FillPlaceholders(root);
 	}
 
@@ -91,6 +93,7 @@ public static partial class Scenes
 		PremiumMenu(handler.PremiumMenu_Menu);
 		Button(handler.EventButton.gameObject, handler, "EventButtonClicked");
 		Button(handler.CompetitionEventButton.gameObject, handler, "CompetitionEventButtonClicked");
+		DailyGems(handler.Modal_CollectDailyGems);
 
 		// The info panel's egg slots are the icon objects themselves; its rewards label is a widget.
 		Component_NGUI_LevelInfoPanel panel = handler.LevelInfoPanel;
@@ -114,7 +117,7 @@ public static partial class Scenes
 		Root<GoalManager>("GoalManager");
 		Root<ParticleManager>("ParticleManager");
 		Root<GGChallengeLevelController>("GGChallengeLevelController");
-		Root<GGScorePuzzleLevelController>("GGScorePuzzleLevelController");
+		GGScorePuzzleLevelController scorePuzzle = Root<GGScorePuzzleLevelController>("GGScorePuzzleLevelController");
 		Root<GGBoostersController>("GGBoostersController");
 		Root<GGLeaderboardController>("GGLeaderboardController");
 		Root<GGProgressionDupeController>("GGProgressionDupeController");
@@ -151,6 +154,20 @@ public static partial class Scenes
 		handler.EggMenu_Grid = Child<UIGrid>(handler.EggMenu_Container.gameObject, "EggMenu_Grid");
 		handler.TimedShopMenu_Grid = Child<UIGrid>(handler.TimedShopMenu_Container.gameObject, "TimedShopMenu_Grid");
 		Button(handler.EventButton.gameObject, handler, "EventButtonClicked");
+		DailyGems(handler.Modal_CollectDailyGems);
+		// The HUD's shop, gacha, offer and booster buttons run the handlers written for them (Component_UIButtonEventHandler).
+		Component_UIButtonEventHandler hud = handler.gameObject.AddComponent<Component_UIButtonEventHandler>();
+		Button(handler.UberShopButton.gameObject, hud, "UberShop_Buton_Pressed");
+		handler.GachaButton = Button(handler.gameObject, "GachaButton", hud, "GachaButton_Pressed").gameObject;
+		Button(handler.EventTimedOfferButton, hud, "Event_TimedOffer_Pressed");
+		handler.HUD_BoosterShovelButton = Button(handler.gameObject, "HUD_BoosterShovelButton", hud, "BoosterShovel_Pressed").gameObject;
+		handler.HUD_BoosterBombButton = Button(handler.gameObject, "HUD_BoosterBombButton", hud, "BoosterBomb_Pressed").gameObject;
+		handler.HUD_BoosterSwapperButton = Button(handler.gameObject, "HUD_BoosterSwapperButton", hud, "BoosterSwapper_Pressed").gameObject;
+		Button(handler.ModalChallengeLevelsShopTutorial.gameObject, "ShopButton", hud, "ChallengeLevel_ShopTutorialButton_Pressed");
+		handler.ObjectInfoBar_ShowHideButton = Button(handler.gameObject, "ObjectInfoBar_ShowHideButton", infoBar, "ShowHideButtonPressed").gameObject;
+		Button(handler.HUD_NoMovesBannerAndButton_Transitioner.gameObject, "FinishButton", scorePuzzle, "Event_NoMoves_FinishButtonPressed");
+		// Tapping the cloud fog shows the cloud lock's panel.
+		Wire(handler.CloudDungeon_LockInfoPanel_Transitioner.gameObject.AddComponent<Modal_MysticCloudLock>(), 1);
 		handler.Bar_Coins.m_currencyType = CurrencyID.Emblems;
 		handler.Bar_Stone.m_currencyType = CurrencyID.Stone;
 		handler.Bar_Premium.m_currencyType = CurrencyID.Premium;
@@ -254,6 +271,13 @@ public static partial class Scenes
 		Wire(confirmation, 2);
 		Wire(room, 2);
 		Wire(entry, 1);
+	}
+
+	/// <summary>The daily gems dialog's "+N" label, as the scene's author wrote it (the code fills in the gems a day).</summary>
+	static void DailyGems(Component_NGUI_ModalCollectDailyGems dialog)
+	{
+		dialog.Label_PlusGems = Child<UILabel>(dialog.gameObject, "Label_PlusGems");
+		dialog.Label_PlusGems.text = "+{0}";
 	}
 
 	/// <summary>The HUD button that collects the daily pass's gems (HUDButtonSpotManager shows it).</summary>
