@@ -58,7 +58,6 @@ public static partial class Scenes
 		(typeof(Menu_ItemsDiscovered), "CloseButton", "CloseAndClear"),
 		(typeof(Modal_DailyQuest), "giveNowButton", "OnGiveNow"),
 		(typeof(Modal_DailyQuest), "collectRewardButton", "OnCollectReward"),
-		(typeof(Modal_MysticCloudLock), "CloseButton", "Hide"),
 		(typeof(Component_NGUI_ModalLevelOptions), "WorldButton", "Event_WorldButtonPressed"),
 		(typeof(Component_NGUI_ModalLevelOptions), "m_buttonLoadHome", "Event_CampButtonPressed"),
 		(typeof(Component_NGUI_ModalLevelOptions), "m_buttonReset", "Event_ResetLevelButtonPressed"),

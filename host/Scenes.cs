@@ -166,8 +166,9 @@ public static partial class Scenes
 		Button(handler.ModalChallengeLevelsShopTutorial.gameObject, "ShopButton", hud, "ChallengeLevel_ShopTutorialButton_Pressed");
 		handler.ObjectInfoBar_ShowHideButton = Button(handler.gameObject, "ObjectInfoBar_ShowHideButton", infoBar, "ShowHideButtonPressed").gameObject;
 		Button(handler.HUD_NoMovesBannerAndButton_Transitioner.gameObject, "FinishButton", scorePuzzle, "Event_NoMoves_FinishButtonPressed");
-		// Tapping the cloud fog shows the cloud lock's panel.
+		// Tapping the cloud fog shows the cloud lock's panel; its close button hides it.
 		Wire(handler.CloudDungeon_LockInfoPanel_Transitioner.gameObject.AddComponent<Modal_MysticCloudLock>(), 1);
+		Button(handler.CloudDungeon_LockInfoPanel_Transitioner.gameObject, "CloseButton", handler.CloudDungeon_LockInfoPanel_Transitioner, "Hide");
 		handler.Bar_Coins.m_currencyType = CurrencyID.Emblems;
 		handler.Bar_Stone.m_currencyType = CurrencyID.Stone;
 		handler.Bar_Premium.m_currencyType = CurrencyID.Premium;
