@@ -48,6 +48,9 @@ namespace Tests
 		/// <summary>Host commands, one a line (frames, wait, tap, drag, click, screen, quit...); what the host prints.</summary>
 		public string Run(params string[] commands) { return string.Concat(commands.Select(c => (string)Call("Commands", "Run", c))); }
 
+		/// <summary>The path `screen` prints for the object, by which a player clicks one of several objects of a name.</summary>
+		public string PathOf(object gameObject) { return (string)Call("Commands", "PathOf", gameObject); }
+
 		/// <summary>One frame of the given length.</summary>
 		public void Step(float seconds) { Call("UnityEngine.EngineLoop", "Step", seconds); }
 
@@ -116,7 +119,7 @@ namespace Tests
 		{
 			string shown = Run("click Loc_" + levelID, "click PlayButton", "wait 3");
 			for (int i = 0; i < 4 && (bool)Instance("InLevel_UIEventHandler").TomeTipWindowComponent.IsShowing; i++)
-				shown += Run("click NGUI_TomeTipDialog.Tapped");
+				shown += Run("click TomeTipWindowComponent");
 			return shown + Run("wait 1");
 		}
 

@@ -57,7 +57,7 @@ namespace Tests.Jobs
 		string PastTips(string shown)
 		{
 			for (int i = 0; i < 4 && (bool)Game.Instance("InLevel_UIEventHandler").TomeTipWindowComponent.IsShowing; i++)
-				shown += Run("click NGUI_TomeTipDialog.Tapped");
+				shown += Run("click TomeTipWindowComponent");
 			return shown + Run("wait 1");
 		}
 
@@ -186,7 +186,7 @@ namespace Tests.Jobs
 			game.Tap(2, 7);
 			Assert.Contains("modals: ModalDialogGeneric2Button", game.Run("click Button_Sell"));
 			Assert.Equal("Nest_Crimson_1", game.On(2, 7));
-			game.Run("click Component_NGUI_ModalDialog2ButtonPlain.MainButtonPressed", "wait 2");
+			game.Run("click GreenButton", "wait 2");
 			Assert.Empty(game.Game.Objects("Nest_Crimson_1"));
 			Assert.Equal(coins + 10, game.Currency("Emblems"));
 			game.Game.NothingWentWrong();
@@ -220,8 +220,9 @@ namespace Tests.Jobs
 
 			// A hut bought from the build menu goes up as a building site, which the whelps build.
 			game.Game.Call("Component_NGUI_BuildMenu", "TriggerBuildMenu");
-			((IEnumerable)game.Game.Get("Component_NGUI_BuildMenu", "NGUI_MenuItems")).Cast<dynamic>()
-				.Single(i => (string)GameStart.Field(i, "m_itemDefinition").SaveID == "build_house_1").Event_Pressed();
+			dynamic hutRow = ((IEnumerable)game.Game.Get("Component_NGUI_BuildMenu", "NGUI_MenuItems")).Cast<dynamic>()
+				.Single(i => (string)GameStart.Field(i, "m_itemDefinition").SaveID == "build_house_1");
+			game.Run("click " + game.Game.PathOf(hutRow.m_button.gameObject));
 			game.Game.Call("Component_NGUI_BuildMenu", "HideBuildMenu");
 			game.Run("frames 2");
 			Assert.Single(game.Game.Objects("BuildSite_1x1"));
@@ -254,7 +255,7 @@ namespace Tests.Jobs
 
 			// The heal goal is skipped for its gems from its info panel.
 			dynamic heal = game.Goal("G1_Heal");
-			game.Run("click InLevel_UIEventHandler.Goal2_InfoPanelToggle", "click InLevel_UIEventHandler.SkipQuest", "wait 2");
+			game.Run("click GoalButtons_Empty_1", "click SkipQuestPanel", "wait 2");
 			Assert.True((bool)heal.Complete);
 			Assert.Equal(gems - (int)heal.SkipCostGems, game.Currency("Premium"));
 			Assert.Equal("Playing", game.Level.State.ToString());
@@ -315,9 +316,9 @@ namespace Tests.Jobs
 			Assert.True((bool)game.Game.Instance("InLevel_UIEventHandler").BringHomeMenu_Container.gameObject.activeSelf);
 			dynamic chosen = rewards.First(r => (bool)r.m_free);
 			string prefab = chosen.m_drawnObjectDef.PrefabName;
-			chosen.Event_Pressed();
+			game.Run("click " + game.Game.PathOf(chosen.gameObject));
 			Assert.True((bool)chosen.m_selected);
-			game.Run("click InLevel_UIEventHandler.DoneWithBringHomeMenuClicked", "wait 3");
+			game.Run("click DoneButton", "wait 3");
 			Assert.Equal("Scene_WorldMap", game.Game.Scene);
 
 			game.EnterCamp();
@@ -389,12 +390,20 @@ namespace Tests.Jobs
 			dynamic panel = game.Game.Instance("InLevel_UIEventHandler").FogGoals_PremiumLand_InfoPanel.GetComponent(game.Game.Type("Component_NGUI_PremiumLand"));
 			Assert.True((bool)panel.gameObject.activeSelf);
 			Assert.True((bool)panel.PurchaseButton.isEnabled);
-			game.Run("click Component_NGUI_PremiumLand.Event_PurchaseButtonPressed", "wait 1");
+			game.Run("click PurchaseButton", "wait 1");
 			Assert.True(fogged("B"));
 			game.Game.Call("YCoolSDK.ChannelSDK.Common.StandInChannelPay", "ApproveNextPurchase", "2");
 			game.TapOn(label);
-			game.Run("click Component_NGUI_PremiumLand.Event_PurchaseButtonPressed", "wait 2");
+			game.Run("click PurchaseButton", "wait 2");
 			Assert.False(fogged("B"));
+
+			// The cloud fog, tapped, shows the cloud lock's panel (how its key opens it); its close button hides it.
+			dynamic cloud = fogMap.FogAreas[game.Enum("FogGroupID", "Key_A")];
+			game.TapOn(cloud);
+			string shown = game.TapOn(cloud) + game.Run("screen");
+			Assert.Matches("modals: .*CloudDungeon_LockInfoPanel_Transitioner", shown);
+			Assert.Contains("object MysticCloud_HowToUnlock", shown);
+			Assert.Contains("modals: none", game.Run("click CloudDungeon_LockInfoPanel_Transitioner/CloseButton"));
 
 			// The cloud lock's keyhole takes nothing but its key (the stone pile it shows), and opens.
 			Assert.True((bool)game.Cell(8, 2).IsLockedKeyhole);

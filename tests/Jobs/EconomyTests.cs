@@ -75,26 +75,28 @@ namespace Tests.Jobs
 		{
 			Run("frames 1");
 			Assert.True(Modal != null, string.Join("\n", DeveloperNotes));
-			Modal.GetComponent(Game.Type("Component_NGUI_ModalConfirmPurchase")).ConfirmButtonPressed();
-			Run("wait 1");
+			Run("click m_confirmButton", "wait 1");
 		}
+
+		/// <summary>A menu row's button, clicked by the path the screen shows for it.</summary>
+		public string Press(dynamic row) { return Run("click " + Game.PathOf(row.m_button.gameObject)); }
 
 		/// <summary>The one-button dialog on screen: its header, then its button pressed.</summary>
 		public string DismissDialog()
 		{
 			Run("wait 1");
 			Assert.True(Modal != null, string.Join("\n", DeveloperNotes));
-			dynamic dialog = Modal.GetComponent(Game.Type("Component_NGUI_ModalDialog1ButtonPlain"));
-			string header = dialog.m_header.text;
-			dialog.MainButtonPressed();
-			Run("wait 1");
+			string header = Modal.GetComponent(Game.Type("Component_NGUI_ModalDialog1ButtonPlain")).m_header.text;
+			Run("click MainButton", "wait 1");
 			return header;
 		}
 
 		public void ToWorldMap()
 		{
-			if (State == "InLevel")
-				Run("click InLevel_UIEventHandler.Event_WorldMapButtonClicked", "wait 3");
+			if (InCamp)
+				Run("click Obj_HomeArea_ExitToWorldButton", "wait 3");
+			else if (State == "InLevel")
+				Run("click Obj_NormalLevel_ExitButton", "click WorldButton", "wait 3");
 			Assert.Equal("WorldMap", State);
 		}
 
@@ -111,13 +113,12 @@ namespace Tests.Jobs
 		public string OpenUberShopTab(string tab)
 		{
 			ToCamp();
-			return Run("click InLevel_UIEventHandler.ShowUberShop", "click " + tab, "wait 1");
+			return Run("click UberShopButton", "click " + tab, "wait 1");
 		}
 
 		public void CloseUberShop()
 		{
-			Game.Instance("InLevel_UIEventHandler").UberShop.CloseShopClicked();
-			Run("wait 1");
+			Run("click CloseShopButton", "wait 1");
 		}
 
 		/// <summary>A Google Play receipt in the store's form: the purchase data and its signature in the payload.</summary>
@@ -145,7 +146,7 @@ namespace Tests.Jobs
 		public void PastTips()
 		{
 			for (int i = 0; i < 4 && (bool)Game.Instance("InLevel_UIEventHandler").TomeTipWindowComponent.IsShowing; i++)
-				Run("click NGUI_TomeTipDialog.Tapped");
+				Run("click TomeTipWindowComponent");
 		}
 
 		public dynamic Object(string prefab)
@@ -251,16 +252,20 @@ namespace Tests.Jobs
 		{
 			using EconomyGame game = new EconomyGame();
 			game.OpenUberShopTab("Tab_Build");
-			EconomyGame.List((object)game.Get("Component_NGUI_BuildMenu", "NGUI_MenuItems")).Single(r => (string)r.m_itemName.text == "Dragon Hut").Event_Pressed();
+			game.Press(EconomyGame.List((object)game.Get("Component_NGUI_BuildMenu", "NGUI_MenuItems")).Single(r => (string)r.m_itemName.text == "Dragon Hut"));
 			game.Run("wait 1");
 			game.CloseUberShop();
+			game.ToWorldMap();
+			game.ToCamp(); // the speed-up button shows from the second visit to camp on
+			game.PastTips();
 			dynamic site = game.Object("BuildSite_1x1").GetComponent(game.Game.Type("Component_Constructible"));
 			Assert.Equal("MonsterHouse_1", (string)site.m_targetDefinition.PrefabName);
 			int huts = game.Count("MonsterHouse_1");
 
 			// Short of gems: the confirmation sends the player to the gems instead; the building waits.
 			game.Game.Console.SetPremium(1);
-			site.Event_SpeedUpClicked();
+			site.AddProgress(0.1f); // a dragon's building work shows the meter with its speed-up button
+			game.Run("click SpeedUp");
 			game.Confirm();
 			Assert.Equal(game.Text("Dialog_NotEnoughGems_Title"), game.DismissDialog());
 			Assert.Equal(1, game.Currency("Premium"));
@@ -269,7 +274,8 @@ namespace Tests.Jobs
 
 			// With them: paid, the build is a second from done, and the next work of a dragon finishes the hut.
 			game.Game.Console.SetPremium(100);
-			site.Event_SpeedUpClicked();
+			site.AddProgress(0.1f);
+			game.Run("click SpeedUp");
 			game.Confirm();
 			Assert.Equal(100 - (int)GameStart.Field(site, "m_speedUpCost"), game.Currency("Premium")); // the hut's speed-up price (2)
 			Assert.InRange((float)site.m_timeLeft.TimeLeft, 0f, 1f);
@@ -292,7 +298,7 @@ namespace Tests.Jobs
 			Assert.Contains("label \"Ember Egg\"", game.Run("screen"));
 			int eggs = game.Count("Dragon_Crimson_0"), gems = game.Currency("Premium"), price = eggRow.CurrentCost;
 
-			eggRow.Event_Pressed(); // a gem price asks first
+			game.Press(eggRow); // a gem price asks first
 			Assert.Equal(gems, game.Currency("Premium"));
 			game.Confirm();
 			Assert.Equal(gems - price, game.Currency("Premium"));
@@ -304,7 +310,7 @@ namespace Tests.Jobs
 			Assert.False((bool)game.Game.Instance("InLevel_UIEventHandler").EggMenu_Container.gameObject.activeSelf);
 			dynamic hutRow = EconomyGame.List((object)game.Get("Component_NGUI_BuildMenu", "NGUI_MenuItems")).Single(r => (string)r.m_itemName.text == "Dragon Hut");
 			int sites = game.Count("BuildSite_1x1"), coins = game.Currency("Emblems"), hutPrice = hutRow.CurrentCost;
-			hutRow.Event_Pressed(); // coins buy at once
+			game.Press(hutRow); // coins buy at once
 			game.Run("wait 1");
 			Assert.Equal(coins - hutPrice, game.Currency("Emblems"));
 			Assert.Equal(sites + 1, game.Count("BuildSite_1x1"));
@@ -333,13 +339,13 @@ namespace Tests.Jobs
 				while ((int)entry.m_timesPurchased < (int)entry.m_saleLimit)
 				{
 					int bought = entry.m_timesPurchased;
-					row.Event_Pressed();
+					game.Press(row);
 					if ((int)entry.m_timesPurchased == bought)
 						game.Confirm(); // the gem-priced slot asks first
 					Assert.Equal(bought + 1, (int)entry.m_timesPurchased);
 				}
 				int coins = game.Currency("Emblems"), gems = game.Currency("Premium");
-				row.Event_Pressed(); // sold out
+				game.Press(row); // sold out
 				game.Run("frames 1");
 				Assert.Null(game.Modal);
 				Assert.Equal((coins, gems), (game.Currency("Emblems"), game.Currency("Premium")));
@@ -352,9 +358,9 @@ namespace Tests.Jobs
 			Assert.Equal(4, rows.Count);
 			dynamic mystery = rows[3];
 			Assert.False((bool)mystery.m_container_unlockedItems.activeSelf);
-			mystery.Event_Pressed();
+			game.Press(mystery);
 			Assert.True((bool)mystery.m_container_unlockedItems.activeSelf);
-			mystery.Event_Pressed();
+			game.Press(mystery);
 			game.Confirm();
 			Assert.Equal(1, (int)entries[3].m_timesPurchased);
 			game.CloseUberShop();
@@ -373,7 +379,7 @@ namespace Tests.Jobs
 			int gems = game.Currency("Premium"), chests = game.Count("Chest_2");
 
 			// The pack's button goes to the channel's pay, which answers unpaid: nothing is credited.
-			packRow.Event_Pressed();
+			game.Press(packRow);
 			game.Run("wait 1");
 			Assert.Equal(gems, game.Currency("Premium"));
 			game.Run("click CloseButton");
@@ -459,7 +465,7 @@ namespace Tests.Jobs
 			Assert.Matches("modals: .*ModalTimedBundle", game.Run("screen"));
 			Assert.Equal("100", (string)offer.Label_Price.text);
 			game.Game.Console.SetPremium(50);
-			offer.Event_BuyClicked();
+			game.Run("click BuyButton");
 			Assert.Equal(game.Text("Dialog_NotEnoughGems_Title"), game.DismissDialog());
 			Assert.Equal(50, game.Currency("Premium"));
 			Assert.False((bool)game.Call("ShopSaveManager", "HasPurchasedTimedBundleChest", "timedbundlechest_1"));
@@ -467,7 +473,7 @@ namespace Tests.Jobs
 
 			// With the gems: bought, its timer stops, and the next tap opens it into an orb with its seven things.
 			game.Game.Console.SetPremium(150);
-			offer.Event_BuyClicked();
+			game.Run("click BuyButton");
 			game.Run("wait 1");
 			Assert.Equal(50, game.Currency("Premium"));
 			Assert.True((bool)game.Call("ShopSaveManager", "HasPurchasedTimedBundleChest", "timedbundlechest_1"));
@@ -488,18 +494,16 @@ namespace Tests.Jobs
 			bundles.StartBundleTimer("starter_pack_bundle", true); // the starter chest opened: its offer runs
 			dynamic bundle = bundles.GetBundle("starter_pack_bundle");
 			game.Game.Instance("InLevel_UIEventHandler").ShowTimedBundle(bundle); // what tapping its vault shows while the offer runs
-			dynamic offer = game.Game.Instance("InLevel_UIEventHandler").ModalTimedBundle;
 			int gems = game.Currency("Premium");
 
-			offer.Event_BuyClicked(); // to the store, which answers unpaid
+			game.Run("click BuyButton"); // to the store, which answers unpaid
 			game.OkayOnDeveloperNote("OnPurchaseFailed: FAIL. Product: 'starter_pack', PurchaseFailureReason: PaymentDeclined");
 			Assert.Equal(game.Text("Dialog_Purcahase_Declined_Title"), game.DismissDialog());
 			Assert.False((bool)game.Get("ShopSaveManager", "DidPurchaseStarterPack"));
 
 			game.ApproveNextPurchase("starter_pack", EconomyGame.Receipt("starter_pack"));
 			game.Game.Instance("InLevel_UIEventHandler").ShowTimedBundle(bundle);
-			offer.Event_BuyClicked();
-			game.Run("wait 1");
+			game.Run("click BuyButton", "wait 1");
 			Assert.True((bool)game.Get("ShopSaveManager", "DidPurchaseStarterPack"));
 			Assert.True((bool)game.Call("BrataRen.MergeDragons.GGServices", "GetTimerManager").GetTimer("starter_pack_bundle").Stopped);
 			Assert.Equal(gems, game.Currency("Premium")); // the pack's gems come with its contents, from the vault
@@ -556,22 +560,25 @@ namespace Tests.Jobs
 			int gems = game.Currency("Premium");
 
 			// The channel's pay answers unpaid: no pass.
-			passRow.Event_Pressed();
+			game.Press(passRow);
 			game.Run("wait 1", "click CloseButton", "wait 1");
 			Assert.Null(game.Get("DailyPass", "Instance"));
 			Assert.Equal(gems, game.Currency("Premium"));
 
 			// Paid (the test's own approval of the channel's item "3"): the pass starts with its first day's gems.
 			game.Call("YCoolSDK.ChannelSDK.Common.StandInChannelPay", "ApproveNextPurchase", "3");
-			passRow.Event_Pressed();
-			Assert.Matches("modals: Modal_CollectDailyGems", game.Run("wait 1", "screen"));
+			game.OpenUberShopTab("Tab_Gems");
+			game.Press(EconomyGame.List((object)game.Get("Component_NGUI_PremiumCurrencyMenu", "NGUI_MenuItems")).Single(r => (bool)r.m_premiumCurrencyAmount_small.gameObject.activeSelf));
+			string shown = game.Run("wait 1", "screen");
+			Assert.Matches("modals: Modal_CollectDailyGems", shown);
+			Assert.Contains("label \"+20\"", shown);
 			dynamic pass = game.Get("DailyPass", "Instance");
 			Assert.Equal((1, 29), ((int)pass.DaysCollected, (int)pass.DaysLeftToCollect));
 			Assert.Equal(gems + 20, game.Currency("Premium"));
 			Assert.False((bool)hud.activeSelf); // today's are in
 			dynamic dialog = game.Game.Instance("InLevel_UIEventHandler").Modal_CollectDailyGems;
 			Assert.Equal(game.Text("Dialog_CollectDailyGems_Body").Replace("{0}", "1").Replace("{1}", "0").Replace("{2}", "29"), (string)dialog.BodyText.text);
-			dialog.Event_OkayClicked();
+			game.Run("click Modal_CollectDailyGems/OkayButton");
 
 			// The next day the HUD button shows; a press collects that day's gems, once.
 			game.Game.Console.DailyPass_ClearToday();
@@ -609,11 +616,11 @@ namespace Tests.Jobs
 			dynamic slots = game.Get(k_victoryChests, "chestsInventory");
 			string first = slots[0].m_chestPrefabName;
 			Assert.StartsWith("VictoryChest_T1", first); // the first tier: little camp land healed yet
-			game.Run("click InLevel_UIEventHandler.DoneWithBringHomeMenuClicked", "wait 3");
+			game.Run("click DoneButton", "wait 3");
 			game.WinLevel("Level_Grasslands_3"); // won again: a second chest
 			string second = slots[1].m_chestPrefabName;
 			Assert.StartsWith("VictoryChest_T1", second);
-			game.Run("click InLevel_UIEventHandler.DoneWithBringHomeMenuClicked", "wait 3");
+			game.Run("click DoneButton", "wait 3");
 
 			game.ToCamp();
 			game.PastTips();

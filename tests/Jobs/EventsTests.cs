@@ -183,7 +183,7 @@ namespace Tests.Jobs
 
 			// Give now: the camp's items fly into the ship, and the request is complete.
 			int before = game.Game.Objects(wanted).Count;
-			game.Run("click Modal_DailyQuest.OnGiveNow", "wait 3");
+			game.Run("click DailyQuestModal/giveNowButton", "wait 3");
 			Assert.Equal(requested, (int)quests.GetCollectedItemCount());
 			Assert.True((bool)quests.IsCompleted());
 			Assert.Equal(before - requested, game.Game.Objects(wanted).Count);
@@ -195,7 +195,7 @@ namespace Tests.Jobs
 			game.Tap(ship);
 			Assert.True((bool)quests.ShouldShowCompleteQuestButton());
 			Assert.True((bool)game.InLevelUI.DailyQuestModal.collectRewardButton.gameObject.activeSelf);
-			game.Run("click Modal_DailyQuest.OnCollectReward", "wait 2");
+			game.Run("click collectRewardButton", "wait 2");
 			Assert.False((bool)quests.HasQuest());
 			Assert.Equal(1, (int)quests.GetNumOfHelp());
 			dynamic bag = Assert.Single(game.Game.Objects("QuestGiver_Rucksack"));
@@ -237,7 +237,7 @@ namespace Tests.Jobs
 
 			// Bought: the gems go, the case turns into the bought case, whose tap breaks it open.
 			int x = (int)glassCase.m_metaCell.m_xIndex, y = (int)glassCase.m_metaCell.m_yIndex;
-			game.Run("click Modal_ProgressionDupeOffer.OnPurchase", "wait 1");
+			game.Run("click Modal_ProgressionDupeOffer/PurchaseButton", "wait 1");
 			Assert.Equal(40, game.Premium);
 			Assert.Empty(game.Game.Objects("ProgressionDupe_Case_1x1"));
 			dynamic bought = Assert.Single(game.Game.Objects("ProgressionDupe_Case_Purchased_1x1"));
@@ -408,7 +408,7 @@ namespace Tests.Jobs
 			// The intro shows the goal and the time; the clock is running.
 			dynamic intro = game.InLevelUI.Component_NGUI_ModalChallengeIntro;
 			Assert.Equal("2m 30s", (string)intro.TimeLimit.text);
-			game.Run("click Component_NGUI_ModalChallengeIntro.StartLevel");
+			game.Run("click StartButton");
 			game.DismissTips();
 			dynamic clock = game.Game.Instance("GGChallengeLevelController");
 			float left = (float)clock.TimeLeftInSeconds;
@@ -421,7 +421,7 @@ namespace Tests.Jobs
 			Assert.True((bool)game.InLevelUI.ChallengeVictory.gameObject.activeSelf);
 			Assert.Equal("Ember Whelp", (string)game.InLevelUI.ChallengeVictory.RewardDescription.text);
 			Assert.Equal("10", (string)game.InLevelUI.ChallengeVictory.GemCost.text);
-			game.Run("click Component_NGUI_ChallengeVictory.OnOKClicked", "wait 4");
+			game.Run("click ChallengeVictory/OkButton", "wait 4");
 			Assert.Equal("Scene_WorldMap", game.Game.Scene);
 			Assert.Contains("Dragon_Crimson_1_Root", BringHome(game));
 

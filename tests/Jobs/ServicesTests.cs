@@ -100,7 +100,7 @@ namespace Tests.Jobs
 		void CloseDialogs()
 		{
 			for (int i = 0; i < 10 && (Get("GuiManager", "m_currentModal") != null || Get("GuiManager", "ModalDialogs").Count > 0); i++)
-				Run("frames 2", "click Component_NGUI_ModalDialog1ButtonPlain.Event_CloseBoxPressed", "frames 20");
+				Run("frames 2", "click CloseBox", "frames 20");
 		}
 
 		void ToWorldMap()
@@ -155,7 +155,7 @@ namespace Tests.Jobs
 			dynamic settings = Found("Modal_CloudSaveSettings").Single();
 			Assert.True((bool)settings.Container_NotConnected.activeSelf);
 			Assert.Equal("+25", (string)settings.Label_FirstTimeGemBounsAmount.text);
-			Run("click Modal_CloudSaveSettings.Event_ButtonPress_Okay", "frames 30");
+			Run("click CloudSaveSettingsModal/OkayButton", "frames 30");
 
 			Type result = T("BrataRen.MergeDragons.GGCloudSaveManager+Result");
 			List<object[]> answers = new List<object[]>();
@@ -191,10 +191,10 @@ namespace Tests.Jobs
 
 				// Retrieving the cloud save asks twice, then loads it and reloads the game onto the map.
 				int goals = (int)Get("GoalManager", "AllGoals").Count;
-				Run("click Modal_CloudSaveFound.Event_ButtonPress_RetrieveCloudSave", "frames 10");
+				Run("click RetrieveCloudSaveButton", "frames 10");
 				Assert.Contains("Load Cloud Save", Dialog);
-				Run("click Component_NGUI_ModalDialog2ButtonPlain.MainButtonPressed", "frames 30");
-				Run("click Component_NGUI_ModalDialog2ButtonPlain.MainButtonPressed", "wait 3");
+				Run("click GreenButton", "frames 30");
+				Run("click GreenButton", "wait 3");
 				Assert.True((bool)cloud.isActive, Dialog + WhatWentWrong());
 				Assert.Equal("WorldMap", GameState);
 				Assert.Equal((int)mismatch.remoteMetadata.stars, (int)Get("LevelDataManager", "TotalStarsEarned"));
@@ -205,11 +205,11 @@ namespace Tests.Jobs
 				cloud.Activate("token-of-a-signed-in-player", (dynamic)answered);
 				Assert.Equal("Fail_Mismatch", answers.Last()[0].ToString());
 				m_game.Instance("WorldMap_UIEventHandler").ShowCloudSaveFoundDialog((dynamic)answers.Last()[1]);
-				shown = Run("frames 10", "click Modal_CloudSaveFound.Event_ButtonPress_KeepLocalSave", "frames 30");
+				shown = Run("frames 10", "click KeepLocalSaveButton", "frames 30");
 				Assert.Contains("CloudSaveUploadChoiceModal", shown);
-				Run("click Modal_CloudSaveUploadChoice.Event_ButtonPress_Upload", "frames 30");
+				Run("click UploadButton", "frames 30");
 				Assert.Contains("Upload Now", Dialog);
-				Run("click Component_NGUI_ModalDialog2ButtonPlain.MainButtonPressed", "frames 30");
+				Run("click GreenButton", "frames 30");
 				Assert.Contains("Your current game is now in the cloud", Dialog);
 				Assert.True((bool)cloud.isActive);
 			}
@@ -339,6 +339,8 @@ namespace Tests.Jobs
 				dynamic confirm = Found("Component_ConfirmButton").Single();
 				Assert.Same(chest, confirm.forObject);
 				Assert.Contains(chest, Objects("Chest_2"));
+				Run("click NGUI_InWorld_Confirmation(Clone)", "wait 2"); // confirmed, it opens
+				Assert.DoesNotContain(chest, Objects("Chest_2"));
 				ToWorldMap();
 
 				Run("click SoundToggle", "click MusicToggle", "click TapConfirmToggle");
@@ -384,18 +386,16 @@ namespace Tests.Jobs
 			Assert.Equal((int)Get("Monster", "Monsters").Count, rows.Count);
 			Assert.All(rows, r => Assert.Equal("Tap to set a name", (string)r.m_dragonName.text));
 
-			dynamic row = rows[0];
+			dynamic row = rows[1];
 			dynamic dragon = GameStart.Field(row, "m_dragon");
-			row.Event_NameClicked();
-			Run("frames 10");
+			Run("click " + m_game.PathOf(row.m_dragonName.gameObject), "frames 10");
 			Assert.False((bool)book.gameObject.activeSelf);
 			Run("type NameInput Puff", "click OkayButton", "frames 10");
 			Assert.Equal("\"Puff\"", (string)dragon.FirstName);
 			Assert.Equal("\"Puff\"", (string)row.m_dragonName.text);
 			Assert.True((bool)book.gameObject.activeSelf);
 
-			row.Event_NameClicked();
-			Run("frames 10", "type NameInput B4dA55", "click OkayButton", "frames 10");
+			Run("click " + m_game.PathOf(row.m_dragonName.gameObject), "frames 10", "type NameInput B4dA55", "click OkayButton", "frames 10");
 			Assert.Equal("\"Puff\"", (string)dragon.FirstName);
 			Assert.True((Dialog ?? "").StartsWith("Name Not Allowed | \"B4dA55\""), Dialog + WhatWentWrong());
 			ToWorldMap();
@@ -419,32 +419,37 @@ namespace Tests.Jobs
 
 		/// <summary>
 		/// An item of a chain made for the first time is a discovery: the HUD's discovery button shows, and it
-		/// opens the chain's page with every item of the chain.
+		/// opens the chain's page with every item of the chain, where a tap on the new item unlocks it.
 		/// </summary>
 		[Fact]
 		public void Job26_ANewChainItem_IsADiscovery_ShownWithItsWholeChain()
 		{
 			EnterLevel("Level_Home");
-			dynamic coinChest = Get("MatchObjectDefinition", "Definitions")["Magic_Coin_4_Root"];
-			coinChest.m_discoveryState = (dynamic)Enum("DiscoveryItemStateID", "NONE");
+			dynamic coin = Get("MatchObjectDefinition", "Definitions")["Magic_Coin_2_Root"];
+			coin.m_discoveryState = (dynamic)Enum("DiscoveryItemStateID", "NONE");
 			dynamic discoveries = Get("Menu_ItemsDiscovered", "NewDiscoveryList");
 			discoveries.Clear();
-			m_game.Console.SpawnObjectType("Magic_Coin_4_Root", 1);
+			Run("click ConsoleCommands.SpawnObjectType Magic_Coin_2_Root 1");
 			Run("wait 2");
-			Assert.Equal("JustDiscoveredAndUnlockable", coinChest.m_discoveryState.ToString());
+			Assert.Equal("JustDiscoveredAndUnlockable", coin.m_discoveryState.ToString());
 			Assert.Equal(1, (int)discoveries.Count);
-			Assert.Same(coinChest, discoveries[0]);
+			Assert.Same(coin, discoveries[0]);
 			Assert.True((bool)Get("HUD_Button_Discovery", "Instance").WantsToShow());
 
-			string shown = Run("click HUD_Button_Discovery.Pressed", "frames 10", "screen");
+			string shown = Run("click DiscoveryHudButton", "frames 10", "screen");
 			Assert.Contains("DiscoveryMenu", shown);
 			dynamic menu = m_game.Instance("InLevel_UIEventHandler").DiscoveryMenu;
 			Assert.Equal("Coins", (string)menu.m_labelChain.text);
 			dynamic chain = Get("DiscoveryChain", "DiscoveryChains")["Coins"];
 			Assert.Equal(4, (int)chain.ChainSize);
 			Assert.Equal("Magic_Coin_4_Root", (string)chain.Chain[3].PrefabName);
-			Assert.Equal(4, ((IEnumerable)menu.m_grid.GetComponentsInChildren(T("ScrollItem_ItemDiscovered"))).Cast<object>().Count());
-			menu.CloseAndClear();
+			List<dynamic> rows = ((IEnumerable)menu.m_grid.GetComponentsInChildren(T("ScrollItem_ItemDiscovered"))).Cast<dynamic>().ToList();
+			Assert.Equal(4, rows.Count);
+			Assert.Same(coin, GameStart.Field(rows[1], "m_def"));
+			Run("click " + m_game.PathOf(rows[1].gameObject), "frames 10");
+			Assert.Equal("Discovered", coin.m_discoveryState.ToString());
+			Assert.Equal(0, (int)discoveries.Count);
+			Run("click DiscoveryMenu/CloseButton");
 			discoveries.Clear();
 			ToWorldMap();
 		}
@@ -470,13 +475,13 @@ namespace Tests.Jobs
 			Assert.Equal("1/2", (string)tip.m_label_pageCount.text);
 			Assert.False((bool)tip.m_drawnFocalObject.gameObject.activeSelf);
 
-			Run("click NGUI_TomeTipDialog.Tapped");
+			Run("click TomeTipWindowComponent");
 			Assert.Equal("2/2", (string)tip.m_label_pageCount.text);
 			Assert.Equal("Grass Tuft", (string)tip.m_label_focusObject.text);
 			Assert.True((bool)tip.m_obj_doneCheckmark.activeSelf);
-			Run("click NGUI_TomeTipDialog.PreviousTapped");
+			Run("click m_obj_prevArrow");
 			Assert.Equal("1/2", (string)tip.m_label_pageCount.text);
-			Run("click NGUI_TomeTipDialog.Tapped", "click NGUI_TomeTipDialog.Tapped", "wait 1");
+			Run("click TomeTipWindowComponent", "click TomeTipWindowComponent", "wait 1");
 			Assert.False((bool)tip.IsShowing);
 			Assert.Contains("Tip_Welcome", (IEnumerable<string>)Get("TomeTip", "TipsShownBefore"));
 
@@ -487,7 +492,7 @@ namespace Tests.Jobs
 			Assert.False((bool)welcome.Show());
 			m_game.Console.ResetTutorial();
 			Assert.True((bool)welcome.Show());
-			Run("click NGUI_TomeTipDialog.Tapped", "click NGUI_TomeTipDialog.Tapped", "wait 1");
+			Run("click TomeTipWindowComponent", "click TomeTipWindowComponent", "wait 1");
 			ToWorldMap();
 		}
 
@@ -588,7 +593,7 @@ namespace Tests.Jobs
 				// The tenth star: the player skips the last camp goal for gems, from its info panel.
 				List<dynamic> active = ((IEnumerable)Game.CurrentLevel.Data.ActiveStarGoals).Cast<dynamic>().ToList();
 				int open = active.FindIndex(g => !(bool)g.Complete);
-				string skipped = Run("click InLevel_UIEventHandler.Goal" + (open + 1) + "_InfoPanelToggle", "click InLevel_UIEventHandler.SkipQuest", "wait 3");
+				string skipped = Run("click GoalButtons_Empty_" + open, "click SkipQuestPanel", "wait 3");
 				Assert.True(10 == (int)Game.CurrentLevel.Data.GoalsCompleteInAllChains, open + " " + string.Join(",", active.Select(g => (string)g.LocalID + ":" + g.Complete + ":" + g.SkipCostGems)) + skipped + WhatWentWrong());
 				dynamic alarm = Found("Component_AlarmBonus").Single();
 				Assert.Equal("alarm_bonus_1", (string)alarm.alarmClock.id);
@@ -647,7 +652,7 @@ namespace Tests.Jobs
 		public void Job31_AGameEvent_ReachesTheAnalyticsBuffer_AndWaitsThereUnsent()
 		{
 			Assert.False((bool)Get("BrataRen.MergeDragons.MergeDragonsAppConfig", "REWARDED_VIDEO_ENABLED"));
-			Run("click HUD_Button_CloudSettings", "wait 1", "click Modal_CloudSaveSettings.Event_ButtonPress_Okay", "frames 30");
+			Run("click HUD_Button_CloudSettings", "wait 1", "click CloudSaveSettingsModal/OkayButton", "frames 30");
 
 			Type buffer = T("BrataRen.Framework.GGAnalytics.SDK.BufferSync");
 			string path = Path.Combine(m_game.DataPath, "brasabex_buffer");
@@ -687,7 +692,7 @@ namespace Tests.Jobs
 			Assert.Contains("Free Reward", Dialog);
 			Assert.Contains("Watch a short video for a reward?", Dialog);
 			Assert.False((bool)ad.gameObject.activeSelf);
-			Run("click Component_NGUI_ModalDialog2ButtonPlain.MainButtonPressed", "frames 10");
+			Run("click GreenButton", "frames 10");
 			Assert.Null(Dialog);
 
 			Assert.False((bool)Call("BrataRen.MergeDragons.GGAds", "CanShowRewardedVideo"));
@@ -728,11 +733,11 @@ namespace Tests.Jobs
 			string shown = Run("click RateButton", "frames 10", "screen");
 			Assert.Matches("modals: .*ModalRateApp", shown);
 			Assert.Contains("label \"+55\"", shown);
-			Run("click Component_NGUI_ModalRateApp.Event_Button_RemindMe", "frames 30");
+			Run("click RemindMeButton", "frames 30");
 			Assert.NotNull(rate.RemindRequestedAt);
 			Assert.True((bool)m_game.Instance("WorldMap_UIEventHandler").RateButton.activeSelf);
 
-			Run("click RateButton", "frames 10", "click Component_NGUI_ModalRateApp.Event_Button_Yes", "frames 10");
+			Run("click RateButton", "frames 10", "click YesButton", "frames 10");
 			Assert.False((bool)m_game.Instance("WorldMap_UIEventHandler").RateButton.activeSelf);
 			Assert.Equal(new[] { "UniRate Error: NetworkError" }, DismissDevMessages().Select(m => m.Split('\n')[0].Trim()));
 			Run("frames 10");
@@ -742,7 +747,7 @@ namespace Tests.Jobs
 			m_game.Console.ShowPreRateDialog();
 			Run("frames 10");
 			Assert.Contains("Having Fun? | Are you enjoying the game?", Dialog);
-			Run("click Component_NGUI_ModalDialog2ButtonPlain.RedButtonPressed", "frames 30");
+			Run("click RedButton", "frames 30");
 			Assert.True((bool)rate.DeclinedThisVersion);
 			Assert.StartsWith("Feedback", Dialog);
 			CloseDialogs();
@@ -783,7 +788,7 @@ namespace Tests.Jobs
 			{
 				Run("click Discuss_Button.Event_Pressed", "frames 10");
 				Assert.Contains("Discuss | Open the discussion page?", Dialog);
-				Run("click Component_NGUI_ModalDialog2ButtonPlain.MainButtonPressed", "frames 10");
+				Run("click GreenButton", "frames 10");
 			}
 			finally
 			{
@@ -806,7 +811,7 @@ namespace Tests.Jobs
 		public void Job35_FacebookConnect_FailsWithItsDialog_AndNoFriendsOrScores()
 		{
 			Run("click HUD_Button_CloudSettings", "frames 10");
-			Run("click Modal_CloudSaveSettings.Event_ButtonPress_ConnectFacebook", "frames 30");
+			Run("click ConnectFacebookButton", "frames 30");
 			Assert.Equal("Sign-in Failed | Signing in did not work. Please try again. | Okay", Dialog);
 			Assert.False((bool)Game.CloudSaveManager.isActive);
 			Assert.True((bool)m_game.Instance("HUD_Button_CloudSettings").Container_Disconnected.activeSelf);

@@ -17,8 +17,8 @@ namespace Tests.Jobs
 		const string k_camp = "Level_Home";
 
 		/// <summary>Into the first level from the map, past its two tome tip pages.</summary>
-		static readonly string[] s_enterFirstLevel = { "click Loc_" + k_level, "click PlayButton", "wait 1", "click NGUI_TomeTipDialog.Tapped", "click NGUI_TomeTipDialog.Tapped", "wait 1" };
-		static readonly string[] s_leaveToMap = { "click Obj_NormalLevel_ExitButton", "click Component_NGUI_ModalLevelOptions.Event_WorldButtonPressed", "wait 1" };
+		static readonly string[] s_enterFirstLevel = { "click Loc_" + k_level, "click PlayButton", "wait 1", "click TomeTipWindowComponent", "click TomeTipWindowComponent", "wait 1" };
+		static readonly string[] s_leaveToMap = { "click Obj_NormalLevel_ExitButton", "click WorldButton", "wait 1" };
 
 		static float[] LoadingSteps(string printed)
 		{
