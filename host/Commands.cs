@@ -191,13 +191,13 @@ public static class Commands
 		return true;
 	}
 
-	/// <summary>The public handler on the active component of that type; the words are its first arguments (int, float, bool, string...).</summary>
+	/// <summary>The public handler on the active component of that type; the words are its first arguments (numbers, true/false, text).</summary>
 	static bool CallHandler(string typeName, string method, string[] words)
 	{
 		Type type = GameTypes().FirstOrDefault(t => (t.Name == typeName || t.FullName == typeName) && typeof(Component).IsAssignableFrom(t));
 		Component target = type == null ? null : UnityEngine.Object.FindObjectOfType(type) as Component;
 		MethodInfo m = type?.GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(x => x.Name == method && x.GetParameters().Length >= words.Length
-			&& x.GetParameters().Skip(words.Length).All(p => p.IsOptional) && x.GetParameters().Take(words.Length).All(p => typeof(IConvertible).IsAssignableFrom(p.ParameterType)));
+			&& x.GetParameters().Skip(words.Length).All(p => p.IsOptional) && x.GetParameters().Take(words.Length).All(p => p.ParameterType.IsPrimitive || p.ParameterType == typeof(string)));
 		if (target == null || m == null)
 		{
 			Print("? no active " + typeName + " with a public handler " + method + "(" + (words.Length > 0 ? words.Length + " arguments" : "") + ")");
