@@ -97,6 +97,8 @@ public static partial class Scenes
 		(typeof(Modal_ChallengeExit), "ExitAnywayButton", "OnExitAnywayClicked"),
 		(typeof(Modal_ChallengeExit), "CancelButton", "OnCancelClicked"),
 		(typeof(Component_NGUI_ModalChallengeIntro), "StartButton", "StartLevel"),
+		(typeof(Component_NGUI_ModalBuyTime), "ConfirmButton", "OnConfirmClicked"),
+		(typeof(Component_NGUI_ModalBuyTime), "CancelButton", "OnCancelClicked"),
 		(typeof(Component_NGUI_ChallengeVictory), "OkButton", "OnOKClicked"),
 		(typeof(Component_NGUI_ChallengeVictory), "DoubleRewardsButton", "OnDoubleRewardsClicked"),
 		(typeof(Component_NGUI_ModalLiveEvent), "AffirmativeButton", "OnAffirmativeButtonClick"),
