@@ -128,7 +128,7 @@ namespace Tests.Jobs
 		{
 			string shown = "";
 			for (int i = 0; i < 6 && (bool)InLevelUI.TomeTipWindowComponent.IsShowing; i++)
-				shown += Run("click NGUI_TomeTipDialog.Tapped");
+				shown += Run("click TomeTipWindowComponent");
 			return shown;
 		}
 
@@ -137,7 +137,7 @@ namespace Tests.Jobs
 		{
 			string shown = "";
 			for (int i = 0; i < 10 && Game.Get("GuiManager", "m_currentModal") != null; i++)
-				shown += Run("click Component_NGUI_ModalDialog1ButtonPlain.MainButtonPressed", "frames 30");
+				shown += Run("click MainButton", "frames 30");
 			return shown;
 		}
 
@@ -297,7 +297,7 @@ namespace Tests.Jobs
 		static void EnterTheLiveEvent(EventsGame game)
 		{
 			game.Run("click EventButton");
-			game.Run("click Component_NGUI_ModalLiveEvent.OnAffirmativeButtonClick", "wait 3");
+			game.Run("click LiveEventModal/AffirmativeButton", "wait 3");
 			game.DismissTips();
 		}
 
@@ -321,7 +321,7 @@ namespace Tests.Jobs
 				Assert.StartsWith("Starts in 59 minutes", (string)first.MapUI.EventButton.Label.text);
 				first.Run("click EventButton");
 				Assert.True((bool)first.MapUI.EventTeaserDialog.timeContainer.activeSelf);
-				first.Run("click Modal_EventEntry.OnAffirmativeButtonClick", "quit");
+				first.Run("click EventTeaserDialog/AffirmativeButton", "quit");
 			}
 
 			// The next start, with the event the project ships (running): the button counts down to the end; it
@@ -339,7 +339,7 @@ namespace Tests.Jobs
 
 				// Play: into the event level, free.
 				int energy = (int)game.Game.Get("Currencies", "Energy");
-				game.Run("click Component_NGUI_ModalLiveEvent.OnAffirmativeButtonClick", "wait 3");
+				game.Run("click LiveEventModal/AffirmativeButton", "wait 3");
 				game.DismissTips();
 				Assert.Equal("Level_Event_1", (string)game.Game.Game.CurrentLevel.ID);
 				Assert.Equal(energy, (int)game.Game.Get("Currencies", "Energy"));
@@ -357,7 +357,7 @@ namespace Tests.Jobs
 				game.Run("wait 3");
 				Assert.Equal(10, (int)game.Events.GetCurrentEventCurrency());
 				Assert.Equal(new[] { "Chest_1" }, BringHome(game));
-				game.Run("click Obj_NormalLevel_ExitButton", "click Component_NGUI_ModalLevelOptions.Event_WorldButtonPressed", "wait 3");
+				game.Run("click Obj_NormalLevel_ExitButton", "click WorldButton", "wait 3");
 				Assert.Equal("Scene_WorldMap", game.Game.Scene);
 				game.Game.NothingWentWrong();
 				game.Run("quit");
@@ -437,7 +437,7 @@ namespace Tests.Jobs
 			Assert.Equal("5", (string)game.MapUI.CompetitionEventButton.LivesLeftLabel.text);
 			game.Run("click CompetitionEventButton");
 			Assert.True((bool)game.MapUI.CompetitionWelcome.gameObject.activeSelf);
-			game.Run("click Component_NGUI_ModalChallengeWelcome.OnEnterClicked", "wait 4");
+			game.Run("click CompetitionWelcome/EnterButton", "wait 4");
 			Assert.True((bool)game.Events.HasPlayerEnteredCurrentCompetitionEvent());
 			Assert.Equal("Level_Event_ScorePuzzle_1", (string)game.Game.Game.CurrentLevel.ID);
 
@@ -470,24 +470,24 @@ namespace Tests.Jobs
 			game.Run("wait 2");
 			PutOnBoard(Queue()[0], 1);
 			Assert.False((bool)puzzle.InPlayingState());
-			game.Run("click GGScorePuzzleLevelController.Event_NoMoves_FinishButtonPressed", "wait 2");
+			game.Run("click FinishButton", "wait 2");
 			Assert.True((bool)puzzle.FinishedTheLevel);
 			Assert.Equal(points, (int)game.Events.GetCurrentCompetitionSaveData().m_cumulativeScore);
 			Assert.StartsWith("Player", (string)game.Game.Get("BrataRen.MergeDragons.BrataRen.Game.EventsKind2.GGLeaderboardController", "PlayerName"));
 
 			// Next: the reward wheel, a free spin (landing on the gem wheel's slot gives that wheel's free spin).
-			game.Run("click GGScorePuzzleBannerView.OnNextClicked", "wait 1", "click Component_NGUI_ModalStickyRewards.OnSpinPressed", "wait 6");
+			game.Run("click NextButton", "wait 1", "click SpinButton", "wait 6");
 			dynamic wheel = game.InLevelUI.CompetitionRewards;
 			if ((int)GameStart.Field(wheel, "_result") < 0)
-				game.Run("click Component_NGUI_ModalStickyRewards.OnSpinPressed", "wait 6");
+				game.Run("click SpinButton", "wait 6");
 			Assert.Equal(200, game.Premium);
-			game.Run("click Component_NGUI_ModalStickyRewards.OnCollectedPressed", "frames 30");
+			game.Run("click CollectButton", "frames 30");
 			string reward = BringHome(game).Last();
 			game.OkayDialogs();
 
 			// The first play asks for the player's name for the leaderboard, then the level ends.
 			Assert.True(game.ModalShowing("CompetitionSetNameModal"));
-			game.Run("type Input Dragonrider", "click Component_NGUI_ModalCompetitionSetName.SubmitName", "wait 5");
+			game.Run("type Input Dragonrider", "click SubmitButton", "wait 5");
 			Assert.Equal("Dragonrider", (string)game.Game.Get("BrataRen.MergeDragons.BrataRen.Game.EventsKind2.GGLeaderboardController", "PlayerName"));
 			Assert.Equal("Scene_WorldMap", game.Game.Scene);
 			Assert.Contains(reward, BringHome(game));
@@ -501,7 +501,7 @@ namespace Tests.Jobs
 			Assert.Equal("Dragonrider", (string)leaderboard.items[4].labelName.text);
 			Assert.Equal(points.ToString(), (string)leaderboard.items[4].labelScore.text);
 			int lives = (int)game.Game.Get("Currencies", "Life");
-			game.Run("click Component_NGUI_ModalCompetitionEnter.EnterScoreAttack", "wait 4");
+			game.Run("click PositiveLivesUI/EnterButton", "wait 4");
 			Assert.Equal(lives - 1, (int)game.Game.Get("Currencies", "Life"));
 			Assert.Equal("Level_Event_ScorePuzzle_1", (string)game.Game.Game.CurrentLevel.ID);
 			game.Game.NothingWentWrong();
@@ -517,7 +517,7 @@ namespace Tests.Jobs
 			EnterTheLiveEvent(game);
 
 			// The gacha shows its three tiers from the event's data; the small one is free at first.
-			game.Run("click InLevel_UIEventHandler.OpenGacha");
+			game.Run("click GachaButton");
 			dynamic gacha = game.InLevelUI.GachaShop;
 			Assert.Equal("0", (string)gacha.costLabel_Small.text);
 			Assert.Equal("15", (string)gacha.costLabel_Medium.text);
@@ -525,7 +525,7 @@ namespace Tests.Jobs
 
 			// The free pull: a wooden chest holding 2-4 moondust and 1-2 draws of the small tier's rewards.
 			int gems = game.Premium;
-			game.Run("click Component_NGUI_Gacha.OnSmallGachaClicked", "wait 2");
+			game.Run("click SmallGachaButton", "wait 2");
 			Assert.Equal(gems, game.Premium);
 			dynamic chest = Assert.Single(game.Game.Objects("Chest_1"));
 			List<string> loot = ((IEnumerable)chest.CustomLootBundle.PrefabLoot).Cast<dynamic>().Select(g => (string)g.name).ToList();
@@ -534,15 +534,15 @@ namespace Tests.Jobs
 			Assert.False((bool)game.Game.Call("BrataRen.MergeDragons.GGGachaManager", "IsGachaFree"));
 
 			// The next small pull costs its gems, after the purchase confirmation.
-			game.Run("click InLevel_UIEventHandler.OpenGacha", "click Component_NGUI_Gacha.OnSmallGachaClicked");
+			game.Run("click GachaButton", "click SmallGachaButton");
 			Assert.Equal(gems, game.Premium);
-			game.Run("click Component_NGUI_ModalConfirmPurchase.ConfirmButtonPressed", "wait 2");
+			game.Run("click m_confirmButton", "wait 2");
 			Assert.Equal(gems - 5, game.Premium);
 			Assert.Equal(2, game.Game.Objects("Chest_1").Count);
 
 			// Without the gems no pull is made: the gacha stays open and the game says gems are short.
 			game.Game.Console.SetPremium(3);
-			game.Run("click InLevel_UIEventHandler.OpenGacha", "click Component_NGUI_Gacha.OnSmallGachaClicked", "frames 5");
+			game.Run("click GachaButton", "click SmallGachaButton", "frames 5");
 			Assert.Equal(3, game.Premium);
 			Assert.Equal(2, game.Game.Objects("Chest_1").Count);
 			Assert.True((bool)gacha.GetComponent(game.Game.Type("Component_NGUI_UITransition")).IsShowing);
@@ -561,7 +561,7 @@ namespace Tests.Jobs
 
 			// In the event level the offer's button opens it: gems, coins and moondust for the store's price.
 			Assert.True((bool)game.InLevelUI.EventTimedOfferButton.activeSelf);
-			game.Run("click InLevel_UIEventHandler.OpenEventTimedOffer");
+			game.Run("click EventTimedOfferButton");
 			dynamic offer = game.InLevelUI.EventTimedOfferModal;
 			Assert.True((bool)offer.m_transitioner.IsShowing);
 			Assert.Equal("+60", (string)offer.gemAmountLabel.text);
@@ -569,7 +569,7 @@ namespace Tests.Jobs
 
 			// The store answers unpaid: declined, nothing credited, the offer stays.
 			int gems = game.Premium;
-			game.Run("click Component_NGUI_ModalEventTimedOffer.Purchase", "wait 1");
+			game.Run("click EventTimedOfferModal/PurchaseButton", "wait 1");
 			dynamic notes = game.Game.Get("GuiManager", "MessageQueue");
 			Assert.StartsWith("OnPurchaseFailed: FAIL. Product: 'event_offer', PurchaseFailureReason: PaymentDeclined", (string)GameStart.Field(notes.Dequeue(), "m_message"));
 			game.OkayDialogs();
@@ -581,7 +581,7 @@ namespace Tests.Jobs
 			// Paid (the test's own approval): the gems, two treasure gems and the moondust, which fills every tier,
 			// whose rewards go home; the offer is gone.
 			game.Game.Call("UnityEngine.Purchasing.StandInStore", "ApproveNextPurchase", "event_offer", EconomyGame.Receipt("event_offer"));
-			game.Run("click InLevel_UIEventHandler.OpenEventTimedOffer", "click Component_NGUI_ModalEventTimedOffer.Purchase", "wait 2");
+			game.Run("click EventTimedOfferButton", "click EventTimedOfferModal/PurchaseButton", "wait 2");
 			Assert.Equal(gems + 60, game.Premium);
 			Assert.Equal(3000, (int)game.Events.GetCurrentEventCurrency());
 			Assert.Equal(new[] { "Treasure_Gem_1", "Treasure_Gem_1", "Chest_1", "Chest_2", "Dragon_Crimson_0", "Chest_3", "Dragon_Crimson_1_Root" }, BringHome(game));
@@ -696,7 +696,7 @@ namespace Tests.Jobs
 				first.OkayDialogs();
 				Assert.Equal(new[] { "Chest_1", "Chest_2", "Dragon_Crimson_0", "Chest_3" }, BringHome(first));
 				Assert.Equal(4, (int)first.Events.GetCurrentEvent().GetEventProgress(5).level);
-				first.Run("click Obj_NormalLevel_ExitButton", "click Component_NGUI_ModalLevelOptions.Event_WorldButtonPressed", "wait 3");
+				first.Run("click Obj_NormalLevel_ExitButton", "click WorldButton", "wait 3");
 				first.Run("click CampButton", "wait 3", "quit");
 			}
 
@@ -707,11 +707,11 @@ namespace Tests.Jobs
 			Assert.True(game.ModalShowing("LiveEventModal_EventOver"));
 			Assert.Equal("15", (string)over.ButtonDescription.text);
 			game.Game.Console.SetPremium(10);
-			game.Run("click Component_NGUI_ModalLiveEvent_EventOver.OnPurchaseClicked");
+			game.Run("click LiveEventModal_EventOver/PurchaseButton");
 			Assert.Equal(10, game.Premium);
 			game.OkayDialogs();
 			game.Game.Console.SetPremium(50);
-			game.Run("click Component_NGUI_ModalLiveEvent_EventOver.OnPurchaseClicked");
+			game.Run("click LiveEventModal_EventOver/PurchaseButton");
 			Assert.Equal(35, game.Premium);
 			Assert.Equal(101, (int)game.Events.GetCurrentEventCurrency());
 			Assert.Contains("Dragon_Crimson_1_Root", BringHome(game));
@@ -744,7 +744,7 @@ namespace Tests.Jobs
 				first.Tap(first.Game.Objects("Event_Moondust_2")[0]);
 				first.Run("wait 3");
 				first.OkayDialogs();
-				first.Run("click Obj_NormalLevel_ExitButton", "click Component_NGUI_ModalLevelOptions.Event_WorldButtonPressed", "wait 3", "quit");
+				first.Run("click Obj_NormalLevel_ExitButton", "click WorldButton", "wait 3", "quit");
 			}
 
 			// The next start, after the event's end: the map shows the offer.
@@ -752,7 +752,7 @@ namespace Tests.Jobs
 			Assert.Equal("Finished", game.Events.GetCurrentEvent().GetEventState().ToString());
 			Assert.True((bool)game.MapUI.LiveEventModal_EventOver.transitioner.IsShowing);
 			Assert.Equal("15", (string)game.MapUI.LiveEventModal_EventOver.ButtonDescription.text);
-			game.Run("click Component_NGUI_ModalLiveEvent_EventOver.OnCloseClicked", "frames 30", "click Component_NGUI_ModalDialog2ButtonPlain.MainButtonPressed", "wait 2");
+			game.Run("click LiveEventModal_EventOver/CloseButton", "frames 30", "click GreenButton", "wait 2");
 			Assert.False((bool)game.MapUI.LiveEventModal_EventOver.transitioner.IsShowing);
 			Assert.Equal("Scene_WorldMap", game.Game.Scene);
 			Assert.DoesNotContain("Dragon_Crimson_1_Root", BringHome(game));
@@ -768,7 +768,7 @@ namespace Tests.Jobs
 		{
 			using EventsGame game = new EventsGame();
 			game.Game.Console.ToggleLevelUnlocks();
-			game.Run("click Loc_Level_Grove_2", "click PlayButton", "wait 3", "click Component_NGUI_ModalChallengeIntro.StartLevel");
+			game.Run("click Loc_Level_Grove_2", "click PlayButton", "wait 3", "click StartButton");
 			game.DismissTips();
 			dynamic clock = game.Game.Instance("GGChallengeLevelController");
 
@@ -781,7 +781,7 @@ namespace Tests.Jobs
 					shown += game.DismissTips();
 					// The shop tutorial that the clock's last 30% brings waits for the shop to be opened.
 					if (clock.ShopTutorialState.ToString() == "ShowShopButton")
-						shown += game.Run("click InLevel_UIEventHandler.ShowUberShop", "frames 5", "click Component_NGUI_UberShop.CloseShopClicked", "frames 5");
+						shown += game.Run("click UberShopButton", "frames 5", "click CloseShopButton", "frames 5");
 				}
 				return shown;
 			}
@@ -791,19 +791,19 @@ namespace Tests.Jobs
 			Assert.True((bool)buyTime.SpecialFreeBadge.activeSelf);
 			Assert.Equal("+1 minute", (string)buyTime.TimeAddedLabel.text);
 			int gems = game.Premium;
-			game.Run("click Component_NGUI_ModalBuyTime.OnConfirmClicked", "frames 2");
+			game.Run("click ModalBuyTime/ConfirmButton", "frames 2");
 			Assert.Equal(gems, game.Premium);
 			Assert.InRange((float)clock.TimeLeftInSeconds, 55f, 60f);
 
 			RunOutOfTime();
 			Assert.False((bool)buyTime.SpecialFreeBadge.activeSelf);
 			Assert.Equal("50", (string)buyTime.GemCostLabel.text);
-			game.Run("click Component_NGUI_ModalBuyTime.OnConfirmClicked", "frames 2");
+			game.Run("click ModalBuyTime/ConfirmButton", "frames 2");
 			Assert.Equal(gems - 50, game.Premium);
 
 			RunOutOfTime();
 			Assert.Equal("100", (string)buyTime.GemCostLabel.text);
-			game.Run("click Component_NGUI_ModalBuyTime.OnCancelClicked");
+			game.Run("click ModalBuyTime/CancelButton");
 			Assert.Equal("Resetting", game.Game.Game.CurrentLevel.State.ToString());
 			Assert.Equal(0, (int)game.Game.Level("Level_Grove_2_Challenge").TimesWon);
 			game.Game.NothingWentWrong();
@@ -826,7 +826,7 @@ namespace Tests.Jobs
 
 			for (int i = 0; i < 3 && !game.ModalShowing("Modal_ProgressionDupeOffer"); i++)
 				game.Tap(glassCase);
-			game.Run("click Modal_ProgressionDupeOffer.OnPurchase", "frames 5");
+			game.Run("click Modal_ProgressionDupeOffer/PurchaseButton", "frames 5");
 			Assert.Equal(5, game.Premium);
 			Assert.Single(game.Game.Objects("ProgressionDupe_Case_1x1"));
 			Assert.Empty(game.Game.Objects("ProgressionDupe_Case_Purchased_1x1"));
