@@ -556,6 +556,17 @@ namespace Tests.Jobs
 			Assert.True(0 == (int)enemies.Count, string.Join(", ", ((IEnumerable)enemies).Cast<dynamic>().Select(e => "enemy " + GameStart.Field(e, "EnemyState") + " hp " + e.HP + " at " + e.transform.position))
 				+ string.Join(", ", ((IEnumerable)Get("Monster", "Monsters")).Cast<dynamic>().Select(m => " dragon " + GameStart.Field(m, "MonsterState") + " at " + m.transform.position)));
 			Assert.Equal("", string.Join("\n", m_game.Exceptions.Skip(exceptions).Select(e => e.GetType().Name + ": " + e.Message)));
+
+			// Back on, the scenario's own timing (fractions of the level's 10-minute good time) brings the next
+			// zomblin through a rift within a minute.
+			m_game.Console.EnemiesOn();
+			bool came = false;
+			for (int i = 0; i < 60 && !came; i++)
+			{
+				Run("wait 1");
+				came = Objects("Nexus_Zomblin1_Root").Count > 0 || (int)enemies.Count > 0;
+			}
+			Assert.True(came);
 		}
 
 		#endregion
