@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Holds one cell's raw text. The implicit conversions let a cell be assigned straight to string,
@@ -119,8 +120,8 @@ public class ExcelCell
 			{
 				return 0f;
 			}
-			// Parsing follows the current culture's decimal separator.
-			return Convert.ToSingle(cellData);
+			// The sheets are written with a decimal point, whatever the device's culture.
+			return Convert.ToSingle(cellData, CultureInfo.InvariantCulture);
 		}
 		catch (Exception ex)
 		{
@@ -179,8 +180,8 @@ public class ExcelCell
 				GuiManager.ErrorMessage(string.Concat(new object[]{"Error in ExcelCell::RangeF(). Trying to convert:\n\n   ", cellData, "\n\n...to a RangeF. This expects 1 or 2 numbers, but it got ", array.Length, ". Under row ", this.ColumnHeader, "."}));
 				return null;
 			}
-			float min = Convert.ToSingle(array[0]);
-			float max = (array.Length != 1) ? Convert.ToSingle(array[1]) : min;
+			float min = Convert.ToSingle(array[0], CultureInfo.InvariantCulture);
+			float max = (array.Length != 1) ? Convert.ToSingle(array[1], CultureInfo.InvariantCulture) : min;
 			return new RangeF(min, max);
 		}
 		catch (Exception ex)

@@ -419,22 +419,35 @@ namespace Tests.Jobs
 		{
 			Func<GameStart, string> language = g => (string)g.Get("I2.Loc.LocalizationManager", "CurrentLanguage");
 			string data;
-			using (GameStart russianDevice = new GameStart(systemLanguage: "Russian"))
-			{
-				data = russianDevice.DataPath;
-				Assert.Equal("Russian", language(russianDevice));
-				russianDevice.Step(3.3f);
-				Assert.Matches("[А-я]", (string)russianDevice.Get("GameLoader", "Instance").m_loadingText.text);
-				russianDevice.Boot();
-				russianDevice.Run("quit");
-			}
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("ru-RU"); // the sheets' numbers are read the same under any culture
 			try
 			{
+				using (GameStart russianDevice = new GameStart(systemLanguage: "Russian"))
+				{
+					data = russianDevice.DataPath;
+					Assert.Equal("Russian", language(russianDevice));
+					russianDevice.Step(3.3f);
+					Assert.Matches("[А-я]", (string)russianDevice.Get("GameLoader", "Instance").m_loadingText.text);
+					russianDevice.Boot();
+					string camp = russianDevice.Run("click CampButton", "wait 3", "screen", "click Obj_HomeArea_ExitToWorldButton", "wait 3");
+					Assert.Contains("label \"Ничего не выбрано\"", camp);
+					Assert.DoesNotMatch("\"[^\"]*(Script|Shouts|Objects)/", camp); // no term shows as itself
+					russianDevice.NothingWentWrong();
+					russianDevice.Run("quit");
+				}
+				CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 				using (GameStart germanDevice = new GameStart(systemLanguage: "German"))
 				{
 					Assert.Equal("English", language(germanDevice));
+					germanDevice.Boot();
+					Assert.Equal(0.05f, (float)germanDevice.Get("MatchObjectDefinition", "Definitions")["Grass_2"].DupeChance);
 					germanDevice.DeleteData();
 				}
+			}
+			finally { CultureInfo.CurrentCulture = culture; }
+			try
+			{
 				using (GameStart again = new GameStart(data, systemLanguage: "German"))
 				{
 					Assert.Equal("Russian", language(again));
