@@ -162,6 +162,12 @@ public static partial class Scenes
 		foreach (string star in new[] { "Win_Star1_Empty", "Win_Star2_Empty", "Win_Star3_Empty", "Win_Star1_Full", "Win_Star2_Full", "Win_Star3_Full" })
 			typeof(InLevel_UIEventHandler).GetField(star).SetValue(handler, Child<UISprite>(handler.Win_Star_Container, star).gameObject);
 		Child<Component_EnergyAppointment>(handler.Bar_Energy.gameObject, "EnergyAppointment");
+		// The tutorial's arrow at the goal stars, hidden until a tip page names it.
+		BouncingArrow questStarArrow = Child<BouncingArrow>(handler.gameObject, "QuestStarArrow");
+		questStarArrow.ArrowType = HelpArrowTypeID.QuestStar;
+		questStarArrow.ArrowObj = Child<UISprite>(questStarArrow.gameObject, "Arrow_Bounce").gameObject;
+		questStarArrow.ArrowObj.GetComponent<UISprite>().spriteName = "Arrow_Bounce";
+		questStarArrow.ArrowObj.SetActive(false);
 
 		// HUD buttons that the code reaches through their static instance.
 		VictoryChestRoom(handler, Child<UIWidget>(ui, "VictoryChestsEntryButton").gameObject.AddComponent<Component_NGUI_VictoryChestsEntryButton>());

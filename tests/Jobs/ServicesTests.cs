@@ -114,11 +114,16 @@ namespace Tests.Jobs
 			Assert.Equal("WorldMap", GameState);
 		}
 
-		/// <summary>Into a level or camp from the map (energy topped up with the console), past its level-start tip.</summary>
+		/// <summary>
+		/// Into a level or camp from the map (energy topped up with the console), past its level-start tip and a
+		/// tip that comes with the entry (the trader's, whose ship comes on the second camp visit).
+		/// </summary>
 		void EnterLevel(string levelID)
 		{
 			m_game.Console.SetEnergy(100);
 			m_game.EnterLevel(levelID);
+			for (int i = 0; i < 4 && (bool)m_game.Instance("InLevel_UIEventHandler").TomeTipWindowComponent.IsShowing; i++)
+				Run("click NGUI_TomeTipDialog.Tapped", "wait 1");
 			Assert.Equal(levelID, (string)Game.CurrentLevel.ID);
 		}
 
@@ -454,9 +459,9 @@ namespace Tests.Jobs
 		#region Job 27: tome tips
 
 		/// <summary>
-		/// The first level opens with its two-page welcome tip: the next page shows its focal object, the
-		/// previous arrow goes back, finishing it records it; a once-only tip does not come again, until the
-		/// tutorial is reset.
+		/// The first level opens with its two-page welcome tip: the next page shows its focal object and the
+		/// arrow at the goal stars (until a goal is opened), the previous arrow goes back, finishing it records
+		/// it; a once-only tip does not come again, until the tutorial is reset. The camp's tome opens its tip.
 		/// </summary>
 		[Fact]
 		public void Job27_TheLevelStartTip_PagesThrough_AndShowsOnlyOnce()
@@ -470,15 +475,19 @@ namespace Tests.Jobs
 			Assert.Equal("1/2", (string)tip.m_label_pageCount.text);
 			Assert.False((bool)tip.m_drawnFocalObject.gameObject.activeSelf);
 
+			Assert.DoesNotContain("sprite Arrow_Bounce", Run("screen"));
 			Run("click NGUI_TomeTipDialog.Tapped");
 			Assert.Equal("2/2", (string)tip.m_label_pageCount.text);
 			Assert.Equal("Grass Tuft", (string)tip.m_label_focusObject.text);
+			Assert.Contains("sprite Arrow_Bounce", Run("screen")); // the page's arrow at the goal stars
 			Assert.True((bool)tip.m_obj_doneCheckmark.activeSelf);
 			Run("click NGUI_TomeTipDialog.PreviousTapped");
 			Assert.Equal("1/2", (string)tip.m_label_pageCount.text);
 			Run("click NGUI_TomeTipDialog.Tapped", "click NGUI_TomeTipDialog.Tapped", "wait 1");
 			Assert.False((bool)tip.IsShowing);
 			Assert.Contains("Tip_Welcome", (IEnumerable<string>)Get("TomeTip", "TipsShownBefore"));
+			Run("click InLevel_UIEventHandler.Goal1_InfoPanelToggle");
+			Assert.DoesNotContain("sprite Arrow_Bounce", Run("screen"));
 
 			ToWorldMap();
 			Run("click Loc_Level_Grasslands_1", "click PlayButton", "wait 3");
@@ -488,6 +497,20 @@ namespace Tests.Jobs
 			m_game.Console.ResetTutorial();
 			Assert.True((bool)welcome.Show());
 			Run("click NGUI_TomeTipDialog.Tapped", "click NGUI_TomeTipDialog.Tapped", "wait 1");
+			ToWorldMap();
+
+			// The camp's tome (the camp's tip in the level data) shows a question mark and an arrow until it is read.
+			EnterLevel("Level_Home");
+			dynamic tome = Objects("TomeTip_Object").Single();
+			Assert.True((bool)tome.ObjContainer.m_object.activeSelf);
+			Assert.Contains("sprite Arrow_Bounce", Run("screen"));
+			Run("tap " + Num((float)tome.transform.position.x) + " " + Num((float)tome.transform.position.y), "wait 1");
+			dynamic campTip = m_game.Instance("InLevel_UIEventHandler").TomeTipWindowComponent;
+			Assert.True((bool)campTip.IsShowing);
+			Assert.Equal("Tip_Camp", (string)campTip.m_currentTomeTip.ID);
+			Assert.DoesNotContain("sprite Arrow_Bounce", Run("screen"));
+			Run("click NGUI_TomeTipDialog.Tapped", "wait 1");
+			Assert.False((bool)tome.ObjContainer.m_object.activeSelf);
 			ToWorldMap();
 		}
 
