@@ -77,7 +77,7 @@ public class WorldMap_UIEventHandler : Singleton<WorldMap_UIEventHandler>
 
 	/// <summary>
 	/// Refreshes what the HUD shows: which of the shared-spot buttons (daily gems, ad, discovery)
-	/// is up and whether camp can be reached.
+	/// is up, whether camp can be reached and whether the rate button is still offered.
 	/// </summary>
 	public void UpdateUI()
 	{
@@ -86,6 +86,10 @@ public class WorldMap_UIEventHandler : Singleton<WorldMap_UIEventHandler>
 
 		if( CampButton != null )
 			CampButton.SetActive( Game.Instance.IsCampUnlocked() || HasUnlockedCampLocation() );
+
+		// A player who rated or declined this version is not offered the rate button again.
+		if( UniRate.Instance.RatedThisVersion || UniRate.Instance.DeclinedThisVersion )
+			HideRateButton();
 	}
 
 	bool HasUnlockedCampLocation()

@@ -2,8 +2,11 @@
 // A plain stand-in, not a rebuild of the app store: there is no store to reach, so opening the rate page or
 // prompting raises OnUniRateFaild with Error.NetworkError. The answers the game passes back with SendMessage
 // (UniRateUserDeclinedPrompt, UniRateUserWantToRate, UniRateUserWantRemind) are kept as the plug-in keeps them,
-// until Reset.
+// in PlayerPrefs across starts (the version rated or declined; the remind date through the plug-in's date
+// helper UniRatePlayerPrefs, which is built with the game's scripts in src/ and so is reached by name), until Reset.
 using System;
+using System.Linq;
+using System.Runtime.Loader;
 using UnityEngine;
 
 public class UniRate : MonoBehaviour
@@ -42,15 +45,31 @@ public class UniRate : MonoBehaviour
 
 	public event Action<Error> OnUniRateFaild;
 
+	const string k_ratedVersionKey = "UniRateRatedVersion";
+	const string k_declinedVersionKey = "UniRateDeclinedVersion";
+	const string k_lastRemindedKey = "UniRateLastReminded";
+
+	/// <summary>
+	/// The player chose to rate this version.
+	/// </summary>
+	public bool RatedThisVersion => PlayerPrefs.GetString(k_ratedVersionKey) == Application.version;
+
 	/// <summary>
 	/// The player declined to rate this version.
 	/// </summary>
-	public bool DeclinedThisVersion { get; private set; }
+	public bool DeclinedThisVersion => PlayerPrefs.GetString(k_declinedVersionKey) == Application.version;
 
 	/// <summary>
 	/// When the player last asked to be reminded later; null if never.
 	/// </summary>
-	public DateTime? RemindRequestedAt { get; private set; }
+	public DateTime? RemindRequestedAt
+	{
+		get
+		{
+			DateTime date = (DateTime)DateHelper("GetDate", k_lastRemindedKey);
+			return date == DateTime.MaxValue ? (DateTime?)null : date;
+		}
+	}
 
 	public void OpenRatePage()
 	{
@@ -64,17 +83,18 @@ public class UniRate : MonoBehaviour
 
 	public void UniRateUserDeclinedPrompt()
 	{
-		DeclinedThisVersion = true;
+		PlayerPrefs.SetString(k_declinedVersionKey, Application.version);
 	}
 
 	public void UniRateUserWantToRate()
 	{
+		PlayerPrefs.SetString(k_ratedVersionKey, Application.version);
 		OpenRatePage();
 	}
 
 	public void UniRateUserWantRemind()
 	{
-		RemindRequestedAt = DateTime.Now;
+		DateHelper("SetDate", k_lastRemindedKey, DateTime.Now);
 	}
 
 	/// <summary>
@@ -82,8 +102,19 @@ public class UniRate : MonoBehaviour
 	/// </summary>
 	public void Reset()
 	{
-		DeclinedThisVersion = false;
-		RemindRequestedAt = null;
+		PlayerPrefs.DeleteKey(k_ratedVersionKey);
+		PlayerPrefs.DeleteKey(k_declinedVersionKey);
+		PlayerPrefs.DeleteKey(k_lastRemindedKey);
+	}
+
+	/// <summary>
+	/// A method of UniRatePlayerPrefs, from the game's scripts loaded beside this stand-in.
+	/// </summary>
+	private static object DateHelper(string method, params object[] args)
+	{
+		Type helper = AssemblyLoadContext.GetLoadContext(typeof(UniRate).Assembly).Assemblies
+			.Select(a => a.GetType("UniRatePlayerPrefs")).First(t => t != null);
+		return helper.GetMethod(method).Invoke(null, args);
 	}
 
 	private void Fail(Error error)

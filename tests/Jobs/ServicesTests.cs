@@ -751,7 +751,8 @@ namespace Tests.Jobs
 		/// <summary>
 		/// The rate button opens the rate dialog. "Remind me" closes it and keeps the button; "Yes" hides the
 		/// button, thanks the player and sends them to the store, which the stand-in cannot reach: the game
-		/// records the failure on the developer's error overlay. The pre-rate question (a console command) answered
+		/// records the failure on the developer's error overlay; the next start offers the button no more. The
+		/// pre-rate question (a console command) answered
 		/// "Meh" declines for this version and asks for feedback instead.
 		/// </summary>
 		[Fact]
@@ -772,6 +773,19 @@ namespace Tests.Jobs
 			Run("frames 10");
 			Assert.StartsWith("Thank You! | Thanks for rating the game!", Dialog);
 			CloseDialogs();
+			// The answer is kept: the next start (on a copy of this game's folder) offers no rate button.
+			string copy = Path.Combine(Path.GetTempPath(), "jobsa-" + Guid.NewGuid().ToString("N"));
+			foreach (string file in Directory.GetFiles(m_game.DataPath, "*", SearchOption.AllDirectories))
+			{
+				string to = Path.Combine(copy, Path.GetRelativePath(m_game.DataPath, file));
+				Directory.CreateDirectory(Path.GetDirectoryName(to));
+				File.Copy(file, to);
+			}
+			using (GameStart next = new GameStart(copy))
+			{
+				Assert.DoesNotContain("button RateButton", next.Boot() + next.Run("screen"));
+				next.DeleteData();
+			}
 
 			m_game.Console.ShowPreRateDialog();
 			Run("frames 10");
