@@ -519,8 +519,9 @@ namespace Tests.Jobs
 		#region Job 28: enemies
 
 		/// <summary>
-		/// Level 1-3 has a gloom portal and an onslaught scenario. A forced spawn opens a rift that lets a zomblin
-		/// out and goes; the next onslaught wave brings more. A shooting dragon fires at a zomblin until it falls,
+		/// Level 1-3 has a gloom portal and an onslaught scenario. Left alone, zomblins come through rifts within
+		/// the first minutes; a forced spawn opens a rift that lets a zomblin out and goes; the next onslaught wave
+		/// brings more. A shooting dragon fires at a zomblin until it falls,
 		/// and the level saves its enemy director all the while.
 		/// </summary>
 		[Fact]
@@ -548,12 +549,19 @@ namespace Tests.Jobs
 			Assert.Single(Objects("Enemy_Spawn_Nexus_0_Root"));
 			dynamic enemies = Get("Enemy", "Enemies");
 
+			// Left alone, the scenario's own timing (fractions of the level's 10-minute good time) brings the
+			// first zomblins through rifts within the first minutes.
+			for (int i = 0; i < 90 && ((int)enemies.Count == 0 || Objects("Nexus_Zomblin1_Root").Count > 0); i++)
+				Run("wait 1");
+			int natural = (int)enemies.Count;
+			Assert.InRange(natural, 1, 2);
+
 			m_game.Console.ForceAnEnemy();
 			Run("frames 2");
 			Assert.Single(Objects("Nexus_Zomblin1_Root"));
 			Run("wait 6");
 			Assert.Empty(Objects("Nexus_Zomblin1_Root"));
-			Assert.Equal(1, (int)enemies.Count);
+			Assert.Equal(natural + 1, (int)enemies.Count);
 
 			m_game.Console.NextOnslaught();
 			Run("wait 30");
@@ -580,16 +588,6 @@ namespace Tests.Jobs
 				+ string.Join(", ", ((IEnumerable)Get("Monster", "Monsters")).Cast<dynamic>().Select(m => " dragon " + GameStart.Field(m, "MonsterState") + " at " + m.transform.position)));
 			Assert.Equal("", string.Join("\n", m_game.Exceptions.Skip(exceptions).Select(e => e.GetType().Name + ": " + e.Message)));
 
-			// Back on, the scenario's own timing (fractions of the level's 10-minute good time) brings the next
-			// zomblin through a rift within a minute.
-			m_game.Console.EnemiesOn();
-			bool came = false;
-			for (int i = 0; i < 60 && !came; i++)
-			{
-				Run("wait 1");
-				came = Objects("Nexus_Zomblin1_Root").Count > 0 || (int)enemies.Count > 0;
-			}
-			Assert.True(came);
 		}
 
 		#endregion
