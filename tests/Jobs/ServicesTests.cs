@@ -114,11 +114,16 @@ namespace Tests.Jobs
 			Assert.Equal("WorldMap", GameState);
 		}
 
-		/// <summary>Into a level or camp from the map (energy topped up with the console), past its level-start tip.</summary>
+		/// <summary>
+		/// Into a level or camp from the map (energy topped up with the console), past its level-start tip and a
+		/// tip that comes with the entry (the trader's, whose ship comes on the second camp visit).
+		/// </summary>
 		void EnterLevel(string levelID)
 		{
 			m_game.Console.SetEnergy(100);
 			m_game.EnterLevel(levelID);
+			for (int i = 0; i < 4 && (bool)m_game.Instance("InLevel_UIEventHandler").TomeTipWindowComponent.IsShowing; i++)
+				Run("click TomeTipWindowComponent", "wait 1");
 			Assert.Equal(levelID, (string)Game.CurrentLevel.ID);
 		}
 
@@ -464,9 +469,9 @@ namespace Tests.Jobs
 		#region Job 27: tome tips
 
 		/// <summary>
-		/// The first level opens with its two-page welcome tip: the next page shows its focal object, the
-		/// previous arrow goes back, finishing it records it; a once-only tip does not come again, until the
-		/// tutorial is reset.
+		/// The first level opens with its two-page welcome tip: the next page shows its focal object and the
+		/// arrow at the goal stars (until a goal is opened), the previous arrow goes back, finishing it records
+		/// it; a once-only tip does not come again, until the tutorial is reset. The camp's tome opens its tip.
 		/// </summary>
 		[Fact]
 		public void Job27_TheLevelStartTip_PagesThrough_AndShowsOnlyOnce()
@@ -480,15 +485,19 @@ namespace Tests.Jobs
 			Assert.Equal("1/2", (string)tip.m_label_pageCount.text);
 			Assert.False((bool)tip.m_drawnFocalObject.gameObject.activeSelf);
 
+			Assert.DoesNotContain("sprite Arrow_Bounce", Run("screen"));
 			Run("click TomeTipWindowComponent");
 			Assert.Equal("2/2", (string)tip.m_label_pageCount.text);
 			Assert.Equal("Grass Tuft", (string)tip.m_label_focusObject.text);
+			Assert.Contains("sprite Arrow_Bounce", Run("screen")); // the page's arrow at the goal stars
 			Assert.True((bool)tip.m_obj_doneCheckmark.activeSelf);
 			Run("click m_obj_prevArrow");
 			Assert.Equal("1/2", (string)tip.m_label_pageCount.text);
 			Run("click TomeTipWindowComponent", "click TomeTipWindowComponent", "wait 1");
 			Assert.False((bool)tip.IsShowing);
 			Assert.Contains("Tip_Welcome", (IEnumerable<string>)Get("TomeTip", "TipsShownBefore"));
+			Run("click GoalButtons_Empty_0");
+			Assert.DoesNotContain("sprite Arrow_Bounce", Run("screen"));
 
 			ToWorldMap();
 			Run("click Loc_Level_Grasslands_1", "click PlayButton", "wait 3");
@@ -499,6 +508,20 @@ namespace Tests.Jobs
 			Assert.True((bool)welcome.Show());
 			Run("click TomeTipWindowComponent", "click TomeTipWindowComponent", "wait 1");
 			ToWorldMap();
+
+			// The camp's tome (the camp's tip in the level data) shows a question mark and an arrow until it is read.
+			EnterLevel("Level_Home");
+			dynamic tome = Objects("TomeTip_Object").Single();
+			Assert.True((bool)tome.ObjContainer.m_object.activeSelf);
+			Assert.Contains("sprite Arrow_Bounce", Run("screen"));
+			Run("tap " + Num((float)tome.transform.position.x) + " " + Num((float)tome.transform.position.y), "wait 1");
+			dynamic campTip = m_game.Instance("InLevel_UIEventHandler").TomeTipWindowComponent;
+			Assert.True((bool)campTip.IsShowing);
+			Assert.Equal("Tip_Camp", (string)campTip.m_currentTomeTip.ID);
+			Assert.DoesNotContain("sprite Arrow_Bounce", Run("screen"));
+			Run("click TomeTipWindowComponent", "wait 1");
+			Assert.False((bool)tome.ObjContainer.m_object.activeSelf);
+			ToWorldMap();
 		}
 
 		#endregion
@@ -506,8 +529,9 @@ namespace Tests.Jobs
 		#region Job 28: enemies
 
 		/// <summary>
-		/// Level 1-3 has a gloom portal and an onslaught scenario. A forced spawn opens a rift that lets a zomblin
-		/// out and goes; the next onslaught wave brings more. A shooting dragon fires at a zomblin until it falls,
+		/// Level 1-3 has a gloom portal and an onslaught scenario. Left alone, zomblins come through rifts within
+		/// the first minutes; a forced spawn opens a rift that lets a zomblin out and goes; the next onslaught wave
+		/// brings more. A shooting dragon fires at a zomblin until it falls,
 		/// and the level saves its enemy director all the while.
 		/// </summary>
 		[Fact]
@@ -535,12 +559,19 @@ namespace Tests.Jobs
 			Assert.Single(Objects("Enemy_Spawn_Nexus_0_Root"));
 			dynamic enemies = Get("Enemy", "Enemies");
 
+			// Left alone, the scenario's own timing (fractions of the level's 10-minute good time) brings the
+			// first zomblins through rifts within the first minutes.
+			for (int i = 0; i < 90 && ((int)enemies.Count == 0 || Objects("Nexus_Zomblin1_Root").Count > 0); i++)
+				Run("wait 1");
+			int natural = (int)enemies.Count;
+			Assert.InRange(natural, 1, 2);
+
 			m_game.Console.ForceAnEnemy();
 			Run("frames 2");
 			Assert.Single(Objects("Nexus_Zomblin1_Root"));
 			Run("wait 6");
 			Assert.Empty(Objects("Nexus_Zomblin1_Root"));
-			Assert.Equal(1, (int)enemies.Count);
+			Assert.Equal(natural + 1, (int)enemies.Count);
 
 			m_game.Console.NextOnslaught();
 			Run("wait 30");
@@ -566,6 +597,7 @@ namespace Tests.Jobs
 			Assert.True(0 == (int)enemies.Count, string.Join(", ", ((IEnumerable)enemies).Cast<dynamic>().Select(e => "enemy " + GameStart.Field(e, "EnemyState") + " hp " + e.HP + " at " + e.transform.position))
 				+ string.Join(", ", ((IEnumerable)Get("Monster", "Monsters")).Cast<dynamic>().Select(m => " dragon " + GameStart.Field(m, "MonsterState") + " at " + m.transform.position)));
 			Assert.Equal("", string.Join("\n", m_game.Exceptions.Skip(exceptions).Select(e => e.GetType().Name + ": " + e.Message)));
+
 		}
 
 		#endregion
@@ -727,7 +759,8 @@ namespace Tests.Jobs
 		/// <summary>
 		/// The rate button opens the rate dialog. "Remind me" closes it and keeps the button; "Yes" hides the
 		/// button, thanks the player and sends them to the store, which the stand-in cannot reach: the game
-		/// records the failure on the developer's error overlay. The pre-rate question (a console command) answered
+		/// records the failure on the developer's error overlay; the next start offers the button no more. The
+		/// pre-rate question (a console command) answered
 		/// "Meh" declines for this version and asks for feedback instead.
 		/// </summary>
 		[Fact]
@@ -748,6 +781,19 @@ namespace Tests.Jobs
 			Run("frames 10");
 			Assert.StartsWith("Thank You! | Thanks for rating the game!", Dialog);
 			CloseDialogs();
+			// The answer is kept: the next start (on a copy of this game's folder) offers no rate button.
+			string copy = Path.Combine(Path.GetTempPath(), "jobsa-" + Guid.NewGuid().ToString("N"));
+			foreach (string file in Directory.GetFiles(m_game.DataPath, "*", SearchOption.AllDirectories))
+			{
+				string to = Path.Combine(copy, Path.GetRelativePath(m_game.DataPath, file));
+				Directory.CreateDirectory(Path.GetDirectoryName(to));
+				File.Copy(file, to);
+			}
+			using (GameStart next = new GameStart(copy))
+			{
+				Assert.DoesNotContain("button RateButton", next.Boot() + next.Run("screen"));
+				next.DeleteData();
+			}
 
 			m_game.Console.ShowPreRateDialog();
 			Run("frames 10");
