@@ -531,7 +531,7 @@ namespace Tests.Jobs
 		/// <summary>
 		/// Level 1-3 has a gloom portal and an onslaught scenario. Left alone, zomblins come through rifts within
 		/// the first minutes; a forced spawn opens a rift that lets a zomblin out and goes; the next onslaught wave
-		/// brings more. A shooting dragon fires at a zomblin until it falls,
+		/// brings more. A shooting dragon fires at a zomblin until it falls (a tap sends it at one out of its range),
 		/// and the level saves its enemy director all the while.
 		/// </summary>
 		[Fact]
@@ -592,6 +592,8 @@ namespace Tests.Jobs
 			{
 				Run("frames 6");
 				shot |= Found("Component_Projectile").Count > 0;
+				if (i % 100 == 99 && (int)enemies.Count > 0) // a zomblin out of the dragon's range: the player taps it
+					Run("tap " + Num((float)enemies[0].transform.position.x) + " " + Num((float)enemies[0].transform.position.y));
 			}
 			Assert.True(shot);
 			Assert.True(0 == (int)enemies.Count, string.Join(", ", ((IEnumerable)enemies).Cast<dynamic>().Select(e => "enemy " + GameStart.Field(e, "EnemyState") + " hp " + e.HP + " at " + e.transform.position))
