@@ -306,17 +306,16 @@ namespace BrataRen.MergeDragons
         }
 
         /// <summary>
-        /// The index array must hold at least three entries. Only the first three are sent, and a
-        /// shorter array throws IndexOutOfRangeException.
+        /// Sends the first three doubled slots' indices, as many as there are (none for null).
         /// </summary>
         public static void SendEventOverDoubleEvent(string i_step, int[] i_objectIndices, int i_totalObjects, int i_spinNumber, string gemAmount)
         {
             Dictionary<string, string> eventDataMap = new Dictionary<string, string>();
             eventDataMap.Add(EVENT_DATA_KEY__SCREEN, EVENT_DATA_VALUE__CAMP);
             eventDataMap.Add(EVENT_DATA_KEY__STEP, i_step);
-            eventDataMap.Add(EVENT_DATA_KEY__OBJECT_1, i_objectIndices[0].ToString());
-            eventDataMap.Add(EVENT_DATA_KEY__OBJECT_2, i_objectIndices[1].ToString());
-            eventDataMap.Add(EVENT_DATA_KEY__OBJECT_3, i_objectIndices[2].ToString());
+            string[] objectKeys = { EVENT_DATA_KEY__OBJECT_1, EVENT_DATA_KEY__OBJECT_2, EVENT_DATA_KEY__OBJECT_3 };
+            for (int i = 0; i < objectKeys.Length && i_objectIndices != null && i < i_objectIndices.Length; i++)
+                eventDataMap.Add(objectKeys[i], i_objectIndices[i].ToString());
             eventDataMap.Add(EVENT_DATA_KEY__TOTAL_OBJECTS, i_totalObjects.ToString());
             eventDataMap.Add(EVENT_DATA_KEY__SPIN_NUMBER, i_spinNumber.ToString());
             eventDataMap.Add(EVENT_DATA_KEY__CURRENCY, EVENT_DATA_VALUE__GEM);
