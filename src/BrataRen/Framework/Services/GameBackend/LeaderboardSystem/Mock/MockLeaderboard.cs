@@ -21,12 +21,21 @@ namespace BrataRen.Framework.Services.GameBackend.LeaderboardSystem.Mock {
 			_currentPlayersRanking = new Ranking (5, "Player Name", 0, 2, true);
 		}
 
+		private string PrefsKey (string field) {
+			return "MockLeaderboard." + _name + "." + field;
+		}
+
+		private void KeepPlayersRanking () {
+			UnityEngine.PlayerPrefs.SetInt (PrefsKey ("Score"), _currentPlayersRanking.Score);
+			UnityEngine.PlayerPrefs.SetString (PrefsKey ("Name"), _currentPlayersRanking.PlayerName);
+		}
+
 		// ILEADERBOARD
 
 		/// <summary>
 		/// The player's ranking is kept per leaderboard name, as a server keeps it: the backend makes
 		/// a new adapter for every request, and the next one for the same leaderboard shows the score
-		/// that was set.
+		/// that was set. The score and name set are kept in PlayerPrefs for the next start.
 		/// </summary>
 		public string Name {
 			get { return _name; }
@@ -34,7 +43,11 @@ namespace BrataRen.Framework.Services.GameBackend.LeaderboardSystem.Mock {
 				_name = value;
 				if (value == null) return;
 				if (s_playersRankings.ContainsKey (value)) _currentPlayersRanking = s_playersRankings [value];
-				else s_playersRankings [value] = _currentPlayersRanking;
+				else {
+					_currentPlayersRanking.Score = UnityEngine.PlayerPrefs.GetInt (PrefsKey ("Score"), _currentPlayersRanking.Score);
+					_currentPlayersRanking.PlayerName = UnityEngine.PlayerPrefs.GetString (PrefsKey ("Name"), _currentPlayersRanking.PlayerName);
+					s_playersRankings [value] = _currentPlayersRanking;
+				}
 			}
 		}
 
@@ -116,6 +129,7 @@ namespace BrataRen.Framework.Services.GameBackend.LeaderboardSystem.Mock {
 			_currentPlayersRanking.Score = score;
 			_currentPlayersRanking.StatusID = statusID;
 			_currentPlayersRanking.PlayerName = displayName;
+			KeepPlayersRanking ();
 
 			onSuccess();
 		}
@@ -125,6 +139,7 @@ namespace BrataRen.Framework.Services.GameBackend.LeaderboardSystem.Mock {
             _currentPlayersRanking.Score = score;
             _currentPlayersRanking.StatusID = statusID;
             _currentPlayersRanking.PlayerName = displayName;
+            KeepPlayersRanking ();
 
             try {
                 // Only checks that the data can be serialized, so it fails in the same cases the
