@@ -1,6 +1,7 @@
 // The event jobs' parts of the scenes the host builds (see Scenes.cs): the live event popups' reward disc
 // prefab, which the scene's author set on every live event popup (Component_NGUI_ModalLiveEvent and the
-// event-over and double-items popups built on it); in a level, the board's background picture, which an
+// event-over and double-items popups built on it), with the popups' reward and progress bar containers shown;
+// the competition reward wheel's icon prefab; in a level, the board's background picture, which an
 // event level swaps for the event's own and rescales (it keeps its scale through the camera's zoom); the
 // competition leaderboard's rows (one per place shown); the score puzzle's game-over banner with its script
 // (its Next button opens the competition's reward wheel); the player-name dialog's text field, which
@@ -10,6 +11,7 @@ using UnityEngine;
 public static partial class Scenes
 {
 	const string k_rewardDiscPrefab = "NGUI_LiveEvent_RewardDisc";
+	const string k_stickyRewardPrefab = "NGUI_StickyRewards_Item";
 
 	/// <summary>
 	/// The world map's live event popups, and the competition leaderboard's controller, which the map's
@@ -59,11 +61,26 @@ public static partial class Scenes
 		}
 	}
 
-	/// <summary>Every live event popup under the UI gets the reward disc prefab it instantiates for each tier.</summary>
+	/// <summary>
+	/// Every live event popup under the UI gets the reward disc prefab it instantiates for each tier, and shows
+	/// its containers of discs and of the progress bar with it; the competition's reward wheels get the icon
+	/// prefab they instantiate for each slot, in place of the blank parts made for them.
+	/// </summary>
 	static void RewardDiscs(GameObject ui)
 	{
 		UIWidget disc = Resources.Load<GameObject>(k_rewardDiscPrefab).GetComponent<UIWidget>();
 		foreach (Component_NGUI_ModalLiveEvent popup in ui.GetComponentsInChildren<Component_NGUI_ModalLiveEvent>(true))
+		{
 			popup.rewardDiscPrefab = disc;
+			popup.rewardsContainer.gameObject.SetActive(true);
+			popup.progressContainer.gameObject.SetActive(true);
+		}
+		Component_NGUI_StickyRewards_Item icon = Resources.Load<Component_NGUI_StickyRewards_Item>(k_stickyRewardPrefab);
+		foreach (Component_NGUI_ModalStickyRewards wheel in ui.GetComponentsInChildren<Component_NGUI_ModalStickyRewards>(true))
+		{
+			Object.Destroy(wheel.RewardItemPrefab.gameObject);
+			Object.Destroy(wheel.RewardItemPrefabPremium.gameObject);
+			wheel.RewardItemPrefab = wheel.RewardItemPrefabPremium = icon;
+		}
 	}
 }

@@ -18,6 +18,8 @@ public static partial class Scenes
 {
 	/// <summary>Components made by Wire are inactive when their type is one of these (shown later by the code).</summary>
 	static readonly Regex s_hiddenUntilShown = new Regex("Modal|Menu|Dialog|Panel|Popup|Shop|Gacha|Victory|Intro|Exit|Offer|Bundle|Leaderboard|Welcome|Book|Rewards|UITransition");
+	/// <summary>Parts of those types that show with their dialog: the reward items of the competition's dialogs.</summary>
+	static readonly Regex s_shownWithDialog = new Regex("RewardItem$");
 	/// <summary>Plain objects and widgets made inactive by Wire (left to the placeholders otherwise).</summary>
 	static readonly Regex s_hiddenObject = new Regex("(Container|Panel|Menu|Modal|Dialog)$");
 	/// <summary>Types that Wire never makes: objects of the board and the map, the game itself.</summary>
@@ -91,6 +93,7 @@ public static partial class Scenes
 		Child<Component_EnergyAppointment>(handler.ChaliceObj, "EnergyAppointment");
 		Wire(handler, 0);
 		PremiumMenu(handler.PremiumMenu_Menu);
+		TomeTipTexts(handler.TomeTipWindowComponent);
 		Button(handler.EventButton.gameObject, handler, "EventButtonClicked");
 		Button(handler.CompetitionEventButton.gameObject, handler, "CompetitionEventButtonClicked");
 		DailyGems(handler.Modal_CollectDailyGems);
@@ -148,6 +151,7 @@ public static partial class Scenes
 		Wire(handler.UberShop, 1);
 		Wire(handler, 0);
 		PremiumMenu(handler.PremiumMenu_Menu);
+		TomeTipTexts(handler.TomeTipWindowComponent);
 		// The shop menus' grids lie inside their containers, which show and hide them.
 		handler.BuildMenu_Grid = Child<UIGrid>(handler.BuildMenu_Container.gameObject, "BuildMenu_Grid");
 		handler.ShopMenu_Grid = Child<UIGrid>(handler.ShopMenu_Container.gameObject, "ShopMenu_Grid");
@@ -192,6 +196,17 @@ public static partial class Scenes
 		Wire(Child<Component_NGUI_LevelLootWorldButton>(ui, "LevelLootWorldButton"), 1);
 		LevelServices(ui, handler); // Scenes.Services.cs
 		LevelEvents(ui, handler); // Scenes.Events.cs
+	}
+
+	/// <summary>The tome tip's page count and texts: each label lies inside the object the dialog shows and hides.</summary>
+	static void TomeTipTexts(NGUI_TomeTipDialog tip)
+	{
+		foreach (string part in new[] { "pageCount", "textWide", "textNarrow" })
+		{
+			GameObject holder = Child<UIWidget>(tip.gameObject, "m_obj_" + part).gameObject;
+			typeof(NGUI_TomeTipDialog).GetField("m_obj_" + part).SetValue(tip, holder);
+			typeof(NGUI_TomeTipDialog).GetField("m_label_" + part).SetValue(tip, Child<UILabel>(holder, "m_label_" + part));
+		}
 	}
 
 	#endregion
@@ -443,7 +458,7 @@ public static partial class Scenes
 		if (IsStub(t))
 			return go.AddComponent(t);
 
-		if (hide ?? s_hiddenUntilShown.IsMatch(t.Name))
+		if (hide ?? (s_hiddenUntilShown.IsMatch(t.Name) && !s_shownWithDialog.IsMatch(t.Name)))
 		{
 			go.SetActive(false);
 			Transition(go);
