@@ -159,7 +159,10 @@ public static class Commands
 		if (go != null)
 		{
 			if (!UICamera.Click(go))
+			{
 				Print("? " + name + " takes no click (its button is disabled)");
+				return;
+			}
 		}
 		else if (name.Contains('.'))
 		{
