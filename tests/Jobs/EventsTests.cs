@@ -336,6 +336,9 @@ namespace Tests.Jobs
 				Assert.Equal(5, (int)entry.rewardsContainer.transform.childCount);
 				Assert.True((bool)entry.rewardsContainer.transform.GetChild(0).Find("Highlight").gameObject.activeSelf);
 				Assert.False((bool)entry.rewardsContainer.transform.GetChild(1).Find("Highlight").gameObject.activeSelf);
+				// A disc pressed shows its reward.
+				game.Run("click NGUI_LiveEvent_RewardDisc(Clone)#3");
+				Assert.Equal("Ember Egg", (string)entry.currentRewardNameLabel.text);
 
 				// Play: into the event level, free.
 				int energy = (int)game.Game.Get("Currencies", "Energy");
@@ -427,8 +430,8 @@ namespace Tests.Jobs
 		[Fact]
 		public void Job19_ACompetitionFromTheServerIsPlayedOutScoredOnTheLeaderboardRewardedAndNamed()
 		{
-			// The competition the project ships, served in place of LiveEvent.txt.
-			using EventsGame game = new EventsGame(liveEvent: "LiveEvent_Competition.txt");
+			// The competition the project ships, served in place of LiveEvent.txt, ending in an hour.
+			using EventsGame game = new EventsGame(liveEvent: "LiveEvent_Competition.txt", schedule: EventsGame.Runs(-3600, 3600)) { KeepData = true };
 			Assert.Equal("Level_Event_ScorePuzzle_1", (string)game.Events.GetCompetitionDefinition().levelId);
 			WinTheEventUnlockLevel(game);
 
@@ -505,6 +508,19 @@ namespace Tests.Jobs
 			Assert.Equal(lives - 1, (int)game.Game.Get("Currencies", "Life"));
 			Assert.Equal("Level_Event_ScorePuzzle_1", (string)game.Game.Game.CurrentLevel.ID);
 			game.Game.NothingWentWrong();
+			game.Run("quit");
+
+			// The next start, the server's clock past the competition's end: the camp shows the final results, the
+			// player under the name and score set, and the reward for that rank.
+			using EventsGame over = new EventsGame(game.Game.DataPath, liveEvent: "LiveEvent_Competition.txt");
+			object timers = over.Game.Call("BrataRen.MergeDragons.GGServices", "GetTimerManager");
+			timers.GetType().GetField("m_remoteLocalTimeDelta", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(timers, 2 * 3600.0);
+			over.EnterCamp();
+			dynamic results = over.InLevelUI.CompetitionLeaderboardModal.View;
+			Assert.Equal("Dragonrider", (string)results.items[4].labelName.text);
+			Assert.Equal(points.ToString(), (string)results.items[4].labelScore.text);
+			Assert.Equal("Iron Chest", (string)over.InLevelUI.CompetitionOverModal.RewardItem.rewardDescription.text);
+			over.Game.NothingWentWrong();
 		}
 
 		// Job 20 -----------------------------------------------------------------------------------
@@ -720,6 +736,16 @@ namespace Tests.Jobs
 			Assert.Empty((IEnumerable)game.Events.RecieveEventCurrency(5));
 			Assert.Equal(101, (int)game.Events.GetCurrentEventCurrency());
 
+			// The Final Spin, up with the offer: a paid spin, then its doubled rewards are collected.
+			Assert.True(game.ModalShowing("LiveEventModal_DoubleItems"));
+			game.Game.Console.SetPremium(500);
+			game.Run("click LiveEventModal_DoubleItems/PurchaseButtonTransform", "wait 6");
+			Assert.Equal(330, game.Premium);
+			Assert.True((bool)game.InLevelUI.LiveEventModal_DoubleItems.CollectButton.activeSelf);
+			game.Run("click LiveEventModal_DoubleItems/CollectButton", "frames 30");
+			game.OkayDialogs();
+			Assert.False(game.ModalShowing("LiveEventModal_DoubleItems"));
+
 			// The offer was made once: the next visit to camp does not bring it back.
 			game.OkayDialogs();
 			game.Run("wait 4");
@@ -730,10 +756,11 @@ namespace Tests.Jobs
 
 		/// <summary>
 		/// A player who comes back after the event is over meets the event-over offer on the map; turned down
-		/// there (after the "are you sure"), it just closes and the map stays.
+		/// there (after the "are you sure"), it just closes and the map stays. The camp's Final Spin, turned down
+		/// the same way, closes with nothing charged.
 		/// </summary>
 		[Fact]
-		public void TheEventOverOfferTurnedDownOnTheMapJustCloses()
+		public void TheEventOverOfferAndTheFinalSpinTurnedDownJustClose()
 		{
 			string dataPath;
 			using (EventsGame first = new EventsGame(schedule: SmallTiers) { KeepData = true })
@@ -756,6 +783,13 @@ namespace Tests.Jobs
 			Assert.False((bool)game.MapUI.LiveEventModal_EventOver.transitioner.IsShowing);
 			Assert.Equal("Scene_WorldMap", game.Game.Scene);
 			Assert.DoesNotContain("Dragon_Crimson_1_Root", BringHome(game));
+
+			int gems = game.Premium;
+			game.Run("click CampButton", "wait 3");
+			Assert.True(game.ModalShowing("LiveEventModal_DoubleItems"));
+			game.Run("click LiveEventModal_DoubleItems/CloseButton", "frames 30", "click GreenButton", "wait 2");
+			Assert.False(game.ModalShowing("LiveEventModal_DoubleItems"));
+			Assert.Equal(gems, game.Premium);
 			game.Game.NothingWentWrong();
 		}
 
