@@ -251,9 +251,24 @@ namespace Tests.Jobs
 			Assert.Equal("STARTED", timer.Status.ToString());
 			Assert.Equal("Grass_2", (string)glassCase.CustomLootBundle.PrefabLoot[0].name);
 
+			// A player taps the case where it shows, on a part that the dragon wandering about does not cover, until
+			// it answers.
+			void TapUntil(dynamic target, Func<bool> answered)
+			{
+				for (int i = 0; i < 10 && !answered(); i++)
+				{
+					(float x, float y) at = new[] { (0f, 0f), (0f, 0.25f), (0f, -0.25f), (0.35f, 0f), (-0.35f, 0f) }
+						.Select(d => ((float)target.X + d.Item1, (float)target.Y + d.Item2))
+						.Where(p => ReferenceEquals(((IEnumerable)game.Game.Call("Globals", "GetObjectsUnderWorldPoint", p.Item1, p.Item2)).Cast<object>().FirstOrDefault(), (object)target))
+						.Concat(new[] { ((float)target.X, (float)target.Y) }).First();
+					game.Run("tap " + EventsGame.At(at.x, at.y));
+					game.DismissTips();
+					game.Run("wait 1");
+				}
+			}
+
 			// A tap on the case offers its copy for the object's dupe cost.
-			for (int i = 0; i < 3 && !game.ModalShowing("Modal_ProgressionDupeOffer"); i++)
-				game.Tap(glassCase);
+			TapUntil(glassCase, () => game.ModalShowing("Modal_ProgressionDupeOffer"));
 			Assert.True(game.ModalShowing("Modal_ProgressionDupeOffer"));
 			Assert.Equal("10", (string)game.InLevelUI.Modal_ProgressionDupeOffer.purchaseButtonLabel.text);
 
@@ -265,10 +280,7 @@ namespace Tests.Jobs
 			dynamic bought = Assert.Single(game.Game.Objects("ProgressionDupe_Case_Purchased_1x1"));
 			Assert.True((bool)game.Game.Call("ShopSaveManager", "HasPurchasedProgressionDupe", timerId));
 			Assert.Null(game.Game.Call("BrataRen.MergeDragons.GGServices", "GetTimerManager").GetTimer(timerId));
-			game.Tap(bought);
-			game.DismissTips();
-			if (game.Game.Objects("ProgressionDupe_Case_Purchased_1x1").Count > 0)
-				game.Tap(bought);
+			TapUntil(bought, () => game.Game.Objects("ProgressionDupe_Case_Purchased_1x1").Count == 0);
 			game.Run("wait 3");
 			Assert.Empty(game.Game.Objects("ProgressionDupe_Case_Purchased_1x1"));
 			Assert.Equal("Grass_2", (string)game.Cell(x, y).Occupant.Definition.PrefabName);
