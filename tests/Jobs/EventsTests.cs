@@ -313,6 +313,21 @@ namespace Tests.Jobs
 			game.DismissTips();
 		}
 
+		/// <summary>
+		/// A start (its data kept) with SmallTiers, the event entered and a moondust heap tapped in its level: its 5
+		/// moondust reach the fourth tier.
+		/// </summary>
+		static EventsGame FourTiersInOneTap()
+		{
+			EventsGame first = new EventsGame(schedule: SmallTiers) { KeepData = true };
+			WinTheEventUnlockLevel(first);
+			EnterTheLiveEvent(first);
+			first.Tap(first.Game.Objects("Event_Moondust_2")[0]);
+			first.Run("wait 3");
+			first.OkayDialogs();
+			return first;
+		}
+
 		// Job 17 -----------------------------------------------------------------------------------
 
 		[Fact]
@@ -712,16 +727,10 @@ namespace Tests.Jobs
 		public void EventCurrencyGrantsEveryTierCrossedAndAnEventOverWithFourTiersOffersTheNextRewardOnce()
 		{
 			string dataPath;
-			using (EventsGame first = new EventsGame(schedule: SmallTiers) { KeepData = true })
+			using (EventsGame first = FourTiersInOneTap())
 			{
 				dataPath = first.Game.DataPath;
-				WinTheEventUnlockLevel(first);
-				EnterTheLiveEvent(first);
-
 				// 5 moondust at once cross the first four thresholds (1, 2, 3, 4): four rewards go home.
-				first.Tap(first.Game.Objects("Event_Moondust_2")[0]);
-				first.Run("wait 3");
-				first.OkayDialogs();
 				Assert.Equal(new[] { "Chest_1", "Chest_2", "Dragon_Crimson_0", "Chest_3" }, BringHome(first));
 				Assert.Equal(4, (int)first.Events.GetCurrentEvent().GetEventProgress(5).level);
 				first.Run("click Obj_NormalLevel_ExitButton", "click WorldButton", "wait 3");
@@ -775,14 +784,9 @@ namespace Tests.Jobs
 		public void TheEventOverOfferAndTheFinalSpinTurnedDownJustClose()
 		{
 			string dataPath;
-			using (EventsGame first = new EventsGame(schedule: SmallTiers) { KeepData = true })
+			using (EventsGame first = FourTiersInOneTap())
 			{
 				dataPath = first.Game.DataPath;
-				WinTheEventUnlockLevel(first);
-				EnterTheLiveEvent(first);
-				first.Tap(first.Game.Objects("Event_Moondust_2")[0]);
-				first.Run("wait 3");
-				first.OkayDialogs();
 				first.Run("click Obj_NormalLevel_ExitButton", "click WorldButton", "wait 3", "quit");
 			}
 
