@@ -401,7 +401,7 @@ public class AudioManager : Singleton<AudioManager> {
 		// started.
 		m_currentLoopClipGuid++;
 		if (sourceObject != null)
-			playing.InitLoop(clip, sourceObject, Vector3.zero, m_currentLoopClipGuid, true);
+			playing.InitLoop(clip, sourceObject, Vector3.zero, m_currentLoopClipGuid, killSoundWhenSourceDies);
 		else
 			playing.InitLoop(clip, null, new Vector3(location.x, location.y, 0f), m_currentLoopClipGuid, true);
 		// Add is used rather than an indexer, which is fine because each id is fresh; the entry
