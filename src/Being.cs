@@ -415,7 +415,7 @@ public class Being : DrawnObject {
 		
 		// If the offset position is out of bounds, it is mirrored to the other side of the target.
 		// The mirrored side is not checked again.
-		if(!Singleton<Board>.Instance.InBounds_WorldSpace(distance, offsetY, false))
+		if(!Singleton<Board>.Instance.InBounds_WorldSpace(m_actionTarget.Position2D.x + distance, m_actionTarget.Position2D.y + offsetY, false))
 			distance = -distance;
 		
 		m_attackPositionOffsetFromTarget = new Vector2(distance, offsetY);
