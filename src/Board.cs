@@ -384,7 +384,8 @@ public class Board : Singleton<Board>
         if ( SaveData_Level.CurrentLoadedData == null ) return;
 
         foreach ( SaveData_Cell cellSave in SaveData_Level.CurrentLoadedData.m_boardData.m_cellsData )
-            CellsThatHadSaveDataWithLastLoad[cellSave.m_xIndex][cellSave.m_yIndex] = true;
+            if ( InBounds( cellSave.m_xIndex, cellSave.m_yIndex, false ) )
+                CellsThatHadSaveDataWithLastLoad[cellSave.m_xIndex][cellSave.m_yIndex] = true;
 
     }
 
@@ -418,6 +419,12 @@ public class Board : Singleton<Board>
     {
         // Make sure where was data
         if (tile == null) { if ( layerID == MapTileLayerID.Ground ) m_totalCellCount--; return; }
+
+        if ( layerID != MapTileLayerID.Ground && layerID != MapTileLayerID.Fog && m_cells[xCellIndex][yCellIndex] == null && !tile.IsStartingCameraLocation )
+        {
+            GuiManager.ErrorMessage( "Trying to load " + layerID + " cell layer data in a square that has no ground tile (and thus a null cell). Index: (" + xCellIndex +", " + yCellIndex + ")" );
+            return;
+        }
 
         // decide which layer to load
         if ( layerID == MapTileLayerID.Ground ) LoadCellFromMapData_Ground(tile, xCellIndex, yCellIndex);
@@ -707,9 +714,8 @@ public class Board : Singleton<Board>
 
     public Cell GetRandomLivingCell( bool preferEmpty )
     {
-        // The check uses EmptyCells but picks from EmptyLivingCells. If only dead cells are empty,
-        // RandomElement receives an empty list.
-        if ( preferEmpty && EmptyCells.Count > 0 )
+        // Picks from EmptyLivingCells when any exist, otherwise from all living cells.
+        if ( preferEmpty && EmptyLivingCells.Count > 0 )
             return Globals.RandomElement( EmptyLivingCells );
         return Globals.RandomElement( LivingCells );
     }
