@@ -91,13 +91,16 @@ namespace BrataRen.Framework.GGAnalytics.SDK
 		#region Private functions (affect buffer)
 		private void SendFirstInQueue()
 		{
-			if (!m_isInProgress && m_buffer.Count > 0)
+			lock (syncLock)
 			{
-				m_isInProgress = true;
-				HTTPAdapter.SendEvent(m_adapter, m_config, m_buffer[0], OnSuccess, OnFailure);
-			} else
-			{
-				m_processSendEvent = false;
+				if (!m_isInProgress && m_buffer.Count > 0)
+				{
+					m_isInProgress = true;
+					HTTPAdapter.SendEvent(m_adapter, m_config, m_buffer[0], OnSuccess, OnFailure);
+				} else
+				{
+					m_processSendEvent = false;
+				}
 			}
 		}
 
@@ -164,7 +167,10 @@ namespace BrataRen.Framework.GGAnalytics.SDK
 			stopProcessingTaskQueue();
 			moveWaitTaskQueueToTaskQueue();
 			while (taskQueue.Count > 0)
+			{
+				m_processSendEvent = false;
 				processNextTask(true);
+			}
 
 			int ticks = 0;
 			while (true)
@@ -250,12 +256,12 @@ namespace BrataRen.Framework.GGAnalytics.SDK
 					{
 						case BufferTaskType.ADD:
 							m_processSendEvent = false;
-							m_buffer.Add(bufferTask.taskEvent);
+							lock (syncLock) m_buffer.Add(bufferTask.taskEvent);
 							break;
 
 						case BufferTaskType.REMOVE_HEAD:
 							m_processSendEvent = false;
-							m_buffer.RemoveAt(0);
+							lock (syncLock) m_buffer.RemoveAt(0);
 							break;
 
 						case BufferTaskType.PERSIST:
