@@ -65,7 +65,7 @@ namespace BrataRen.Framework.GGAnalytics.SDK
 
         public string AttributionEndPoint
         {
-            get { return AnalyticsEndpoint + "/id-mapping"; }
+            get { return AnalyticsEndpoint + "id-mapping"; }
         }
 
         public GAConfig SetApplicationId(string appId)
