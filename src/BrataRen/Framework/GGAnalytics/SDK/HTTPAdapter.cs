@@ -55,9 +55,9 @@ namespace BrataRen.Framework.GGAnalytics.SDK
 		{
 			int statusCode = 0;
             
-			if (www.responseHeaders.Count > 0)
+			string line;
+			if (www.responseHeaders.TryGetValue("STATUS", out line))
 			{
-				string line = www.responseHeaders["STATUS"];
 
 				System.Text.RegularExpressions.Regex rx = new System.Text.RegularExpressions.Regex(@"^HTTP/\d+\.\d+ (\d{3})");
 				System.Text.RegularExpressions.Match responseStatusCodeMatcher = rx.Match(line);
