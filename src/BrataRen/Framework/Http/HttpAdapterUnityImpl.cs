@@ -31,10 +31,21 @@ namespace BrataRen.Framework.Http
 		{
 			WWW response = (payload != null) ? new WWW(url, payload) : new WWW(url);
 			
-    		yield return response;
+			float startTime = Time.realtimeSinceStartup;
+			while (! response.isDone && Time.realtimeSinceStartup - startTime < timeoutValue)
+			{
+				yield return null;
+			}
 
-			// If the request ends unfinished or with an error, HttpError.Client is passed with the
-			// error first and the body text last.
+			if (! response.isDone)
+			{
+				response.Dispose();
+				callback("Request timed out", HttpError.Timeout, null, null);
+				yield break;
+			}
+
+			// If the request ends with an error, HttpError.Client is passed with the error first and
+			// the body text last.
 			if (! response.isDone || ! string.IsNullOrEmpty(response.error))
 			{
 				callback(response.error, HttpError.Client, response.bytes, response.text);
