@@ -191,7 +191,15 @@ namespace BrataRen.Framework.Services.ABTest
             {
                 if(!string.IsNullOrEmpty(i_responseText))
                 {
-                    ABTestInstanceData testInstance = JsonConvert.DeserializeObject<ABTestInstanceData> (i_responseText);
+                    ABTestInstanceData testInstance = null;
+                    try
+                    {
+                        testInstance = JsonConvert.DeserializeObject<ABTestInstanceData> (i_responseText);
+                    }
+                    catch (JsonException)
+                    {
+                        testInstance = null;
+                    }
                     if(testInstance == null)
                     {
                         result = new ErrorResponse();
