@@ -170,9 +170,9 @@ namespace BrataRen.Framework.Services.Advertising
                 _oneTimeListeners[eventType].Dequeue().Invoke(eventType, eventData);
             }
 
-            // Adding or removing a persistent listener for the same event from inside a callback
-            // throws, as the list is being enumerated.
-            foreach (Action<AdEvent, AdEventData> a in _listeners[eventType])
+            // Persistent listeners run from a snapshot, so adding or removing one for the same
+            // event from inside a callback takes effect on the next fire.
+            foreach (Action<AdEvent, AdEventData> a in new List<Action<AdEvent, AdEventData>>(_listeners[eventType]))
             {
                 a.Invoke(eventType, eventData);
             }
