@@ -714,10 +714,9 @@ namespace BrataRen.Framework.Services.Advertising
 
 			infoId = info.infoId;
 
-			// Indexes the dictionary directly, so this throws KeyNotFoundException unless
-			// PrepareInterstitial has run for this id at least once. Nothing changes while a load
-			// is in flight.
-			if (!_interstitialLoading[infoId])
+			// A missing entry counts as not loading, as in PrepareInterstitial. Nothing changes
+			// while a load is in flight.
+			if (!_interstitialLoading.ContainsKey(infoId) || !_interstitialLoading[infoId])
 			{
 				_interstitialLoaded[infoId] = false;
 				if (_loadInterstitialOnDismissed)
