@@ -400,7 +400,7 @@ namespace BrataRen.Framework.Services.Database
         }
 
         /// <summary>
-        /// Removes the plain key form from every list and deletes the value. No listeners are
+        /// Removes the plain and serialized key forms from every list and deletes the value. No listeners are
         /// notified, and the saved lists change only at the next PersistData.
         /// </summary>
         public void Remove(object key)
@@ -409,6 +409,7 @@ namespace BrataRen.Framework.Services.Database
             {
                 if(keyList.Contains(ConvertObjectToString(key)))
                     keyList.Remove(ConvertObjectToString(key));
+                keyList.Remove(SerializeObject(key));
             }
             PlayerPrefs.DeleteKey(_prefix + ConvertObjectToString(key));
         }
