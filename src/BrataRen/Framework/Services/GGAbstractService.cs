@@ -72,9 +72,10 @@ namespace BrataRen.Framework.Services
         {
             // Looks at the public and private instance fields declared on the concrete type and
             // its bases.
-            foreach (var fieldInfo in this.GetType().GetFields(BindingFlags.Public | 
+            for (var type = this.GetType(); type != null; type = type.BaseType)
+            foreach (var fieldInfo in type.GetFields(BindingFlags.Public | 
             	BindingFlags.NonPublic | 
-            	BindingFlags.Instance))
+            	BindingFlags.Instance | BindingFlags.DeclaredOnly))
             {
             	var dependencyAttribute = (ServiceDependencyAttribute[])fieldInfo.
             	GetCustomAttributes(typeof(ServiceDependencyAttribute), false);
