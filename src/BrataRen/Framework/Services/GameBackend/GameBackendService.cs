@@ -699,10 +699,15 @@ namespace BrataRen.Framework.Services.GameBackend
 		/// <param name="getFromCacheWhenPossible">When true; the service will return cached special offer. When false; it will trigger a new special offer query.</param>
 		public void GetSpecialOffer (Action<SpecialOffer> onSuccess, Action<GameBackendServiceException> onError, bool getFromCacheWhenPossible = true)
 		{
-			// Sign-in is not checked. The enabled flag is trusted to mean Start already created
-			// the adapter.
+			// Sign-in is not checked. Both the enabled flag and the adapter built by Start are
+			// checked.
 			if (!_specialOfferServiceIsEnabled) {
 				onError.Invoke (new GameBackendServiceException ("Special Offer Service is not enabled."));
+				return;
+			}
+
+			if (_specialOfferService == null) {
+				onError.Invoke (new GameBackendServiceException ("Special Offer Service adapter is not set."));
 				return;
 			}
 
