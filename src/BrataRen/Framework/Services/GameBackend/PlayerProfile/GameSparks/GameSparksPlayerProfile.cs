@@ -81,19 +81,27 @@ namespace BrataRen.Framework.Services.GameBackend.PlayerProfile.GameSparks {
 					.Send(
 						(LogEventResponse response) => {
 							if (!response.HasErrors) {
-								// Any of these nested lookups coming back null ends in an
-								// exception inside the callback, and onError is not called for it.
-								GSData gsPlayerData = response.ScriptData.GetGSData("result").GetGSData("data").GetGSData("playerData");
+								// If any of these nested lookups comes back null, onError is
+								// called instead.
+								GSData gsData = response.ScriptData == null ? null : response.ScriptData.GetGSData("result");
+								gsData = gsData == null ? null : gsData.GetGSData("data");
+								GSData gsPlayerData = gsData == null ? null : gsData.GetGSData("playerData");
+								GSData gsIdMappings = gsPlayerData == null ? null : gsPlayerData.GetGSData("idMappings");
+								GSData gsSegments = gsPlayerData == null ? null : gsPlayerData.GetGSData("segments");
+								if (gsIdMappings == null || gsSegments == null) {
+									onError(new GameBackendServiceException("Could not get data from the backend. The response did not contain the expected player data."));
+									return;
+								}
 
 								var idMappings = new Dictionary<string, string>();
 								// Dictionary.Add throws on a repeated key, and every value is
 								// stored as its ToString() text whatever its type.
-								foreach (var idMapKeyValuePair in gsPlayerData.GetGSData("idMappings").BaseData) {
+								foreach (var idMapKeyValuePair in gsIdMappings.BaseData) {
 									idMappings.Add(idMapKeyValuePair.Key, idMapKeyValuePair.Value.ToString());
 								}
 
 								var segments = new Dictionary<string, string>();
-								foreach (var segmentsKeyValuePair in gsPlayerData.GetGSData("segments").BaseData) {
+								foreach (var segmentsKeyValuePair in gsSegments.BaseData) {
 									segments.Add(segmentsKeyValuePair.Key, segmentsKeyValuePair.Value.ToString());
 								}
 
