@@ -25,10 +25,14 @@ namespace BrataRen.Framework.Services.SocialNetwork.Facebook {
 
             if (www.error != null) {
                 _failureCallback.Invoke();
-            } else if (www.texture && www.texture.name == string.Empty && www.texture.height == 8 && www.texture.width == 8) {
-                _failureCallback.Invoke();
-            } else if (www.texture != null) {
-                _successCallback.Invoke(www.texture);
+            } else {
+                Texture2D texture = www.texture;
+                if (texture && texture.name == string.Empty && texture.height == 8 && texture.width == 8) {
+                    UnityEngine.Object.Destroy(texture);
+                    _failureCallback.Invoke();
+                } else if (texture != null) {
+                    _successCallback.Invoke(texture);
+                }
             }
         }
     }
