@@ -31,18 +31,19 @@ namespace BrataRen.Framework.Services.SocialNetwork.Facebook
 		
 		string[] ReadPermissions(IGraphResult fbResult)
 		{
-			// Reads the "permission" field of each item in "data" and does not check its status,
-			// so the list may include permissions that were declined.
+			// Reads the "permission" field of each item in "data" whose status is "granted",
+			// so declined permissions are left out of the list.
 			var rawResult = global::Facebook.MiniJSON.Json.Deserialize(fbResult.RawResult) as System.Collections.IDictionary;
 			var data = (System.Collections.IList)rawResult["data"];
-			string[] result = new string[data.Count];
+			var result = new System.Collections.Generic.List<string>();
 			for (int i = 0; i < data.Count; i++)
 			{
 				var row = (System.Collections.IDictionary)data[i];
-				result[i] = (string)row["permission"];
+				if ((string)row["status"] == "granted")
+					result.Add((string)row["permission"]);
 			}
 			
-			return result;
+			return result.ToArray();
 		}
 	}
 }
