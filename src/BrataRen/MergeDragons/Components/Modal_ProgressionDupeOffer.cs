@@ -107,7 +107,7 @@ namespace BrataRen.MergeDragons.Components
 				// If the time is less than 0, we should default to 0 seconds since we are rounding down.
 				return string.Format(I2.Loc.ScriptLocalization.Script.Time_Second_Unit, 0);
 			}
-			else if(timeSpan.Hours > 0){
+			else if(timeSpan.TotalHours >= 1){
 				// Days are folded into hours, so 1 day 2 h 5 m 3 s shows as 26 h 5 m 3 s.
 				return String.Format("{0} {1} {2}", string.Format(I2.Loc.ScriptLocalization.Script.Time_Hour_Unit, timeSpan.Hours + (timeSpan.Days * 24)),
 					string.Format(I2.Loc.ScriptLocalization.Script.Time_Minute_Unit, timeSpan.Minutes), string.Format(I2.Loc.ScriptLocalization.Script.Time_Second_Unit, timeSpan.Seconds));
