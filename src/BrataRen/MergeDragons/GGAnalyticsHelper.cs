@@ -857,9 +857,8 @@ namespace BrataRen.MergeDragons
             int dragonPower = Monster.TryGetCampDragonPower();
             int questStars = Monster.TryGetCampTotalStars();
             int totalStars = LevelDataManager.TotalStarsEarned;
-            // DateTime.Ticks counts 100-nanosecond intervals since the start of year 1 (UTC here).
-            // One second adds 10,000,000.
-            long timestamp = DateTime.UtcNow.Ticks;
+            // The timestamp counts milliseconds since the Unix epoch (UTC). One second adds 1,000.
+            long timestamp = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
             string fps = GGUtils.GetFramesPerSecond();
             int chaliceAmount = Currencies.GetCurrencyAmount(CurrencyID.Premium);
             int energyAmount = Currencies.GetCurrencyAmount(CurrencyID.Energy);
