@@ -348,9 +348,8 @@ namespace BrataRen.MergeDragons
                 return string.Format(ScriptLocalization.Script.Time_Second_Unit, 0);
 
             // Days are folded into the hour count, e.g. 1 day 3 hours shows 27 hours. A span of
-            // whole days with zero leftover hours skips this branch and falls to minutes or
-            // seconds.
-            if ( timeSpan.Hours > 0 )
+            // whole days with zero leftover hours also takes this branch.
+            if ( timeSpan.Hours > 0 || timeSpan.Days > 0 )
                 return string.Format("{0} {1}", string.Format(ScriptLocalization.Script.Time_Hour_Unit, timeSpan.Hours + ( timeSpan.Days * 24 )), string.Format(ScriptLocalization.Script.Time_Minute_Unit, timeSpan.Minutes));
 
             if ( timeSpan.Minutes > 0 )
