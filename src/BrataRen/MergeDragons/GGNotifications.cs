@@ -144,9 +144,9 @@ namespace BrataRen.MergeDragons
                                 var numDragonsSleeping = monsterHome.m_sleeperGuids.Count;
                                 var wakeDelay = drawnObject.Definition.FloatRegister2 * 60.0f;
 
-                                // Unsigned subtraction; a timestamp already in the past wraps to a
-                                // huge value instead of going negative.
-                                ulong timeLeftToSleepingEnds = monsterHome.m_sleepTimeAppointment.m_timestamp - (ulong) new TimeStamp();
+                                // Signed subtraction; a timestamp already in the past gives a
+                                // negative value.
+                                long timeLeftToSleepingEnds = (long) monsterHome.m_sleepTimeAppointment.m_timestamp - (long) (ulong) new TimeStamp();
                                 // Dragons wake one after another; the first needs no extra delay,
                                 // each further one adds wakeDelay seconds (FloatRegister2
                                 // minutes).
