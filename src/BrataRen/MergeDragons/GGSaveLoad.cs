@@ -180,11 +180,10 @@ namespace BrataRen.MergeDragons
             var statsData = camp.Data.GetSaveDataObject();
             saveObjs.Add(GetLevelStatsFileName(camp.ID), statsData);
 
-            // The camp's home stats use the fixed HOME_STATS name rather than the per-level
-            // GetCampStatsFileName name, so SaveHomeStats and LoadHomeStats work on a different
-            // file.
+            // The camp's home stats use the per-level GetCampStatsFileName name, the same file
+            // that SaveHomeStats and LoadHomeStats work on.
             var homeStatsData = camp.GetHomeStatsSaveDataObject();
-            saveObjs.Add(HOME_STATS, homeStatsData);
+            saveObjs.Add(GetCampStatsFileName(camp.ID), homeStatsData);
 
             Save(saveObjs);
         }
