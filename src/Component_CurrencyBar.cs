@@ -22,7 +22,7 @@ public class Component_CurrencyBar : MonoBehaviour
     void Start()
     {
         m_previousMax = MaxValue;
-        m_valueLabel.text = string.Format("{0:n0}", CurrencyAmount);
+        m_valueLabel.text = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:n0}", CurrencyAmount);
         Update_Fill(true);
     }
 
