@@ -550,6 +550,8 @@ public class Component_MonsterHome : MonoBehaviour
         }
 
         Sleepers.Clear();
+        m_currentSleeper = null;
+        UpdateProgressMeterPresence();
 
         foreach (Monster m in Relaxers)
         {
