@@ -79,9 +79,11 @@ public class Component_NGUI_DrawnObjectIcon : MonoBehaviour
     void Update()
     {
         // Retries the layout every frame until it succeeds. If VerifyState keeps failing, the
-        // error is logged each frame and the next line reads a null object.
+        // error is logged each frame and nothing else is done.
         if(!m_started)
             Init();
+        if(!m_started)
+            return;
 
         if (!m_initializedVisibility)
         {
