@@ -9,7 +9,7 @@ public class Component_NGUI_ModalChallengeCountdown : MonoBehaviour
 
 	/// <summary>
 	/// With a one-second timer and a start of 3, the display runs 3!, 2!, 1! and then Go, about
-	/// three seconds in all.
+	/// four seconds in all.
 	/// </summary>
 	Timer m_timer = new Timer(1f);
 	int m_count = 3;
@@ -50,6 +50,6 @@ public class Component_NGUI_ModalChallengeCountdown : MonoBehaviour
 			UpdateCountdownText();
 		}
 
-		if (m_count == 0) gameObject.SetActive(false);
+		if (m_count < 0) gameObject.SetActive(false);
 	}
 }
