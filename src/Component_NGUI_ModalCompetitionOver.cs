@@ -43,6 +43,7 @@ public class Component_NGUI_ModalCompetitionOver : MonoBehaviour
         // A player not on the board gets no reward and no popup; only the callback runs.
         if (myindex < 0)
         {
+            _isLocked = false;
             _onSuccess();
             return;
         }
