@@ -29,7 +29,7 @@ public class Component_NGUI_ShopMenu {
 
 	/// <summary>
 	/// Only empties the row lists. The row GameObjects under the grids are left in place, so
-	/// ClearGrid destroys them first for the chest grid.
+	/// ClearGrid destroys them first for the chest and egg grids.
 	/// </summary>
 	public static void SceneChangeCleanup() {
 		if (NGUI_ChestButton_ShopItems.Count > 0) {
@@ -282,8 +282,12 @@ public class Component_NGUI_ShopMenu {
             NGUITools.Destroy(gridTransform.GetChild(0).gameObject);
         }
         Singleton<InLevel_UIEventHandler>.Instance.ShopMenu_Grid.repositionNow = true;
-        // Runs after the chest rows are destroyed so that the next open rebuilds them. Only the
-        // chest grid is cleared here.
+        Transform eggGridTransform = Singleton<InLevel_UIEventHandler>.Instance.EggMenu_Grid.transform;
+        while (eggGridTransform.childCount > 0) {
+            NGUITools.Destroy(eggGridTransform.GetChild(0).gameObject);
+        }
+        Singleton<InLevel_UIEventHandler>.Instance.EggMenu_Grid.repositionNow = true;
+        // Runs after the chest and egg rows are destroyed so that the next open rebuilds them.
         SceneChangeCleanup();
     }
 }
