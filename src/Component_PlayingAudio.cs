@@ -70,19 +70,21 @@ public class Component_PlayingAudio : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Loops are flagged with loop = true but started with PlayOneShot, and they never schedule
+	/// Loops are set as the source clip and played with loop = true, and they never schedule
 	/// Invokable_AudioDone; they end only through KillAudioManually.
 	/// </summary>
 	private void SharedInit(AudioClip clip, bool loop, int clipLoopID, bool autoKillIfParentDies, float percentOfBaselineVolume = 1f) {
 		// Example: a master baseline of 0.8 with percentOfBaselineVolume 0.5 plays at 0.4.
 		m_source.volume = k_MASTER_BASELINE_VOLUME * percentOfBaselineVolume;
-		m_source.PlayOneShot(clip);
 		if (loop) {
 			m_clipLoopID = clipLoopID;
 			m_autoKillIfParentDies = autoKillIfParentDies;
+			m_source.clip = clip;
 			m_source.loop = true;
+			m_source.Play();
 		}
 		else {
+			m_source.PlayOneShot(clip);
 			Invoke("Invokable_AudioDone", clip.length);
 		}
 		AudioState = AudioStateID.PlayingNormally;
@@ -230,7 +232,7 @@ public class Component_PlayingAudio : MonoBehaviour {
 		if(AudioState == AudioStateID.FadingIn) return;
 
 		// Already at baseline with no forced restart, so there is nothing to fade.
-		if ((forceToNoVolumeFirst == false) && (m_source.volume == m_baselineVolume)) {
+		if ((forceToNoVolumeFirst == false) && (m_source.volume == m_baselineVolume) && (AudioState != AudioStateID.Paused)) {
 			return;
 		}
 		if (forceToNoVolumeFirst) {
