@@ -141,7 +141,7 @@ public class Component_RotatesWithMovement : MonoBehaviour
 
 	void SetYRotation(float newDegrees)
 	{
-		transform.Rotate(m_unflippedRotation.eulerAngles.x, newDegrees, m_unflippedRotation.eulerAngles.z);
+		transform.localEulerAngles = new Vector3(m_unflippedRotation.eulerAngles.x, transform.localEulerAngles.y + newDegrees, m_unflippedRotation.eulerAngles.z);
 	}
 
 	void LateUpdate()
