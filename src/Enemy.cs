@@ -383,6 +383,9 @@ public class Enemy : Being
 		bool claimed = m_actionTarget.TryClaimForEnemyAction();
 		if( ! claimed || Singleton<Board>.Instance.BoardTooFullForBeingToMakeNewObjects )
 		{
+			m_projectileLauncher.StopShootingAt( m_actionTarget );
+			if( claimed )
+				m_actionTarget.UnclaimByEnemy();
 			SetToIdle();
 			return;
 		}
