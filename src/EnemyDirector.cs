@@ -239,7 +239,10 @@ public class EnemyDirector : Singleton<EnemyDirector>
 		
 
 		if (Enemy.GetNumLivingEnemies() > Scenario.MaxConcurrentEnemies)
+		{
 			SetUpNextSpawnInterval();
+			return;
+		}
 
 		// A failed chance roll still uses up a slot in this interval but does not count toward the
 		// total.
@@ -524,11 +527,11 @@ public class EnemyDirector : Singleton<EnemyDirector>
 		saveData.m_onslaughtWave = m_onslaughtWave;
 
 		saveData.m_numToSpawnThisOnslaught = m_numToSpawnThisOnslaught;
-		saveData.m_onslaughtTimeRange = m_onslaughtTimeRange.GetSaveDataObject();
+		saveData.m_onslaughtTimeRange = (m_onslaughtTimeRange ?? new RangeF(0f, 0f)).GetSaveDataObject();
 		
 		saveData.m_spawnTimer = m_spawnTimer.GetSaveDataObject();
-		saveData.m_onslaughtTimer = m_onslaughtTimer.GetSaveDataObject();
-		saveData.m_onslaughtRapidSpawnTimer = m_onslaughtRapidSpawnTimer.GetSaveDataObject();
+		saveData.m_onslaughtTimer = (m_onslaughtTimer ?? new Timer()).GetSaveDataObject();
+		saveData.m_onslaughtRapidSpawnTimer = (m_onslaughtRapidSpawnTimer ?? new Timer()).GetSaveDataObject();
 		
 		saveData.m_initialSpawnPointItemLevelTotal = m_initialSpawnPointItemLevelTotal;
 
