@@ -41,9 +41,9 @@ public class EventBroadcaster<TEventKey>
 	{
 		if (_listeners.ContainsKey (eventType)) 
 		{
-			// Adding or removing a listener for this key from inside a callback changes the list
-			// mid-enumeration and throws.
-			foreach (Action<TEventKey, object> eachCallBack in _listeners[eventType]) 
+			// A copy of the list is enumerated, so a callback may add or remove listeners
+			// for this key without disturbing the enumeration.
+			foreach (Action<TEventKey, object> eachCallBack in new List<Action<TEventKey, object>>(_listeners[eventType])) 
 			{
 				eachCallBack (eventType, optionalData);
 			}
