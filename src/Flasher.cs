@@ -10,6 +10,7 @@ public class Flasher : MonoBehaviour
 	
 	GameObject m_root;
 	Material m_originalSharedMaterial;
+	Material[] m_originalSharedMaterials;
 	SpriteRenderer[] m_spriteRenderers;
 	Material m_sharedHSVMaterial;
 	
@@ -116,6 +117,9 @@ public class Flasher : MonoBehaviour
 		
 		// get all the sprite renderers in the hierarchy
 		m_spriteRenderers	= m_root.GetComponentsInChildren<SpriteRenderer>(true);
+		m_originalSharedMaterials	= new Material[m_spriteRenderers.Length];
+		for( int i = 0; i < m_spriteRenderers.Length; i++ )
+			m_originalSharedMaterials[i]	= m_spriteRenderers[i].sharedMaterial;
 		
 		foreach( SpriteRenderer spriteRenderer in m_spriteRenderers )
 		{
@@ -170,6 +174,11 @@ public class Flasher : MonoBehaviour
 	{
 		Globals.SetMaterialOnAll(m_root, m_originalSharedMaterial,
 			MaterialTypeID.SharedMaterial, MaterialTypeID.SharedMaterial);
+		
+		if( m_spriteRenderers != null && m_originalSharedMaterials != null )
+			for( int i = 0; i < m_spriteRenderers.Length; i++ )
+				if( m_spriteRenderers[i] != null )
+					m_spriteRenderers[i].sharedMaterial	= m_originalSharedMaterials[i];
 		
 		Destroy(m_sharedHSVMaterial);
 	}
