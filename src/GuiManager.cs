@@ -222,9 +222,9 @@ public class GuiManager : Singleton<GuiManager> {
         deltaAmount *= direction;
         currentAmountParsed += deltaAmount;
 
-        // n0 uses the current culture. A separator that the invariant parse above cannot read
-        // would cause the next update to fail.
-        numberLabel.text = string.Format("{0:n0}", currentAmountParsed);
+        // n0 uses the invariant culture, so the invariant parse above can read the separator
+        // on the next update.
+        numberLabel.text = string.Format(CultureInfo.InvariantCulture, "{0:n0}", currentAmountParsed);
         return true;
     }
 
