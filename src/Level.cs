@@ -599,7 +599,7 @@ public class Level
     {
         if ((Data.GoalsCompleteTotal > Data.MaxStarsAchieved) == false ) return;
 
-        Data.MaxStarsAchieved = Data.GoalsCompleteInCurrentStarSet;
+        Data.MaxStarsAchieved = Data.GoalsCompleteTotal;
     }
     public void LevelComplete_LockInLevelStats()
     {
