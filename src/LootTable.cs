@@ -194,10 +194,13 @@ public class LootTable
 		if ( m_valuesCachedForLevelID == Game.Instance.CurrentLevel.ID )
 			return;
 
-		m_valuesCachedForLevelID = Game.Instance.CurrentLevel.ID;
-		// The lookup returns null when no table exists for the level; the next line then reads
-		// from null, and the level ID is already marked as cached before that.
+		// The lookup returns null when no table exists for the level; the level is then left
+		// uncached so a later drop looks it up again.
 		LootTable lt = LookUpCurrentLevelLootTable();
+		if ( lt == null )
+			return;
+
+		m_valuesCachedForLevelID = Game.Instance.CurrentLevel.ID;
 		m_lootTable = lt.m_lootTable;
 		m_defaultDrop = lt.m_defaultDrop;
 		m_name = lt.m_name;
