@@ -125,7 +125,10 @@ public class GGDragonSleepingController : MonoBehaviour
 	public static void OnLoad(SaveData_PlayerData data)
 	{
 		if (data.m_dragonWakingTimestamp == null)
+		{
+			AwakeAllDragons();
 			return;
+		}
 
 		_timestampDragonWaking = new TimeStamp(data.m_dragonWakingTimestamp);
 		// A wake time still in the future puts the loaded dragons back to sleep.
