@@ -58,8 +58,8 @@ public class MapData
 	}
 
 	/// <summary>
-	/// The first layer parsed sets the map size. Later layers of another size are only reported and
-	/// still written into the first layer's arrays.
+	/// The first layer parsed sets the map size. Later layers of another size are only reported, and
+	/// their cells that fit are still written into the first layer's arrays.
 	/// </summary>
 	private void VerifyDimensionsAndArrays( int tilesWide, int tilesTall )
 	{
@@ -181,6 +181,9 @@ public class MapData
 		if ( tile.IsFiller )
 			return;
 
+		if ( xCellIndex >= m_widthInCells || yCellIndex >= m_heightInCells )
+			return;
+
 		if ( layerID == MapTileLayerID.Ground )
 			Ground[xCellIndex][yCellIndex] = tile;
 		else if ( layerID == MapTileLayerID.Death )
@@ -228,8 +231,7 @@ public class MapData
 
 	private void AdditiveMergeFrom( MapData add, string additiveFileResource )
 	{
-		// The mismatch is only reported. The loops below use the base size, so a smaller overlay
-		// throws an index error.
+		// The mismatch is only reported. The loops below cover only the area both maps share.
 		if ( m_widthInCells != add.m_widthInCells || m_heightInCells != add.m_heightInCells )
 			GuiManager.ErrorMessage( "Error loading additive map file " + additiveFileResource + ". Dimensions of + (" + add.m_widthInCells + ", " + add.m_heightInCells + ") do not match base map file dimensions of + (" + m_widthInCells + ", " + m_heightInCells + ")" );
 
@@ -240,9 +242,9 @@ public class MapData
 			TiledTile baseTile = null;
 			TiledTile additiveTile = null;
 
-			for ( int x = 0; x < m_widthInCells; ++x )
+			for ( int x = 0; x < Math.Min( m_widthInCells, add.m_widthInCells ); ++x )
 			{
-				for ( int y = 0; y < m_heightInCells; ++y )
+				for ( int y = 0; y < Math.Min( m_heightInCells, add.m_heightInCells ); ++y )
 				{
 					baseTile = baseLayer[ x ][ y ];
 					additiveTile = layerToAdd[ x ][ y ];
