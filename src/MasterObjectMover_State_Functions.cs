@@ -237,7 +237,13 @@ public partial class MasterObjectMover
 			else
 			{
 				DrawnObject newObj = InputManager.ObjectUnderCursor;
-				TrySelectObject( newObj );
+				if( newObj != null )
+					TrySelectObject( newObj );
+				else
+				{
+					State = ObjectMovementStateID.ObjectSelected_NoMouseDown;
+					ResetTapCountAndTimer();
+				}
 			}
 		}
 	}
