@@ -111,7 +111,7 @@ public class MatchRecipe
 
         string weightString = (string)row["Weight " + chanceIndexAppend];
         // A blank weight defaults to 1, and a blank drop count to exactly one.
-        float weight = (weightString != string.Empty ? System.Convert.ToSingle(weightString) : 1.0f);
+        float weight = (weightString != string.Empty ? System.Convert.ToSingle(weightString, System.Globalization.CultureInfo.InvariantCulture) : 1.0f);
 
         string dropCountString = (string)row["Drop Count " + chanceIndexAppend];
         RangeI dropCountRange = (dropCountString != string.Empty ? (RangeI)(row["Drop Count " + chanceIndexAppend]) : new RangeI(1, 1));
