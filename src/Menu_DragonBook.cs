@@ -172,7 +172,7 @@ public class Menu_DragonBook : MonoBehaviour {
 	void TryReposition()
 	{
 		ScrollItem_DragonBookDragon scriptClosestToFocusItem = null;
-		int closestDelta = int.MaxValue;
+		long closestDelta = long.MaxValue;
 
 		foreach (ScrollItem_DragonBookDragon itemScript in GridChildren)
 		{
@@ -186,7 +186,7 @@ public class Menu_DragonBook : MonoBehaviour {
 			MatchObjectDefinition def = itemScript.m_drawnIcon_dragon.DrawnObj.Definition;
 
 			// Example: target 12 with items 10 and 13 gives deltas 2 and 1, so item 13 is centred.
-			int delta = Mathf.Abs(def.CollectionBookSortOrder - m_repositionSortOrder);
+			long delta = System.Math.Abs((long)def.CollectionBookSortOrder - m_repositionSortOrder);
 
 			if(delta < closestDelta)
 			{
