@@ -110,6 +110,7 @@ public class WorldMapLocation : MonoBehaviour
     [HideInInspector]
     public bool ImmuneToDeath;
     private Component_FilledWithDeath m_death;
+    private GameObject m_deathParticles;
     public List<WorldMapLocation> m_unlocks = new List<WorldMapLocation>();
 
     #region Setup
@@ -358,6 +359,11 @@ public class WorldMapLocation : MonoBehaviour
             return;
 
         m_death.RemoveAllDeathComponents();
+        if (m_deathParticles != null)
+        {
+            Object.Destroy(m_deathParticles);
+            m_deathParticles = null;
+        }
         // Cleared so UpdateDeadState treats the marker as having no death.
         m_death = null;
     }
@@ -375,6 +381,7 @@ public class WorldMapLocation : MonoBehaviour
             deathParticles.transform.position = transform.position;
             // Parented to the marker, so the particles move and are destroyed with it.
             deathParticles.transform.parent = transform;
+            m_deathParticles = deathParticles;
         }
     }
     #endregion
