@@ -859,9 +859,9 @@ namespace BrataRen.Framework.Services.Advertising
 			while (_oneTimeListeners[eventType].Count > 0)
 				_oneTimeListeners[eventType].Dequeue().Invoke(eventType, eventData);
 
-			// A listener that adds or removes a persistent listener for the same event while this
-			// runs causes an InvalidOperationException from the enumerator.
-			foreach (Action<AdEvent, AdEventData> callBack in _listeners[eventType])
+			// Persistent listeners run from a snapshot, so adding or removing one for the same
+			// event from inside a callback takes effect on the next fire.
+			foreach (Action<AdEvent, AdEventData> callBack in new List<Action<AdEvent, AdEventData>>(_listeners[eventType]))
 				callBack.Invoke(eventType, eventData);
 		}
 		#endregion
