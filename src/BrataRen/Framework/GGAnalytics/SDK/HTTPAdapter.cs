@@ -37,8 +37,16 @@ namespace BrataRen.Framework.GGAnalytics.SDK
 		{
 			WWW www = new WWW(url, postData);
 
-			while (!www.isDone)
+			float startTime = Time.realtimeSinceStartup;
+			while (!www.isDone && Time.realtimeSinceStartup - startTime < TIMEOUT)
 				yield return null;
+
+			if (!www.isDone)
+			{
+				www.Dispose();
+				onFailure();
+				yield break;
+			}
 
 			if(string.IsNullOrEmpty(www.error) && www.text == "ok")
 				onSuccess();
