@@ -115,13 +115,13 @@ public class Component_NGUI_UberShop : MonoBehaviour
 
 	/// <summary>
 	/// Drops the larger units once they are zero: 3725 s shows "1h 2m 5s", 65 s shows "1m 5s". Days
-	/// are not shown, so 25 h shows as "1h 0m 0s".
+	/// are folded into hours, so 25 h shows as "25h 0m 0s".
 	/// </summary>
 	string FormatTime(System.TimeSpan timeSpan)
 	{
 		if (timeSpan.TotalHours >= 1)
 		{
-			return  string.Format("{0}h {1}m {2}s", timeSpan.Hours, timeSpan.Minutes, timeSpan.Seconds);
+			return  string.Format("{0}h {1}m {2}s", timeSpan.Hours + (timeSpan.Days * 24), timeSpan.Minutes, timeSpan.Seconds);
 		}
 		if (timeSpan.TotalMinutes >= 1)
 		{
