@@ -327,6 +327,18 @@ namespace Tests.Jobs
 				Assert.Equal(left, BoardState(game));
 				Assert.Contains("modals: none", game.Run("screen")); // the level's tome tip was read before
 				NothingWentWrong(game, "");
+
+				// A save from before the board shrank holds a cell beyond its edge: that cell is passed over.
+				game.Run(s_leaveToMap);
+				dynamic save = game.Call("BrataRen.MergeDragons.GGSaveLoad", "LoadLevelData", k_level);
+				dynamic beyond = Activator.CreateInstance(game.Type("SaveData_Cell"));
+				beyond.m_xIndex = 40;
+				save.m_boardData.m_cellsData.Add(beyond);
+				game.Call("BrataRen.MergeDragons.GGSaveLoad", "SaveLevelData", save, k_level);
+				game.Run("click Loc_" + k_level, "click PlayButton", "wait 1");
+				Assert.Equal(left, BoardState(game));
+				Assert.Empty(game.Exceptions);
+				Assert.Contains("index out of bounds", Assert.Single(game.ErrorMessages));
 			}
 			finally { game.DeleteData(); }
 		}
@@ -442,6 +454,10 @@ namespace Tests.Jobs
 					Assert.Equal("English", language(germanDevice));
 					germanDevice.Boot();
 					Assert.Equal(0.05f, (float)germanDevice.Get("MatchObjectDefinition", "Definitions")["Grass_2"].DupeChance);
+					// The currency bar reads back the count it writes, a thousand and more too.
+					germanDevice.Console.SetPremium(1500);
+					Assert.Contains("label \"1,500\"", germanDevice.Run("click CampButton", "wait 3", "screen"));
+					germanDevice.NothingWentWrong();
 					germanDevice.DeleteData();
 				}
 			}
