@@ -34,7 +34,7 @@ namespace Tests
 
 		public GameStart(string dataPath = null, string systemLanguage = null)
 		{
-			DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "jobsa-" + Guid.NewGuid().ToString("N"));
+			DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "gamestart-" + Guid.NewGuid().ToString("N"));
 			m_context.LoadFromAssemblyName(new AssemblyName("Host"));
 			m_context.LoadFromAssemblyName(new AssemblyName("Stubs"));
 			if (systemLanguage != null)

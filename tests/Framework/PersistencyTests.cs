@@ -41,7 +41,7 @@ namespace Tests.Framework
                 Assert.Equal("Ada", db.GetString("name"));
                 Assert.True(db.GetBool("flag"));
                 Assert.Equal(1L << 40, db.GetLong("big", 0));
-                Assert.Equal(1.5f, db[(object)"ratio", null]);
+                Assert.Equal(1.5f, db["ratio", null]);
                 Assert.True(db.HasKey("coins"));
             }
         }

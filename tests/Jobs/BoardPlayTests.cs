@@ -9,7 +9,7 @@ using Xunit;
 namespace Tests.Jobs
 {
 	/// <summary>
-	/// A fresh start of the game (JOBS-A's GameStart: its own statics) with the board helpers of the
+	/// A fresh start of the game (Tests.GameStart: its own statics) with the board helpers of the
 	/// jobs that play on it: cells by grid index, their world points for the host's drag and tap.
 	/// </summary>
 	public sealed class BoardGame : IDisposable

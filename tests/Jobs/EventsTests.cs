@@ -11,7 +11,7 @@ using BrataRen.MergeDragons.BrataRen.Game.EventsKind2;
 namespace Tests.Jobs
 {
 	/// <summary>
-	/// A fresh start of the game (JOBS-A's GameStart: its own statics) with what the event jobs do on it:
+	/// A fresh start of the game (Tests.GameStart: its own statics) with what the event jobs do on it:
 	/// the camp, the board's objects by prefab, taps on them, and the developer console.
 	/// </summary>
 	public sealed class EventsGame : IDisposable
@@ -144,7 +144,7 @@ namespace Tests.Jobs
 		public string EnterCamp() { return Run("click CampButton", "wait 3") + DismissTips(); }
 		public string LeaveCamp() { return Run("click Obj_HomeArea_ExitToWorldButton", "wait 3"); }
 
-		public bool ModalShowing(string modalField) { return (bool)((dynamic)GameStart.Field(InLevelUI, modalField)).gameObject.activeSelf && IsShowing(GameStart.Field(InLevelUI, modalField)); }
+		public bool ModalShowing(string modalField) { return (bool)GameStart.Field(InLevelUI, modalField).gameObject.activeSelf && IsShowing(GameStart.Field(InLevelUI, modalField)); }
 
 		static bool IsShowing(dynamic component)
 		{
@@ -432,8 +432,7 @@ namespace Tests.Jobs
 			game.Run("click StartButton");
 			game.DismissTips();
 			dynamic clock = game.Game.Instance("GGChallengeLevelController");
-			float left = (float)clock.TimeLeftInSeconds;
-			Assert.InRange(left, 140f, 150f);
+			Assert.InRange((float)clock.TimeLeftInSeconds, 140f, 150f);
 
 			// The goal made in time wins; the victory popup offers the reward, which goes home.
 			game.MergeThree("Dreamflower_3");

@@ -784,7 +784,7 @@ namespace Tests.Jobs
 			Assert.StartsWith("Thank You! | Thanks for rating the game!", Dialog);
 			CloseDialogs();
 			// The answer is kept: the next start (on a copy of this game's folder) offers no rate button.
-			string copy = Path.Combine(Path.GetTempPath(), "jobsa-" + Guid.NewGuid().ToString("N"));
+			string copy = Path.Combine(Path.GetTempPath(), "gamestart-" + Guid.NewGuid().ToString("N"));
 			foreach (string file in Directory.GetFiles(m_game.DataPath, "*", SearchOption.AllDirectories))
 			{
 				string to = Path.Combine(copy, Path.GetRelativePath(m_game.DataPath, file));

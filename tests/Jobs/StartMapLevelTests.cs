@@ -206,8 +206,7 @@ namespace Tests.Jobs
 			try
 			{
 				game.Boot();
-				dynamic data = game.Level(k_level);
-				int cost = data.EnergyCost;
+				int cost = game.Level(k_level).EnergyCost;
 				game.Set("Currencies", "Energy", cost - 1);
 				game.Run("click Loc_" + k_level, "click PlayButton", "wait 1");
 				Assert.Equal("Scene_WorldMap", game.Scene);
