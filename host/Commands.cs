@@ -306,7 +306,7 @@ public static class Commands
 		Print("modals: " + (open.Count == 0 ? "none" : string.Join(", ", open)));
 	}
 
-	/// <summary>Hidden: a widget or panel on it or above it faded to nothing.</summary>
+	/// <summary>Visible unless a widget or panel on it or above it is faded to nothing.</summary>
 	static bool Visible(GameObject go)
 	{
 		for (Transform t = go.transform; t != null; t = t.parent)

@@ -60,7 +60,7 @@ namespace Tests.Jobs
 		/// <summary>
 		/// A declined purchase also puts a note up for the developer (Billing.OnPurchaseFailed calls
 		/// GuiManager.ErrorMessage). In a debug build that overlay holds back every dialog until its Okay is
-		/// pressed (GuiManager.OnGUI), a button the engine stand-in does not draw: this presses it.
+		/// pressed (GuiManager.OnGUI); this checks the note's text and takes it off the queue.
 		/// </summary>
 		public void OkayOnDeveloperNote(string expected)
 		{
@@ -178,7 +178,7 @@ namespace Tests.Jobs
 			string shown = "";
 			for (int i = 0; i < 10 && !happened(); i++)
 			{
-				shown += Run("tap " + At((dynamic)drawnObject));
+				shown += Run("tap " + At(drawnObject));
 				shown += "selected " + GameStart.Field(Get("MasterObjectMover", "Instance"), "m_activeObject") + " state " + Get("MasterObjectMover", "Instance").State + "\n";
 				PastTips();
 				Run("wait 2");
