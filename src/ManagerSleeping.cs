@@ -41,11 +41,11 @@ public class Component_NGUI_DragonSleepTimer : MonoBehaviour
 		if (GGDragonSleepingController.AreDragonsSleeping())
 		{
 			string timeString = GGDragonSleepingController.GetFormattedTimeUntilDragonWakening();
-			float fractionCompleted = GGDragonSleepingController.GetFractionOfCountdownLeft();
+			float fractionLeft = GGDragonSleepingController.GetFractionOfCountdownLeft();
 			SliderLabel_Stamina.text = string.Empty;
 			SliderLabel_Sleep.text = timeString;
-			Slider.value = fractionCompleted;
-			Component_NGUI_ModalDragonSleeping.RefreshInfo(timeString, fractionCompleted, GGDragonSleepingController.GetAwakeNowCost());
+			Slider.value = fractionLeft;
+			Component_NGUI_ModalDragonSleeping.RefreshInfo(timeString, fractionLeft, GGDragonSleepingController.GetAwakeNowCost());
 		}
 		else
 		{

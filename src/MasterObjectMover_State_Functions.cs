@@ -493,8 +493,8 @@ public partial class MasterObjectMover
 	{
 		Vector3 newPos = new Vector3( InputManager.MouseFingerX, InputManager.MouseFingerY, 0 );
 		Vector3 oldPos = new Vector3( m_originalClickPoint.x, m_originalClickPoint.y, 0 );
-		float worldDistance = Vector3.Distance( newPos, oldPos );
-		float inchDistance = InputManager.ScreenToInches( worldDistance );
+		float screenDistance = Vector3.Distance( newPos, oldPos );
+		float inchDistance = InputManager.ScreenToInches( screenDistance );
 
 		return inchDistance > k_screenInchesToInitiateObjectDrag;
 	}

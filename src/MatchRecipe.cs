@@ -97,9 +97,9 @@ public class MatchRecipe
                 if (en_chest_ab_exc) continue;
             }
 
-            MatchRecipe input = new MatchRecipe(row);
+            MatchRecipe recipe = new MatchRecipe(row);
 
-            MatchRecipes.Add(input.m_input, input);
+            MatchRecipes.Add(recipe.m_input, recipe);
         }
     }
 

@@ -132,12 +132,12 @@ public class Modal_CloudSaveSettings : MonoBehaviour
         if (Game.Instance.CloudSaveManager.lastSuccessfullSync == null)
             return prefaceString;
 
-        TimeSpan timeSguhpaeces = (DateTime.Now - Game.Instance.CloudSaveManager.lastSuccessfullSync.Value.time);
+        TimeSpan timeSinceLastSync = (DateTime.Now - Game.Instance.CloudSaveManager.lastSuccessfullSync.Value.time);
         // Each unit is the whole total, not a remainder, so 26 hours gives days 1 and hours 26;
         // the checks run largest unit first so only one applies.
-        int days = Mathf.FloorToInt((float)timeSguhpaeces.TotalDays);
-        int hours = Mathf.FloorToInt((float)timeSguhpaeces.TotalHours);
-        int minutes = Mathf.FloorToInt((float)timeSguhpaeces.TotalMinutes);
+        int days = Mathf.FloorToInt((float)timeSinceLastSync.TotalDays);
+        int hours = Mathf.FloorToInt((float)timeSinceLastSync.TotalHours);
+        int minutes = Mathf.FloorToInt((float)timeSinceLastSync.TotalMinutes);
 
         if (days > 0)
             if (days > 1)
