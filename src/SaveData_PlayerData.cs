@@ -371,8 +371,8 @@ public class SaveData_PlayerData : BrataRen.MergeDragons.IBinarySerialization
 		//v7
 		if(formatVersion >= 7)
 		{
-			int lower = r.Read<int>();
-			for(int i = 0; i < lower; ++i)
+			int count = r.Read<int>();
+			for(int i = 0; i < count; ++i)
 			{
 				this.startedEvents.Add(r.Read<string>());
 			}
@@ -389,8 +389,8 @@ public class SaveData_PlayerData : BrataRen.MergeDragons.IBinarySerialization
 		{
 			this.timeOfLastDailyChest = r.Read<long>();
 			this.totalDailyChestsReceived = r.Read<int>();
-			int lower = r.Read<int>();
-			for(int i = 0; i < lower; ++i)
+			int count = r.Read<int>();
+			for(int i = 0; i < count; ++i)
 			{
 				this.victoryChestsInventory.Add(new SaveData_VictoryChest(r));
 			}
@@ -408,8 +408,8 @@ public class SaveData_PlayerData : BrataRen.MergeDragons.IBinarySerialization
 		//v10
 		if(formatVersion >= 10)
 		{
-			int lower = r.Read<int>();
-			for(int i = 0; i < lower; ++i)
+			int count = r.Read<int>();
+			for(int i = 0; i < count; ++i)
 			{
 				this.eventsData.Add(new SaveData_Event(r));
 			}
@@ -431,8 +431,8 @@ public class SaveData_PlayerData : BrataRen.MergeDragons.IBinarySerialization
 
 			this.m_riggedSpinNumber = r.Read<int>();
 
-			int m = r.Read<int>();
-			for(int i = 0; i < m; ++i)
+			int count = r.Read<int>();
+			for(int i = 0; i < count; ++i)
 			{
 				this.eventsData_Challenge.Add(new SaveData_Event_Challenge(r));
 			}
