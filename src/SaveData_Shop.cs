@@ -53,12 +53,12 @@ public class SaveData_Shop
         w.Write(DidPurchaseStarterPack);
 		
 		w.Write(EventTimedOffersPurchased.Count);
-		foreach (string hardCoinID in EventTimedOffersPurchased)
-            w.Write(hardCoinID);
+		foreach (string offerID in EventTimedOffersPurchased)
+            w.Write(offerID);
 
 		w.Write(PurchasedTimedBundleChests.Count);
-		foreach (string timedCurrencyID in PurchasedTimedBundleChests)
-			w.Write(timedCurrencyID);
+		foreach (string bundleChestID in PurchasedTimedBundleChests)
+			w.Write(bundleChestID);
 
 		w.Write(PurchasedProgressionDupes.Count);
 		foreach (string val in PurchasedProgressionDupes)
@@ -122,11 +122,11 @@ public class SaveData_Shop
 		EventTimedOffersPurchased = new List<string>();
 		if(format>=6)
 			{
-			int numHardCoinIDsPurchased	= r.Read<int>();
-			for (int i = 0; i < numHardCoinIDsPurchased; i++)
+			int numOffersPurchased	= r.Read<int>();
+			for (int i = 0; i < numOffersPurchased; i++)
 				{
-				string hardCoinID			= r.Read<string>();
-				EventTimedOffersPurchased.Add(hardCoinID);
+				string offerID			= r.Read<string>();
+				EventTimedOffersPurchased.Add(offerID);
 				}
 			}
 
@@ -137,8 +137,8 @@ public class SaveData_Shop
 			int bundleChests	= r.Read<int>();
 			for (int i = 0; i < bundleChests; i++)
 				{
-				string timedCurrencyID			= r.Read<string>();
-				PurchasedTimedBundleChests.Add(timedCurrencyID);
+				string bundleChestID			= r.Read<string>();
+				PurchasedTimedBundleChests.Add(bundleChestID);
 				}
 			}
 
