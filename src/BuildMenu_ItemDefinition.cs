@@ -24,7 +24,7 @@ public class BuildMenu_ItemDefinition
 	{
       ExcelTextDatabase r_excel = new ExcelTextDatabase( k_DataResourceFileName, k_TabName );
 
-      List<string> r_loadedPrefabList = new List<string>();
+      List<string> r_loadedSaveIDList = new List<string>();
 
       foreach( ExcelRow r_row in r_excel.Rows )
       {
@@ -34,12 +34,12 @@ public class BuildMenu_ItemDefinition
          BuildMenu_ItemDefinition r_itemDef = new BuildMenu_ItemDefinition( r_row );
 
          // add this definition only if it has not already been introduced to the menu as another definition (resolve duplicates)
-         if( !r_loadedPrefabList.Contains( r_itemDef.SaveID ) &&
+         if( !r_loadedSaveIDList.Contains( r_itemDef.SaveID ) &&
 			BrataRen.MergeDragons.GGIAPStoreHelper.IsValidTag(r_itemDef.Tags))
          {
 	         Component_NGUI_BuildMenu.MenuItemDefinitions.Add( r_itemDef );
             
-            r_loadedPrefabList.Add( r_itemDef.SaveID );
+            r_loadedSaveIDList.Add( r_itemDef.SaveID );
          }         
       }   
 	}

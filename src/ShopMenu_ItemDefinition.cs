@@ -19,7 +19,7 @@ public class ShopMenu_ItemDefinition
 	{
       ExcelTextDatabase r_excel = new ExcelTextDatabase( k_DataResourceFileName, k_TabName );
 
-      List<string> r_loadedPrefabList = new List<string>();
+      List<string> r_loadedSaveIDList = new List<string>();
 
       foreach( ExcelRow r_row in r_excel.Rows )
       {
@@ -29,7 +29,7 @@ public class ShopMenu_ItemDefinition
          ShopMenu_ItemDefinition r_itemDef = new ShopMenu_ItemDefinition( r_row );
 
          // add this definition only if it has not already been introduced to the menu as another definition (resolve duplicates)
-         if( !r_loadedPrefabList.Contains( r_itemDef.SaveID ) )
+         if( !r_loadedSaveIDList.Contains( r_itemDef.SaveID ) )
          {
 				// An item with several tags is listed under every one of them, sharing the same
 				// definition object.
@@ -41,7 +41,7 @@ public class ShopMenu_ItemDefinition
 	         	Component_NGUI_ShopMenu.MenuItemDefinitionsPerTag[r_tag].Add( r_itemDef );
 				}
             
-            r_loadedPrefabList.Add( r_itemDef.SaveID );
+            r_loadedSaveIDList.Add( r_itemDef.SaveID );
          }         
       }
    }
