@@ -94,7 +94,7 @@ public class SleepingTimeData
 
    public static int GetSleepingTimeAtStarCount(int starCount, SleepingTimeVariant sleepingTimeVariant)
    {
-      SleepingTimeData data = GetDataAtLevel(starCount);
+      SleepingTimeData data = GetDataAtStarCount(starCount);
       int sleepingTime = 0;
       switch (sleepingTimeVariant)
       {
@@ -122,7 +122,7 @@ public class SleepingTimeData
 
    public static int GetBaseWorkCapacityAtStarCount(int starCount, WorkCapacityVariant workCapacityVariant)
    {
-      return GetActionCount(GetDataAtLevel(starCount), workCapacityVariant);
+      return GetActionCount(GetDataAtStarCount(starCount), workCapacityVariant);
    }
 
    private static int GetActionCount(SleepingTimeData data, WorkCapacityVariant workCapacityVariant)
@@ -148,7 +148,7 @@ public class SleepingTimeData
 
    public static int GetGemSkipCost(int starCount, WorkCapacityVariant workCapacityVariant)
    {
-      SleepingTimeData data = GetDataAtLevel(starCount);
+      SleepingTimeData data = GetDataAtStarCount(starCount);
       // The VeryLow cost is the starting value, so a variant outside the switch falls back to it.
       int cost = data.VeryLowGemSkipCost;
       switch (workCapacityVariant)
@@ -170,7 +170,7 @@ public class SleepingTimeData
    }
 
    // first tier whose threshold is above the star count, or the last tier
-   private static SleepingTimeData GetDataAtLevel(int starCount)
+   private static SleepingTimeData GetDataAtStarCount(int starCount)
    {
       SleepingTimeData found = null;
       foreach (SleepingTimeData data in _sleepingTimeData)
