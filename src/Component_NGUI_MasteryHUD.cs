@@ -9,10 +9,10 @@ public class Component_NGUI_MasteryHUD : MonoBehaviour
 	void Update()
 	{
 		int masteryLevel;
-		int pointsInTier;
 		int progressInTier;
-		SleepingTimeData.GetMasteryLevelDataFromStarCount(LevelDataManager.TotalStarsEarned, out masteryLevel, out pointsInTier, out progressInTier);
-		SetInfo(masteryLevel, pointsInTier, progressInTier);
+		int pointsInTier;
+		SleepingTimeData.GetMasteryLevelDataFromStarCount(LevelDataManager.TotalStarsEarned, out masteryLevel, out progressInTier, out pointsInTier);
+		SetInfo(masteryLevel, progressInTier, pointsInTier);
 	}
 
 	public void SetInfo(int masteryLevel, int progressInTier, int pointsInTier)

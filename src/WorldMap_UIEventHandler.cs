@@ -145,20 +145,20 @@ public class WorldMap_UIEventHandler : Singleton<WorldMap_UIEventHandler>
 
 	public void ShowMasteryInfoPanel()
 	{
-		int minProgress, maxProgress, subLevelNum;
-		SleepingTimeData.GetMasteryLevelDataFromStarCount( LevelDataManager.TotalStarsEarned, out subLevelNum, out minProgress, out maxProgress );
+		int progressInTier, pointsInTier, masteryLevel;
+		SleepingTimeData.GetMasteryLevelDataFromStarCount( LevelDataManager.TotalStarsEarned, out masteryLevel, out progressInTier, out pointsInTier );
 		int workCapacity = SleepingTimeData.GetBaseWorkCapacityAtStarCount( LevelDataManager.TotalStarsEarned, MergeDragonsAppConfig.GetWorkCapacityVariant() );
-		Component_NGUI_ModalMastery.Init( subLevelNum, maxProgress, minProgress, workCapacity );
+		Component_NGUI_ModalMastery.Init( masteryLevel, pointsInTier, progressInTier, workCapacity );
 		Component_NGUI_ModalMastery.GetComponent<Component_NGUI_UITransition>().Show();
 	}
 
 	void ShowMasteryLevelUp()
 	{
-		int minProgress, maxProgress, subLevelNum;
-		SleepingTimeData.GetMasteryLevelDataFromStarCount( LevelDataManager.TotalStarsEarned, out subLevelNum, out minProgress, out maxProgress );
-		int lastLevelWorkCapacity = SleepingTimeData.GetBaseWorkCapacityAtMasteryLevel( subLevelNum - 1, MergeDragonsAppConfig.GetWorkCapacityVariant() );
-		int newLevelWorkCapacity = SleepingTimeData.GetBaseWorkCapacityAtMasteryLevel( subLevelNum, MergeDragonsAppConfig.GetWorkCapacityVariant() );
-		Component_NGUI_ModalMastery.Init( subLevelNum, maxProgress, minProgress, lastLevelWorkCapacity, newLevelWorkCapacity );
+		int progressInTier, pointsInTier, masteryLevel;
+		SleepingTimeData.GetMasteryLevelDataFromStarCount( LevelDataManager.TotalStarsEarned, out masteryLevel, out progressInTier, out pointsInTier );
+		int lastLevelWorkCapacity = SleepingTimeData.GetBaseWorkCapacityAtMasteryLevel( masteryLevel - 1, MergeDragonsAppConfig.GetWorkCapacityVariant() );
+		int newLevelWorkCapacity = SleepingTimeData.GetBaseWorkCapacityAtMasteryLevel( masteryLevel, MergeDragonsAppConfig.GetWorkCapacityVariant() );
+		Component_NGUI_ModalMastery.Init( masteryLevel, pointsInTier, progressInTier, lastLevelWorkCapacity, newLevelWorkCapacity );
 		Component_NGUI_ModalMastery.GetComponent<Component_NGUI_UITransition>().Show();
 		Singleton<AudioManager>.Instance.Play( Singleton<AudioManager>.Instance.SFX_MasteryLevelUp, 1f );
 	}
