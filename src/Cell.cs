@@ -334,7 +334,7 @@ public class Cell : MonoBehaviour
 			return;
 
 		Vector2 center = Center;
-		ParticleManager.AddLoopedParticlesAt(PrefabDB.kPrefabName_Particles_KeyholdPendingUnlock, new Vector3(center.x, center.y, transform.position.z - 0.5f), PendingKeyholeParticlesKey);
+		ParticleManager.AddLoopedParticlesAt(PrefabDB.kPrefabName_Particles_KeyholePendingMatch, new Vector3(center.x, center.y, transform.position.z - 0.5f), PendingKeyholeParticlesKey);
 		m_pendingKeyholeParticlesShown = true;
 		if (KeyObjectSilhoutte != null)
 			KeyObjectSilhoutte.ValidUnlockPending();
@@ -344,7 +344,7 @@ public class Cell : MonoBehaviour
 	{
 		if (!m_pendingKeyholeParticlesShown)
 			return;
-		ParticleManager.RemoveLoopedParticlesFrom(PrefabDB.kPrefabName_Particles_KeyholdPendingUnlock, PendingKeyholeParticlesKey, false);
+		ParticleManager.RemoveLoopedParticlesFrom(PrefabDB.kPrefabName_Particles_KeyholePendingMatch, PendingKeyholeParticlesKey, false);
 		m_pendingKeyholeParticlesShown = false;
 	}
 

@@ -139,7 +139,7 @@ public static class PrefabDB
 	public const string kPrefabName_AlarmBonus_2 = "Alarm_Bonus_2";
 
 	public const string kPrefabName_Particles_KeyholeUnlock = "ParticleRoot_KeyholeUnlock_CloudDungeon";
-	public const string kPrefabName_Particles_KeyholdPendingUnlock = "ParticleRoot_KeyholePendingMatch";
+	public const string kPrefabName_Particles_KeyholePendingMatch = "ParticleRoot_KeyholePendingMatch";
 	
 	// Currency
 	public const string kPrefabName_Currency_Emblems = "Magic_Coin_1_Root";
