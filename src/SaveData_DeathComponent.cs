@@ -22,7 +22,7 @@ public class SaveData_DeathComponent
 	{
 		// Fields have no counts or flags, so any added field needs the same position here and in
 		// Read.
-		w.Write(1);
+		w.Write(Format);
 		w.Write(this.m_deadLevel);
 		w.Write(this.m_HP_Target);
 		w.Write(this.m_maxHP);

@@ -52,9 +52,8 @@ public class SaveData_InnerMetrics : BrataRen.MergeDragons.IBinarySerialization
 
 	public void Write(GGBinaryWriter w)
 	{
-		// This literal must track Format; Read gates on the number written here.
-		int formatVersion = 5;
-		w.Write(formatVersion);
+		// Read gates on the format written here.
+		w.Write(Format);
 
 		w.Write(GemsSpent);
 		w.Write(GemsPurchased);

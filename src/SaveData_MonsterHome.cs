@@ -23,9 +23,8 @@ public class SaveData_MonsterHome
 
 	public void Write(GGBinaryWriter w)
 	{
-		// Writes the literal 1, not Format. Read accepts any format of 1 or more and assumes this
-		// layout.
-		w.Write(1);
+		// Read accepts any format of 1 or more and assumes this layout.
+		w.Write(Format);
 		// A null list is written as count 0, so it reads back as an empty list, not null.
 		int sleeperCount = (this.m_sleeperGuids == null) ? 0 : this.m_sleeperGuids.Count;
 		w.Write(sleeperCount);

@@ -18,7 +18,7 @@ public class SaveData_RangeF
 	public void Write(GGBinaryWriter w)
 	{
 		// Layout is format, min, max. Read consumes them in this order.
-		w.Write(1);
+		w.Write(Format);
 		w.Write(this.m_min);
 		w.Write(this.m_max);
 		return;
