@@ -1043,11 +1043,11 @@ public class DrawnObject : MonoBehaviour, IComparable
         int points = Definition.CreationScore;
         // With depth 0 this term is negative: score 10 gives 10 - 8 = 2 points.
         float chainDepth = ChainReactionDepth - 1;
-        points += (int)(Definition.CreationScore * (chainDepth * 0.8f));
+        points += (int)(Definition.CreationScore * (chainDepth * Game.k_additionalMultiplierPerChainDepthForCreationPoints));
         FloatingText.CreateObjectMatchedPointsText(points, Singleton<FloatingTextManager>.Instance.PointsAmountPrefabs[0], this);
         Game.Instance.CurrentLevel.UpdatePointsCount(points);
 
-        float chance = 0.05f + (0.25f * ChainReactionDepth);
+        float chance = Game.k_chanceForBonusPointsOnMatch + (Game.k_chanceIncreasePerChainDepth * ChainReactionDepth);
         if (Globals.Chance(chance))
             DropBonusPoints();
     }
@@ -2234,13 +2234,13 @@ public class DrawnObject : MonoBehaviour, IComparable
         Cell expectOccupant = Singleton<Board>.Instance.GetCell(X, Y, false, false);
         if (expectOccupant != null && expectOccupant.Occupant != null)
         {
-            var wib = 2;
+            var searchCellRadius = 2;
             if (Game.InAnEventArea_Type2_ScorePuzzle)
             {
-                wib = -1;
+                searchCellRadius = -1;
             }
 			bool considerObjectCenterAsAvailable = !Game.InAnEventArea_Type2_ScorePuzzle;
-            MetaCell nearCell = Singleton<Board>.Instance.GetEmptyMetaCellNear(expectOccupant.Occupant.m_metaCell, false, wib, Definition.WidthInTiles, Definition.HeightInTiles, CellProximitySearchTypeID.PreferCloser, CellAdjacencySearchTypeID.PreferAdjacent, false, considerObjectCenterAsAvailable);
+            MetaCell nearCell = Singleton<Board>.Instance.GetEmptyMetaCellNear(expectOccupant.Occupant.m_metaCell, false, searchCellRadius, Definition.WidthInTiles, Definition.HeightInTiles, CellProximitySearchTypeID.PreferCloser, CellAdjacencySearchTypeID.PreferAdjacent, false, considerObjectCenterAsAvailable);
             if (nearCell != null && (nearCell.IsCloserToInCellRingCount(m_metaCell, expectOccupant.Occupant.m_metaCell) || Game.InAnEventArea_Type2_ScorePuzzle))
             {
                 UpdateDragOrClickTargetCell(nearCell);
@@ -3850,7 +3850,7 @@ public class DrawnObject : MonoBehaviour, IComparable
             int dynRange = colWdith - k_minDynamicMeterWidth;
             if (dynRange < 0)
                 dynRange = 0;
-            int addedWidth = (int)(dynRange * ((float)Definition.StartingHP / (float)MatchObjectDefinition.s_maxStartingHPFound));
+            int addedWidth = (int)(dynRange * ((float)Definition.StartingHP / MatchObjectDefinition.s_maxStartingHPFound));
             w.width = addedWidth + k_minDynamicMeterWidth;
         }
     }
@@ -4017,8 +4017,8 @@ public class DrawnObject : MonoBehaviour, IComparable
                     }
                     else
                     {
-                        int homeTestMinDP = (int)(2 * objectVariant.LEVEL_EGG_Proxy_MinDragonPower);
-                        if (objectVariant.LEVEL_EGG_HomeProxy_Tier2 != string.Empty && Monster.TotalDragonPower >= homeTestMinDP && Globals.Chance(.2f))
+                        int homeTestMinDP = (int)(Globals.k_minDragonPowerMultiplierToDropT2ProxyChest * objectVariant.LEVEL_EGG_Proxy_MinDragonPower);
+                        if (objectVariant.LEVEL_EGG_HomeProxy_Tier2 != string.Empty && Monster.TotalDragonPower >= homeTestMinDP && Globals.Chance(Globals.k_chanceOfTier2HomeEggProxyChest))
                             objectVariant = MatchObjectDefinition.Definitions[objectVariant.LEVEL_EGG_HomeProxy_Tier2];
                         else
                             objectVariant = MatchObjectDefinition.Definitions[objectVariant.LEVEL_EGG_HomeProxy];
