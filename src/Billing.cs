@@ -15,7 +15,7 @@ public class Billing : IStoreListener
     private static IStoreController m_StoreController;    
     private static IExtensionProvider m_StoreExtensionProvider;    
     public static BillingStateID State;
-    public static float timer = 0;
+    public static float lastAndroidActivityCallTime = 0;
     public static float timer1 = 0;
 
     public static ProductCollection RemoteStoreProducts

@@ -502,22 +502,22 @@ public class InLevel_UIEventHandler : Singleton<InLevel_UIEventHandler>
 
     public void ShowMasteryInfoPanel()
     {
-        int minProgress, maxProgress, subLevelNum;
-        SleepingTimeData.GetMasteryLevelDataFromStarCount(LevelDataManager.TotalStarsEarned, out subLevelNum, out minProgress, out maxProgress);
+        int progressInTier, pointsInTier, masteryLevel;
+        SleepingTimeData.GetMasteryLevelDataFromStarCount(LevelDataManager.TotalStarsEarned, out masteryLevel, out progressInTier, out pointsInTier);
         int workCapacity = SleepingTimeData.GetBaseWorkCapacityAtStarCount(LevelDataManager.TotalStarsEarned, MergeDragonsAppConfig.GetWorkCapacityVariant());
-        Component_NGUI_ModalMastery.Init(subLevelNum, maxProgress, minProgress, workCapacity);
+        Component_NGUI_ModalMastery.Init(masteryLevel, pointsInTier, progressInTier, workCapacity);
         Component_NGUI_ModalMastery.GetComponent<Component_NGUI_UITransition>().Show();
     }
 
     public void ShowMasteryLevelUp()
     {
-        int minProgress, maxProgress, subLevelNum;
-        SleepingTimeData.GetMasteryLevelDataFromStarCount(LevelDataManager.TotalStarsEarned, out subLevelNum, out minProgress, out maxProgress);
-        // The work capacity of the previous mastery level (subLevelNum - 1) is passed next to the
+        int progressInTier, pointsInTier, masteryLevel;
+        SleepingTimeData.GetMasteryLevelDataFromStarCount(LevelDataManager.TotalStarsEarned, out masteryLevel, out progressInTier, out pointsInTier);
+        // The work capacity of the previous mastery level (masteryLevel - 1) is passed next to the
         // current one for the level-up comparison.
-        int lastLevelWorkCapacity = SleepingTimeData.GetBaseWorkCapacityAtMasteryLevel(subLevelNum - 1, MergeDragonsAppConfig.GetWorkCapacityVariant());
-        int newLevelWorkCapacity = SleepingTimeData.GetBaseWorkCapacityAtMasteryLevel(subLevelNum, MergeDragonsAppConfig.GetWorkCapacityVariant());
-        Component_NGUI_ModalMastery.Init(subLevelNum, maxProgress, minProgress, lastLevelWorkCapacity, newLevelWorkCapacity);
+        int lastLevelWorkCapacity = SleepingTimeData.GetBaseWorkCapacityAtMasteryLevel(masteryLevel - 1, MergeDragonsAppConfig.GetWorkCapacityVariant());
+        int newLevelWorkCapacity = SleepingTimeData.GetBaseWorkCapacityAtMasteryLevel(masteryLevel, MergeDragonsAppConfig.GetWorkCapacityVariant());
+        Component_NGUI_ModalMastery.Init(masteryLevel, pointsInTier, progressInTier, lastLevelWorkCapacity, newLevelWorkCapacity);
         Component_NGUI_ModalMastery.GetComponent<Component_NGUI_UITransition>().Show();
     }
 
@@ -652,7 +652,7 @@ public class InLevel_UIEventHandler : Singleton<InLevel_UIEventHandler>
         int healed = Singleton<Board>.Instance.GetHealedCellCount();
         // The shop unlocks once more than 75 cells are healed. 75 keeps it locked and 76 unlocks
         // it.
-        return healed > 75;
+        return healed > MDConsts.SHOP_UNLOCK_THRESHOLD;
     }
 
     public void SkipQuest()
@@ -685,7 +685,7 @@ public class InLevel_UIEventHandler : Singleton<InLevel_UIEventHandler>
         int healed = Singleton<Board>.Instance.GetHealedCellCount();
         // The gacha unlocks once more than 45 cells are healed, so 46 is the first count that
         // unlocks it.
-        return healed > 45;
+        return healed > MDConsts.GACHA_UNLOCK_THRESHOLD;
     }
 
     private void CheckForGachaShopUnlock(bool isInitialSetup = false)
@@ -761,25 +761,26 @@ public class InLevel_UIEventHandler : Singleton<InLevel_UIEventHandler>
 
     private void CallAndroidActivity()
     {
-        // A timer of 0 means no earlier call. A call less than 30 s after the previous one is
-        // dropped, but it still resets the timer, so rapid calls keep pushing the next allowed one
-        // back. Calls at 100 s and 120 s: the second is dropped; a call at 155 s goes through.
-        if (Billing.timer == 0f)
+        // A last call time of 0 means no earlier call. A call less than 30 s after the previous one
+        // is dropped, but it still resets the last call time, so rapid calls keep pushing the next
+        // allowed one back. Calls at 100 s and 120 s: the second is dropped; a call at 155 s goes
+        // through.
+        if (Billing.lastAndroidActivityCallTime == 0f)
         {
-            Billing.timer = Time.time;
+            Billing.lastAndroidActivityCallTime = Time.time;
             YcoolSDKManager.instance.IntentToActivity();
         }
         else
         {
-            float num = Time.time - Billing.timer;
+            float secondsSinceLastCall = Time.time - Billing.lastAndroidActivityCallTime;
 
-            if (num < 30f && num > 0f)
+            if (secondsSinceLastCall < 30f && secondsSinceLastCall > 0f)
             {
-                Billing.timer = Time.time;
+                Billing.lastAndroidActivityCallTime = Time.time;
                 return;
             }
 
-            Billing.timer = Time.time;
+            Billing.lastAndroidActivityCallTime = Time.time;
             YcoolSDKManager.instance.IntentToActivity();
         }
     }
