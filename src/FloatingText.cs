@@ -53,14 +53,14 @@ public class FloatingText : MonoBehaviour
 
 	public static void CreateChainText(string textLocKey, int chainCount, Vector3 mostRecentMatchLeaderPosition)
 	{
-		int num = chainCount;
+		int chainTextIndex = chainCount;
 		// Chains longer than the prefab list reuse the last prefab. chainCount must not be
 		// negative.
-		if (num >= Singleton<FloatingTextManager>.Instance.ChainTextPrefabs.Length)
+		if (chainTextIndex >= Singleton<FloatingTextManager>.Instance.ChainTextPrefabs.Length)
 		{
-			num = Singleton<FloatingTextManager>.Instance.ChainTextPrefabs.Length - 1;
+			chainTextIndex = Singleton<FloatingTextManager>.Instance.ChainTextPrefabs.Length - 1;
 		}
-		FloatingText.Create(textLocKey, TextTypeID.LocKey, Singleton<FloatingTextManager>.Instance.ChainTextPrefabs[num], mostRecentMatchLeaderPosition, 1.5f, 0.2f, 22f, 1.2f);
+		FloatingText.Create(textLocKey, TextTypeID.LocKey, Singleton<FloatingTextManager>.Instance.ChainTextPrefabs[chainTextIndex], mostRecentMatchLeaderPosition, 1.5f, 0.2f, 22f, 1.2f);
 	}
 
 	public static void CreateDragonPowerUp(Monster dragon)
@@ -79,18 +79,18 @@ public class FloatingText : MonoBehaviour
 			return;
 		}
 		// Expects an amount of at least 1: log3(1) is 0, which gives the base scale of 1.
-		float num = Mathf.Log((float)overrideAmount, 3f);
-		float num2 = num / FloatingText.k_log3MaxDragonPower * FloatingText.k_maxScaleIncreaseDragonPower;
-		float growToScale = 1f + num2;
+		float log3Amount = Mathf.Log((float)overrideAmount, 3f);
+		float scaleIncrease = log3Amount / FloatingText.k_log3MaxDragonPower * FloatingText.k_maxScaleIncreaseDragonPower;
+		float growToScale = 1f + scaleIncrease;
 		FloatingText.Create("+" + overrideAmount, TextTypeID.Text, PrefabDB.GetPrefab("FloatingTextPro_DragonPower_Up"), dragon.transform.position, 1f, 0.1f, 0f, growToScale);
 	}
 
 	// Same as above but without being attached to a monster instance since that's what we want for powerup tallying where the instance was already removed
 	public static void CreateDragonPowerUpAtLocation(Vector3 locationToShow, int deltaToShow)
 	{
-		float num = Mathf.Log((float)deltaToShow, 3f);
-		float num2 = num / FloatingText.k_log3MaxDragonPower * FloatingText.k_maxScaleIncreaseDragonPower;
-		float growToScale = 1f + num2;
+		float log3Amount = Mathf.Log((float)deltaToShow, 3f);
+		float scaleIncrease = log3Amount / FloatingText.k_log3MaxDragonPower * FloatingText.k_maxScaleIncreaseDragonPower;
+		float growToScale = 1f + scaleIncrease;
 		FloatingText.Create("+" + deltaToShow, TextTypeID.Text, PrefabDB.GetPrefab("FloatingTextPro_DragonPower_Up"), locationToShow, 1f, 0.1f, 0f, growToScale);
 	}
 
@@ -104,9 +104,9 @@ public class FloatingText : MonoBehaviour
 	public static void CreateBonusPointsText(string text, int points, GameObject prefab, Vector3 position, int pointsItemLevel)
 	{
 		// Font/mesh size ratio
-		float num = Mathf.Log((float)points, 3f);
-		float num2 = num / FloatingText.k_log3MaxPoints * FloatingText.k_maxScaleIncreasePointsText;
-		float growToScale = 1f + num2;
+		float log3Points = Mathf.Log((float)points, 3f);
+		float scaleIncrease = log3Points / FloatingText.k_log3MaxPoints * FloatingText.k_maxScaleIncreasePointsText;
+		float growToScale = 1f + scaleIncrease;
 
 		FloatingText.Create(text, TextTypeID.Text, prefab, position, 0.5f, 0.1f, 6f, growToScale);
 	}
@@ -114,16 +114,16 @@ public class FloatingText : MonoBehaviour
 	public static void CreateObjectMatchedPointsText(int points, GameObject prefab, DrawnObject overObject)
 	{
 		// Font/mesh size ratio
-		float num = Mathf.Log((float)points, 3f);
-		float num2 = num / FloatingText.k_log3MaxPoints * FloatingText.k_maxScaleIncreasePointsText;
-		float num3 = 1f + num2; // log base 3 for points out of 525,000 max in one match
+		float log3Points = Mathf.Log((float)points, 3f);
+		float scaleIncrease = log3Points / FloatingText.k_log3MaxPoints * FloatingText.k_maxScaleIncreasePointsText;
+		float growToScale = 1f + scaleIncrease; // log base 3 for points out of 525,000 max in one match
 
 		// Applied after the log scaling, so the largest match tops out at 3 * 0.85 = 2.55.
-		num3 *= k_pointsScale;
+		growToScale *= k_pointsScale;
 
-		// Rise and drift grow with the scale. At 729 points num3 is about 1.7, so the rise is
-		// picked between 0.5 and 0.85 and the drift is up to 0.85 either way.
-		FloatingText floatingText = FloatingText.Create("+" + points, TextTypeID.Text, prefab, overObject.PositionTopCenter, Globals.Random(0.5f, 0.5f * num3), 0.5f * num3, 6f, num3);
+		// Rise and drift grow with the scale. At 729 points growToScale is about 1.7, so the rise
+		// is picked between 0.5 and 0.85 and the drift is up to 0.85 either way.
+		FloatingText floatingText = FloatingText.Create("+" + points, TextTypeID.Text, prefab, overObject.PositionTopCenter, Globals.Random(0.5f, 0.5f * growToScale), 0.5f * growToScale, 6f, growToScale);
 	}
 
 	public static void CreateDeathHealedPointsText(int points, GameObject prefab, Vector3 position)
@@ -204,26 +204,26 @@ public class FloatingText : MonoBehaviour
 			// Centers the text half its height above the object's top. With the object's top at 2
 			// and a text height of 0.4, the center lands at 2.2 and the text's bottom sits on the
 			// top edge.
-			float num = totalBounds.max.y + totalBounds2.size.y / 2f; // Hmm, not sure about this... Might be best to increase offset with text mesh size
-			return new Vector3(relativeToObj.X, num, relativeToObj.Z);
+			float textCenterY = totalBounds.max.y + totalBounds2.size.y / 2f; // Hmm, not sure about this... Might be best to increase offset with text mesh size
+			return new Vector3(relativeToObj.X, textCenterY, relativeToObj.Z);
 		}
 
 		if (appearLocation == TextAppearLocationID.Below)
 		{
-			float num = totalBounds.min.y - totalBounds2.size.y / 2f; // Hmm, not sure about this... Might be best to increase offset with text mesh size
-			return new Vector3(relativeToObj.X, num, relativeToObj.Z);
+			float textCenterY = totalBounds.min.y - totalBounds2.size.y / 2f; // Hmm, not sure about this... Might be best to increase offset with text mesh size
+			return new Vector3(relativeToObj.X, textCenterY, relativeToObj.Z);
 		}
 
 		if (appearLocation == TextAppearLocationID.Right)
 		{
-			float num = totalBounds.max.x + totalBounds2.size.x / 2f;
-			return new Vector3(num, relativeToObj.Y, relativeToObj.Z);
+			float textCenterX = totalBounds.max.x + totalBounds2.size.x / 2f;
+			return new Vector3(textCenterX, relativeToObj.Y, relativeToObj.Z);
 		}
 
 		if (appearLocation == TextAppearLocationID.Left)
 		{
-			float num = totalBounds.min.x - totalBounds2.size.x / 2f;
-			return new Vector3(num, relativeToObj.Y, relativeToObj.Z);
+			float textCenterX = totalBounds.min.x - totalBounds2.size.x / 2f;
+			return new Vector3(textCenterX, relativeToObj.Y, relativeToObj.Z);
 		}
 
 		// Any other location centers the label on the object.
@@ -246,14 +246,14 @@ public class FloatingText : MonoBehaviour
 		textObj.transform.position = position;
 
 		// Since we set the 'center' position from mesh bounds, we need to adjust to make the bottom line up
-		float num = 0f;
+		float halfTextHeight = 0f;
 		if (putBottomAtSpecifiedPosition)
 		{
 			// Measured before Init zeroes the scale, which would make the height 0. The prefab
 			// needs a Renderer on its root.
-			num = textObj.GetComponent<Renderer>().bounds.size.y / 2f;
+			halfTextHeight = textObj.GetComponent<Renderer>().bounds.size.y / 2f;
 		}
-		textObj.transform.position = new Vector3(textObj.transform.position.x, textObj.transform.position.y + num, textObj.transform.position.z);
+		textObj.transform.position = new Vector3(textObj.transform.position.x, textObj.transform.position.y + halfTextHeight, textObj.transform.position.z);
 
 		// Try to get the text component
 		if (textType == TextTypeID.LocKey)
@@ -301,15 +301,14 @@ public class FloatingText : MonoBehaviour
 
 	private void Init(float riseYDistance, float randomXMovement, float rotationRandomDegrees, float growToScale)
 	{
-		// The lifetime and the rise tween both run 2 seconds, the value of k_secondsToLive, so
-		// change them together.
-		this.m_lifetime = new Timer(2f);
+		// The lifetime and the rise tween both run k_secondsToLive (2 seconds).
+		this.m_lifetime = new Timer(k_secondsToLive);
 		base.transform.Rotate(0f, 0f, Globals.Random(-rotationRandomDegrees, rotationRandomDegrees));
 		// Starts at zero width and height with z left at 1, then grows to growToScale over 0.5
 		// seconds.
 		base.transform.localScale = new Vector3(0f, 0f, 1f);
 		Tween.ScaleTo(base.gameObject, "Floating Text - Scale Up", 0.5f, growToScale, growToScale, iTween.LoopType.none);
-		Tween.MoveBy(base.gameObject, "Floating Text - Rise", 2f, Globals.Random(-randomXMovement, randomXMovement), riseYDistance, iTween.LoopType.none, iTween.EaseType.easeOutQuint);
+		Tween.MoveBy(base.gameObject, "Floating Text - Rise", k_secondsToLive, Globals.Random(-randomXMovement, randomXMovement), riseYDistance, iTween.LoopType.none, iTween.EaseType.easeOutQuint);
 		this.m_initialized = true;
 	}
 
