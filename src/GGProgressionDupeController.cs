@@ -74,7 +74,7 @@ public class GGProgressionDupeController : Singleton<GGProgressionDupeController
 	private void DestroyDupeCase(DrawnObject obj, string i_timerID, TimerData timerData){
 		GGAnalyticsHelper.SendProgressionDupeEvent ("expire", MatchObjectDefinition.Definitions [GetLoot (obj).name], 0, timerData.RemainingTime);
 
-		GameObject tempgm = Globals.CreateFromPrefabAt ("ParticleRoot_EarthImpact", new Vector3 (obj.transform.position.x, obj.transform.position.y, obj.GetProperZDepth() - 0.5f));
+		Globals.CreateFromPrefabAt ("ParticleRoot_EarthImpact", new Vector3 (obj.transform.position.x, obj.transform.position.y, obj.GetProperZDepth() - 0.5f));
 
 		obj.DestroyDrawnObject();
 
@@ -278,15 +278,15 @@ public class GGProgressionDupeController : Singleton<GGProgressionDupeController
 			yield break;
 		}
 
-		ParticleSystem[] psdetach = obj.GetComponentsInChildren<ParticleSystem> ();
-		for (int j = 0; j < psdetach.Length; j++) {
-			ParticleSystem paptemp = psdetach [j];
+		ParticleSystem[] particleSystems = obj.GetComponentsInChildren<ParticleSystem> ();
+		for (int j = 0; j < particleSystems.Length; j++) {
+			ParticleSystem particles = particleSystems [j];
 			// Effects are unparented with a 3s auto-kill so they keep playing after the case is
 			// replaced.
-			paptemp.transform.parent = null;
-			Component_AutoKillTimer ak = paptemp.gameObject.AddComponent<Component_AutoKillTimer> ();
+			particles.transform.parent = null;
+			Component_AutoKillTimer ak = particles.gameObject.AddComponent<Component_AutoKillTimer> ();
 			ak.Init (3f);
-			paptemp.transform.localScale = Vector3.one;
+			particles.transform.localScale = Vector3.one;
 		}
 
 		obj.GetComponent<ProgressionDupe> ().glass.enabled = false;
