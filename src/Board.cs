@@ -114,8 +114,8 @@ public class Board : Singleton<Board>
     public List<Cell> AllCells = new List<Cell>();
 
     public bool HasDeadCells { get { return DeadCells.Count > 0; } }
-    public bool BoardTooFullForBeingToMakeNewObjects { get { return EmptyLivingCells.Count <= 5; } }
-    public bool BoardTooFullForBeingToHarvest { get { return EmptyLivingCells.Count <= 3; } }
+    public bool BoardTooFullForBeingToMakeNewObjects { get { return EmptyLivingCells.Count <= Globals.k_minFreeLivingTilesForBeingToCreateObjects; } }
+    public bool BoardTooFullForBeingToHarvest { get { return EmptyLivingCells.Count <= Globals.k_minFreeLivingTilesToInitiateHarvests; } }
     public bool PlayObjectAppearAnimsOnLoad { get { return ( m_totalCellCount <= 150 ); } }
 
     // This is to reference UI elements on the in-world UI root. It is found and cached on first access.
@@ -240,7 +240,7 @@ public class Board : Singleton<Board>
             if ( GuiManager.Aspect4x3 )
                 if ( m_ownerLevel.Data.StartZoom4x3Override > 0f )
                     zoom = m_ownerLevel.Data.StartZoom4x3Override;
-                else zoom *= 1.267f;
+                else zoom *= LevelData.StartZoomMultiplierIf4x3;
 
             CameraManager.Instance.Zoom = zoom;
             return;

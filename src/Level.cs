@@ -135,7 +135,7 @@ public class Level
     private const int k_winSpawn_minEmptyTilesToLeave = 5;
     private int m_winSpawnLifeOnEmptyTilesUntilThisManyRemain;
     private const int k_soundSkipFrameCount = 20;
-    private int soundSkipper = 20;
+    private int soundSkipper = k_soundSkipFrameCount;
     #endregion
 
     #region properties
@@ -1392,7 +1392,7 @@ public class Level
     {
         if ( m_stateDelay.Going ) return;
 
-        Tween.FadeCameraOut( 5.0f );
+        Tween.FadeCameraOut( Level.k_defeat_cameraFade );
 
         m_stateDelay.Set( Level.k_defeat_cameraFade );
         m_defeatedState = LevelDefeatedStateID.ReturnToWorldMap;
