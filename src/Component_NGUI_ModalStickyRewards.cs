@@ -74,8 +74,8 @@ public class Component_NGUI_ModalStickyRewards : MonoBehaviour
         standardRewards = GGCompetitionDefinitionUtils.GenerateStandardSpinnerItems(eventDefinition.GetEventData(), score);
         premiumRewards = GGCompetitionDefinitionUtils.GeneratePremiumSpinnerItems(eventDefinition.GetEventData());
         // Generate items
-        rewardDiscsStandard = new Component_NGUI_StickyRewards_Item[10];
-        rewardDiscsPremium = new Component_NGUI_StickyRewards_Item[10];
+        rewardDiscsStandard = new Component_NGUI_StickyRewards_Item[GGCompetitionDefinition.NUMBER_OF_SPINNER_ITEMS];
+        rewardDiscsPremium = new Component_NGUI_StickyRewards_Item[GGCompetitionDefinition.NUMBER_OF_SPINNER_ITEMS];
              
         InitWheel(StandardWheel, rewardDiscsStandard, standardRewards, false);
         InitWheel(PremiumWheel, rewardDiscsPremium, premiumRewards, true);
@@ -94,8 +94,8 @@ public class Component_NGUI_ModalStickyRewards : MonoBehaviour
     /// </summary>
     private void InitWheel(Transform wheelTransform, Component_NGUI_StickyRewards_Item[] discs, string[] rewards, bool isPremium)
     {
-        float degreesPerItem = 360f / 10f;
-        for (int i = 0; i < 10; i++)
+        float degreesPerItem = 360f / GGCompetitionDefinition.NUMBER_OF_SPINNER_ITEMS;
+        for (int i = 0; i < GGCompetitionDefinition.NUMBER_OF_SPINNER_ITEMS; i++)
         {
             // Standard slot 0 is left empty, so rewardDiscsStandard[0] stays null and every
             // standard access must skip index 0.
@@ -119,8 +119,8 @@ public class Component_NGUI_ModalStickyRewards : MonoBehaviour
     {
 
         yield return new WaitForEndOfFrame();
-        float degreesPerItem = 360f / 10f;
-        for (int i = 0; i < 10; i++)
+        float degreesPerItem = 360f / GGCompetitionDefinition.NUMBER_OF_SPINNER_ITEMS;
+        for (int i = 0; i < GGCompetitionDefinition.NUMBER_OF_SPINNER_ITEMS; i++)
         {
             var degreesOfItem = (i + 0.5f) * degreesPerItem;
             // Index 0 is skipped because the standard wheel has no disc there.
@@ -187,7 +187,7 @@ public class Component_NGUI_ModalStickyRewards : MonoBehaviour
             else if (_result > 0)  rewardDiscsStandard[_result].SetHighlight(false);
         }
 
-        var degreesPerItem = 360f / 10f;
+        var degreesPerItem = 360f / GGCompetitionDefinition.NUMBER_OF_SPINNER_ITEMS;
         
         // A forced standard spin lands on 0, which opens the premium wheel. The flag is kept until
         // the premium spin lands on 4 and clears it.
@@ -195,16 +195,16 @@ public class Component_NGUI_ModalStickyRewards : MonoBehaviour
         {
             if (_isPremiumWheel)
             {
-                _result = 4;
+                _result = MDConsts.RIGGED_VICTORY_SLOT;
                 _isSpinRigged = false;
             }
             else _result = 0;
         }
-        else _result = Random.Range(0, 10);
+        else _result = Random.Range(0, GGCompetitionDefinition.NUMBER_OF_SPINNER_ITEMS);
 
         // Three extra full turns (1080) beyond the slot angle. For example, result 0 gives 9.5*36
         // - 1080 = -738 degrees, and result 4 gives 5.5*36 - 1080 = -882.
-        float finalAngle = ((9 - _result) + 0.5f) * degreesPerItem - 1080f;
+        float finalAngle = ((GGCompetitionDefinition.NUMBER_OF_SPINNER_ITEMS - 1 - _result) + 0.5f) * degreesPerItem - 1080f;
         // Starts from the current angle reduced modulo 360, so consecutive spins do not accumulate
         // rotation.
         float initialAngle = (_isPremiumWheel ? PremiumWheel : StandardWheel).transform.rotation.eulerAngles.z % 360f;
