@@ -422,7 +422,7 @@ public class Component_MonsterHome : MonoBehaviour
         float currentCount = m_sleepAppointmentFinishTime.SecondsLeft;
         // Fraction of the current sleeper's period that has elapsed. For example, 480 s with 120 s
         // left gives 0.75.
-        uiProgressBar.value = ((float)SleepSeconds - currentCount) / ((float)SleepSeconds);
+        uiProgressBar.value = (SleepSeconds - currentCount) / SleepSeconds;
 
         string timeText = Timer.GetDisplayString(currentCount, false);
 

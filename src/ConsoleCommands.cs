@@ -65,7 +65,7 @@ public class ConsoleCommands : Singleton<ConsoleCommands>
 			{
 				continue;
 			}
-			DrawnObject.CreateAtPointAndSwoopToFreeCell(text, new Vector2((float)Singleton<Board>.Instance.CenterX, (float)Singleton<Board>.Instance.CenterY));
+			DrawnObject.CreateAtPointAndSwoopToFreeCell(text, new Vector2(Singleton<Board>.Instance.CenterX, Singleton<Board>.Instance.CenterY));
 		}
 	}
 
@@ -90,7 +90,7 @@ public class ConsoleCommands : Singleton<ConsoleCommands>
 			// Both monsters and eggs count as dragons here.
 			if (matchObjectDefinition.Type == MatchObjectDefinitionTypeID.Monster || matchObjectDefinition.IsEgg)
 			{
-				DrawnObject.CreateAtPointAndSwoopToFreeCell(text, new Vector2((float)Singleton<Board>.Instance.CenterX, (float)Singleton<Board>.Instance.CenterY));
+				DrawnObject.CreateAtPointAndSwoopToFreeCell(text, new Vector2(Singleton<Board>.Instance.CenterX, Singleton<Board>.Instance.CenterY));
 			}
 		}
 	}
@@ -110,7 +110,7 @@ public class ConsoleCommands : Singleton<ConsoleCommands>
 			}
 			if (text.Contains(prefabSubstring))
 			{
-				DrawnObject.CreateAtPointAndSwoopToFreeCell(text, new Vector2((float)Singleton<Board>.Instance.CenterX, (float)Singleton<Board>.Instance.CenterY));
+				DrawnObject.CreateAtPointAndSwoopToFreeCell(text, new Vector2(Singleton<Board>.Instance.CenterX, Singleton<Board>.Instance.CenterY));
 			}
 		}
 	}
@@ -136,7 +136,7 @@ public class ConsoleCommands : Singleton<ConsoleCommands>
 			{
 				for (int i = 0; i < numToSpawn; i++)
 				{
-					DrawnObject.CreateAtPointAndSwoopToFreeCell(text, new Vector2((float)Singleton<Board>.Instance.CenterX, (float)Singleton<Board>.Instance.CenterY));
+					DrawnObject.CreateAtPointAndSwoopToFreeCell(text, new Vector2(Singleton<Board>.Instance.CenterX, Singleton<Board>.Instance.CenterY));
 				}
 			}
 		}

@@ -278,7 +278,7 @@ public class EnemyDirector : Singleton<EnemyDirector>
 		float goodDuringSeconds = Game.Instance.CurrentLevel.Data.TimeTarget_Good;
 		
 		float spawnTime = goodDuringSeconds * Scenario.SpawnTimerRange.Max - (goodDuringSeconds * Scenario.SpawnTimerRange.Min);
-		float totalIntervals = (float)Scenario.SpawnAtOnceRange.Midpoint;
+		float totalIntervals = Scenario.SpawnAtOnceRange.Midpoint;
 		float spawnIntervals = (float)Scenario.TotalEnemiesAllowed / totalIntervals;
 
 

@@ -1010,7 +1010,7 @@ public class Globals : Singleton<Globals>{
 				if(weightedList == null || weightedList.Count == 0) return default(T);
 				//These will not automatically be in the same order each time, so we have to do some work.
 				float total = 0;
-				foreach(float f in weightedList.Values){ float weight = (float)f; total += weight; } 
+				foreach(float weight in weightedList.Values) total += weight;
                 
 				float startPoint = Random(total);
 				float currentCount = 0;

@@ -553,8 +553,7 @@ public class GuiManager : Singleton<GuiManager> {
 
     public static Vector3 GetScreenCenterInScreenSpace()
     {
-        Vector3 v = new Vector3( (float)Screen.width / 2f, (float)Screen.height / 2f, 0f );
-        return v;
+        return new Vector3( (float)Screen.width / 2f, (float)Screen.height / 2f, 0f );
     }
 
     /// <summary>

@@ -57,11 +57,9 @@ public class LowFramerateSimulator : MonoBehaviour {
 	{
 		float count = 0;
 		float total = 0;
-		float t;
 		foreach (float time in m_recentFrameTimes) {
-			t = (float)time;
 			count ++;
-			total += t;
+			total += time;
 		}
 
 
