@@ -35,11 +35,11 @@ public class SaveData_BringHome : IBinarySerialization
     }
     public void Read(GGBinaryReader r)
     {
-        int oldFormat = (int)r.Read<int>();
+        int oldFormat = r.Read<int>();
         // Unsupported formats leave m_drawnObjectsData null, so callers must handle a null list.
         if(oldFormat >= 1)
         {
-            int drawnObjCount = (int)r.Read<int>();
+            int drawnObjCount = r.Read<int>();
             m_drawnObjectsData = new List<SaveData_DrawnObject>();
             for (int i = 0; i < drawnObjCount; ++i)
                 m_drawnObjectsData.Add(new SaveData_DrawnObject(r));

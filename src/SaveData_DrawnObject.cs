@@ -168,7 +168,7 @@ public class SaveData_DrawnObject
     }
     public void Read(GGBinaryReader r)
     {
-        int oldFormat = (int)r.Read<int>();
+        int oldFormat = r.Read<int>();
         m_guid = r.Read<ulong>();
         m_prefabName = r.Read<string>();
         // Must run right after the name is read, because the spawn charge fallback below needs

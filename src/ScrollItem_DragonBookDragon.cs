@@ -159,11 +159,11 @@ public class ScrollItem_DragonBookDragon : MonoBehaviour
         descFormatted += "[5959b5]" + I2.Loc.ScriptLocalization.Script.ObjectLevelLabel_WithNumber + "[-] (" + m_def.ChainName + ")\n";
         // This replaces {0} in the level label with the visible level number.
         descFormatted = descFormatted.Replace("{0}", m_dragon.Definition.VisibleLevel.ToString());
-        descFormatted += I2.Loc.ScriptLocalization.Script.DragonPower + ": [008040]" + m_def.AsMonsterDef.DragonPower + "[-]\n"; 
+        descFormatted += I2.Loc.ScriptLocalization.Script.DragonPower + ": [008040]" + m_def.DragonPower + "[-]\n"; 
         // Camp actions are listed only when new-dragon sleeping is off.
         if(MergeDragonsAppConfig.IS_NEW_DRAGON_SLEEPING_ACTIVE == false)
         {
-            descFormatted += I2.Loc.ScriptLocalization.Script.CampActionsLabel + ": [b02e36]" + m_def.AsMonsterDef.WorkCapacity + "[-]";
+            descFormatted += I2.Loc.ScriptLocalization.Script.CampActionsLabel + ": [b02e36]" + m_def.WorkCapacity + "[-]";
         }
 
         GuiManager.ShowModal_1Button(m_dragon.FirstName, descFormatted, I2.Loc.ScriptLocalization.Script.Button_Okay, true, m_def.PrefabName, false, ClosedDragonInfoModal);
