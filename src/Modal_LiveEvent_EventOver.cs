@@ -70,7 +70,7 @@ public class Component_NGUI_ModalLiveEvent_EventOver : Component_NGUI_ModalLiveE
         EventOverItemDescription.text = string.Format(I2.Loc.ScriptLocalization.Script.Thanksgiving_End_of_Event_Offer1, mdObjDef.Name);
         // Cost is 15% of the remaining points, rounded up. Example: 40 points left gives ceil(6.0)
         // = 6; 41 gives ceil(6.15) = 7.
-        purchaseCost = Mathf.CeilToInt((progressRequired - currentProgress)*0.15f);
+        purchaseCost = Mathf.CeilToInt((progressRequired - currentProgress)*MDConsts.GEM_COST_PER_EVENT_CURRENCY_EVENT_OVER_OFFER);
         ButtonDescription.text = string.Format("{0}", purchaseCost);
 
         hasItemBeenAwarded = false;
