@@ -213,11 +213,12 @@ namespace BrataRen.Framework.Services.Advertising
 
 		private AdUnitInfo GetAdUnitInfo(string infoId)
 		{
-			bool adNotRegistered = false;
-			// adNotRegistered is passed by ref; the warning is logged only when the store returns
-			// null without setting it.
-			AdUnitInfo info = _adUnitIdStore.GetAdUnitInfo(infoId, ref adNotRegistered);
-			if (info == null && !adNotRegistered)
+			bool foundMatch = false;
+			// foundMatch is passed by ref and set when the store has an entry for the id; the
+			// warning is logged only when there is no entry at all (an entry that yields null,
+			// such as one with an empty ad unit id, is not warned about).
+			AdUnitInfo info = _adUnitIdStore.GetAdUnitInfo(infoId, ref foundMatch);
+			if (info == null && !foundMatch)
 				_logWriter.Warning("This Info Id (" + infoId + ") is not registered to AdUnitIDStore. Please check your code!");
 			return info;
 		}
