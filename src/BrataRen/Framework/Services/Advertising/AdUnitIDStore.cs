@@ -63,7 +63,7 @@ namespace BrataRen.Framework.Services.Advertising
 			// A null or empty id returns null without asking the backend, and foundMatch is left
 			// unchanged.
 			AdUnitInfo ret = (!string.IsNullOrEmpty(infoId)) ? backend.GetAdUnitIdInfo(deviceType, infoId, ref foundMatch) : null;
-			return (ret != null) ? ret : null;
+			return ret;
 		}
 
 		public AdUnitInfo GetAdUnitInfo(string infoId)
