@@ -20,23 +20,23 @@ namespace Tests.Framework
             {
                 LogWriter writer = GGLogger.GetLogWriter("fwtest.writer");
                 writer.Info("hello");
-                Assert.Equal("hello", plugin.Pop().message);
-                Assert.Equal(LogLevel.Info, plugin.Pop().logLevel);
+                Assert.Equal("hello", plugin.Peek().message);
+                Assert.Equal(LogLevel.Info, plugin.Peek().logLevel);
 
                 GGLogger.SetFilterRule("fwtest.writer.info|debug=0");
                 writer.Info("muted");
                 writer.Debug("muted too");
-                Assert.Equal("hello", plugin.Pop().message);
+                Assert.Equal("hello", plugin.Peek().message);
                 writer.Warning("loud");
-                Assert.Equal("loud", plugin.Pop().message);
+                Assert.Equal("loud", plugin.Peek().message);
 
                 // A rule set before the category exists reaches it when it is created.
                 GGLogger.SetFilterRule("fwtest.late.warning=false");
                 GGLogger.GetLogWriter("fwtest.late").Warning("late");
-                Assert.Equal("loud", plugin.Pop().message);
+                Assert.Equal("loud", plugin.Peek().message);
                 // Writers of one name share one category.
                 GGLogger.GetLogWriter("fwtest.writer").Info("shared");
-                Assert.Equal("loud", plugin.Pop().message);
+                Assert.Equal("loud", plugin.Peek().message);
             }
             finally
             {
@@ -113,7 +113,7 @@ namespace Tests.Framework
             Assert.False(container.HasPlugin<IPlugin>());
 
             container.Write(new LogFormatter(new Configuration(), DateTime.Now, LogLevel.Info, new Category("c"), "through"));
-            Assert.Equal("through", first.Pop().message);
+            Assert.Equal("through", first.Peek().message);
             container.RemovePlugin(first);
             Assert.False(container.HasPlugin());
         }

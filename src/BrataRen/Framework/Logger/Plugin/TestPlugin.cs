@@ -10,7 +10,7 @@ namespace BrataRen.Framework.Logger.Plugin
 
         public void Write(LogFormatter i_logFormatter)
         {
-            // Disabled formatters are dropped, so Pop never returns them.
+            // Disabled formatters are dropped, so Peek never returns them.
             if (!i_logFormatter.isEnabled)
                 return;
 
@@ -20,7 +20,7 @@ namespace BrataRen.Framework.Logger.Plugin
         /// <summary>
         /// Returns the newest entry without removing it, or null when the list is empty.
         /// </summary>
-        public LogFormatter Pop()
+        public LogFormatter Peek()
         {
             LogFormatter log = null;
 
