@@ -119,13 +119,13 @@ namespace BrataRen.Framework.Services.User
         /// </summary>
         private string generateUserId()
         {
-            string appendStr = getDeviceID();
-            if (string.IsNullOrEmpty(appendStr) || isDeviceIDBlacklisted(appendStr))
+            string idSource = getDeviceID();
+            if (string.IsNullOrEmpty(idSource) || isDeviceIDBlacklisted(idSource))
             {
-                logger.Info("Device id is blacklisted not using for user id generation [deviceID:" + appendStr + "]");
-                appendStr = System.Guid.NewGuid().ToString();
+                logger.Info("Device id is blacklisted not using for user id generation [deviceID:" + idSource + "]");
+                idSource = System.Guid.NewGuid().ToString();
             }
-            string toReturn = MD5Tool.CalculateMD5Hash(appendStr);
+            string toReturn = MD5Tool.CalculateMD5Hash(idSource);
 
             logger.Info("Generated Id for user: " + toReturn);
 
