@@ -233,7 +233,7 @@ namespace BrataRen.MergeDragons.Components
                 {
                     labelProgress.text = chest.GetFormattedTimeRemaining();
                     // Same 0.01 offset as the chest room slot.
-                    slider.value = 0.01f + (float)chest.GetRemainingTimePercentage();
+                    slider.value = 0.01f + (float)chest.GetElapsedTimeFraction();
                     slider.value = slider.value;
                 }
                 else

@@ -290,9 +290,9 @@ namespace BrataRen.MergeDragons.Components
                 if (!chest.IsReady())
                 {
                     labelProgressBar.text = chest.GetFormattedTimeRemaining();
-                    // The 0.01 offset keeps the bar from being fully empty; e.g. 0.40 remaining
+                    // The 0.01 offset keeps the bar from being fully empty; e.g. 0.40 elapsed
                     // shows 0.41.
-                    slider.value = 0.01f + (float)chest.GetRemainingTimePercentage();
+                    slider.value = 0.01f + (float)chest.GetElapsedTimeFraction();
                 }
                 else
                 {

@@ -190,7 +190,7 @@ namespace BrataRen.MergeDragons.Components
 
                 VictoryChestVO unlockingChest = VictoryChestManager.GetChestCurrentlyUnlocking();
                 this.labelTimer.text = unlockingChest.GetFormattedTimeRemaining();
-                this.slider.value = k_TimerSliderPrefillValue + (float)unlockingChest.GetRemainingTimePercentage();
+                this.slider.value = k_TimerSliderPrefillValue + (float)unlockingChest.GetElapsedTimeFraction();
                 this.wasJustUnlocking = true;
             }
             else

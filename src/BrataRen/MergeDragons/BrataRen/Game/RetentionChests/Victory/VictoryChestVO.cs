@@ -104,10 +104,10 @@ namespace BrataRen.MergeDragons.BrataRen.Game.RetentionChests.Victory
             return VictoryChestManager.FormatTimeSpanWithUnits(timeLeftToRead);
         }
 
-        public double GetRemainingTimePercentage()
+        public double GetElapsedTimeFraction()
         {
-            // This is elapsed over total time, despite the name. It goes above 1 after the chest
-            // is ready; for example 90 s of a 60 s unlock gives 1.5.
+            // This is elapsed over total time. It goes above 1 after the chest is ready; for
+            // example 90 s of a 60 s unlock gives 1.5.
             return TimeSinceUnlockStarted().TotalMilliseconds / TimeToUnlockFromDefinition().TotalMilliseconds;
         }
     }
