@@ -41,9 +41,9 @@ namespace BrataRen.MergeDragons.Components
         public void SubmitName()
         {
             GGLeaderboardController.PlayerName = PlayerName.text;
-            var type1LeaderboardKey = Singleton<GGEventManager>.Instance.GetCompetitionDefinition().GetEventData().leaderboard_key;
-            var type1LiveEvent = Singleton<GGEventManager>.Instance.GetCompetitionDefinition().GetEventData().live_event_id;
-            Singleton<GGLeaderboardController>.Instance.SetScore(type1LeaderboardKey, type1LiveEvent, 0, true);
+            var leaderboardKey = Singleton<GGEventManager>.Instance.GetCompetitionDefinition().GetEventData().leaderboard_key;
+            var liveEventId = Singleton<GGEventManager>.Instance.GetCompetitionDefinition().GetEventData().live_event_id;
+            Singleton<GGLeaderboardController>.Instance.SetScore(leaderboardKey, liveEventId, 0, true);
 
             GGAnalyticsHelper.SendNicknameEvent(PlayerName.text);
             
