@@ -29,7 +29,7 @@ namespace BrataRen.MergeDragons
         DateTime eventEnd;               // End date of the event
         string levelId;
         string resourceIconId;
-        string eventId;
+        string eventName;
 
         public Dictionary<int, string> currencyToPrefabNameDict;           // Event currency -> Prefab name mapping for UI
 
@@ -53,7 +53,7 @@ namespace BrataRen.MergeDragons
 
             var customDataObj = JsonUtility.FromJson<GGEventCustomData>(liveEventRo.CustomData);
             levelId = customDataObj.level_name;
-            eventId = liveEventRo.Name;
+            eventName = liveEventRo.Name;
 
             // The unlock period is pushed to the gacha manager before the gacha definition is set,
             // so setting the definition happens with the period already in place.
@@ -81,7 +81,7 @@ namespace BrataRen.MergeDragons
 
         public string GetEventName ()
         {
-            return eventId;
+            return eventName;
         }
 
         public int GetMaxLevel ()
