@@ -112,16 +112,16 @@ namespace BrataRen.MergeDragons.BrataRen.Game.EventsKind2
         /// The shovel is charged on its first tap, but the swapper is charged only when the second,
         /// different item is tapped.
         /// </summary>
-        public void ProcessTap(DrawnObject mOwner)
+        public void ProcessTap(DrawnObject tappedObject)
         {
             if (IsShovelSelected())
             {
                 Currencies.Charge(CurrencyID.Booster_Shovel, 1);
 
                 // Show Particle Effect of Destruction
-                Globals.CreateFromPrefabAt("ParticleRoot_EarthImpact", new Vector3(mOwner.transform.position.x, mOwner.transform.position.y, mOwner.GetProperZDepth() - 0.5f));
+                Globals.CreateFromPrefabAt("ParticleRoot_EarthImpact", new Vector3(tappedObject.transform.position.x, tappedObject.transform.position.y, tappedObject.GetProperZDepth() - 0.5f));
 
-                mOwner.DestroyDrawnObject();
+                tappedObject.DestroyDrawnObject();
                 state = GGBoosterType.None;
 
                 Singleton<AudioManager>.Instance.Play(Singleton<AudioManager>.Instance.SFX_UseShovel, 1f);
@@ -138,15 +138,15 @@ namespace BrataRen.MergeDragons.BrataRen.Game.EventsKind2
 
                 if (firstSelectionForSwap == null)
                 {
-                    firstSelectionForSwap = mOwner;
+                    firstSelectionForSwap = tappedObject;
                 }
-                else if (mOwner != firstSelectionForSwap)
+                else if (tappedObject != firstSelectionForSwap)
                 {
                     Currencies.Charge(CurrencyID.Booster_Swapper, 1);
                     // The second definition is kept before replacing, since DestroyAndReplaceWith
-                    // removes mOwner.
-                    secondSelectionForSwap = mOwner.Definition;
-                    DrawnObject one = mOwner.DestroyAndReplaceWith(firstSelectionForSwap.Definition, false);
+                    // removes tappedObject.
+                    secondSelectionForSwap = tappedObject.Definition;
+                    DrawnObject one = tappedObject.DestroyAndReplaceWith(firstSelectionForSwap.Definition, false);
                     DrawnObject two = firstSelectionForSwap.DestroyAndReplaceWith(secondSelectionForSwap, false);
 
                     state = GGBoosterType.None;
