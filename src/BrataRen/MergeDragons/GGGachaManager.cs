@@ -261,22 +261,22 @@ namespace BrataRen.MergeDragons
         private static void GetRewardsFromGachaEntries(LiveEventGachaEntryRO[] gachaEntries, out string rewardId, out int quantity)
         {
             int totalWeight = 0;
-            foreach (var gachaEntries_ in gachaEntries)
-                totalWeight += gachaEntries_.Weight;
+            foreach (var entry in gachaEntries)
+                totalWeight += entry.Weight;
             // Gives a value from 0 to totalWeight minus 1.
             int rand = (int) Mathf.Floor(Random.value * totalWeight);
 
             totalWeight = 0;
-            foreach (var gachaEntries_ in gachaEntries)
+            foreach (var entry in gachaEntries)
             {
-                totalWeight += gachaEntries_.Weight;
+                totalWeight += entry.Weight;
                 // With >=, a roll of 0 always picks the first entry, and each entry wins one extra
                 // roll value at its upper edge. Weights 5 and 15 (total 20): entry one wins rolls
                 // 0 to 5, entry two 6 to 19.
                 if (totalWeight >= rand)
                 {
-                    rewardId = gachaEntries_.RewardId;
-                    quantity = gachaEntries_.Quantity;
+                    rewardId = entry.RewardId;
+                    quantity = entry.Quantity;
                     return;
                 }
             }
