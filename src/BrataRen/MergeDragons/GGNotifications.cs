@@ -110,11 +110,11 @@ namespace BrataRen.MergeDragons
                 var time = Currencies.s_nextEnergyTime;
                 if (time != null)
                 {
-                    var millisecondsUntilFull = time.SecondsLeft;
+                    var secondsToNextUnit = time.SecondsLeft;
                     var seconds = Currencies.k_energyEveryNSeconds;
                     // Time to the next unit plus one interval per remaining unit; e.g. 30 left, 3
                     // missing, 300 per unit gives 30 + 2*300 = 630 seconds.
-                    var delay = millisecondsUntilFull + (missingAmount - 1) * seconds;
+                    var delay = secondsToNextUnit + (missingAmount - 1) * seconds;
                     
                     ScheduleLocalNotification(ScriptLocalization.Script.Notifications_Energy_Full,
                         DateTime.Now.AddSeconds(delay));
