@@ -140,10 +140,10 @@ namespace BrataRen.MergeDragons
             if (quest.lastRefreshTime == new DateTime(1970, 1, 1))
                 return true;
 
-            DateTime nowUTC = DateTime.Now;
-            DateTime lastRefreshUTC = quest.lastRefreshTime;
+            DateTime now = DateTime.Now;
+            DateTime lastRefresh = quest.lastRefreshTime;
             // Compared in local time, matching the local next-refresh time computed below.
-            if (nowUTC > GetNextRefreshTime())
+            if (now > GetNextRefreshTime())
                 return true;
 
             return false;
@@ -152,12 +152,12 @@ namespace BrataRen.MergeDragons
         #region Timer
         public TimeSpan GetTimeRemaining()
         {
-            DateTime nowUTC = DateTime.Now;
-            DateTime lastRefreshUTC = quest.lastRefreshTime;
+            DateTime now = DateTime.Now;
+            DateTime lastRefresh = quest.lastRefreshTime;
             // If the clock reads earlier than the last refresh, TimeSpan.MinValue is returned
             // instead of a countdown.
-            if (nowUTC > lastRefreshUTC)
-                return GetNextRefreshTime() - nowUTC;
+            if (now > lastRefresh)
+                return GetNextRefreshTime() - now;
             else
                 return TimeSpan.MinValue;
         }
