@@ -489,12 +489,11 @@ namespace BrataRen.MergeDragons
         }
 
         /// <summary>
-        /// Adds the energy cap and the current energy amount. The cap is cast to int, which drops
-        /// any fractional part.
+        /// Adds the energy cap and the current energy amount.
         /// </summary>
         private static void addStaminaFields(Dictionary<string, string> eventDataMap)
         {
-            int max = (int)Currencies.CurrencyCaps[CurrencyID.Energy];
+            int max = Currencies.CurrencyCaps[CurrencyID.Energy];
             int amount = Currencies.GetCurrencyAmount(CurrencyID.Energy);
             eventDataMap.Add(EVENT_DATA_KEY__STAMINA_TOTAL, max.ToString());
             eventDataMap.Add(EVENT_DATA_KEY__STAMINA_LEFT, amount.ToString());
@@ -860,7 +859,7 @@ namespace BrataRen.MergeDragons
             // The timestamp counts milliseconds since the Unix epoch (UTC). One second adds 1,000.
             long timestamp = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
             string fps = GGUtils.GetFramesPerSecond();
-            int chaliceAmount = Currencies.GetCurrencyAmount(CurrencyID.Premium);
+            int gemAmount = Currencies.GetCurrencyAmount(CurrencyID.Premium);
             int energyAmount = Currencies.GetCurrencyAmount(CurrencyID.Energy);
 
             i_eventDataMap.Add(EVENT_DATA_KEY__DRAGON_POWER, dragonPower.ToString());
@@ -871,7 +870,7 @@ namespace BrataRen.MergeDragons
             // present.
             i_eventDataMap.Add(EVENT_DATA_KEY__FPS, String.IsNullOrEmpty(fps) ? string.Empty : fps);
             i_eventDataMap.Add(EVENT_DATA_KEY__CHALICE_AMOUNT, energyAmount.ToString());
-            i_eventDataMap.Add(EVENT_DATA_KEY__GEM_AMOUNT, chaliceAmount.ToString());
+            i_eventDataMap.Add(EVENT_DATA_KEY__GEM_AMOUNT, gemAmount.ToString());
         }
 
         /// <summary>
