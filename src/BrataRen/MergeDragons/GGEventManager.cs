@@ -128,7 +128,7 @@ namespace BrataRen.MergeDragons {
             // returns 5.
             if (riggedSpinNumber < 0)
             {
-                riggedSpinNumber = UnityEngine.Random.Range(0, 5);
+                riggedSpinNumber = UnityEngine.Random.Range(MDConsts.RIGGED_VICTORY_MIN, MDConsts.RIGGED_VICTORY_MAX);
                 GGSaveLoad.SavePlayerData(SaveData_PlayerData.GetSaveDataObject());
             }
 
@@ -166,8 +166,8 @@ namespace BrataRen.MergeDragons {
                 for (int i = 0; i < i_liveEventRO.RewardData.Tiers.Count; i++)
                 {
                     rewardsIds[i] = i_liveEventRO.RewardData.Tiers[i].RewardObjectID;
-                    // Tier values are cast to int to serve as progress thresholds.
-                    progressThresholds[i] = (int)i_liveEventRO.RewardData.Tiers[i].Tier;
+                    // Tier values serve as progress thresholds.
+                    progressThresholds[i] = i_liveEventRO.RewardData.Tiers[i].Tier;
                 }
 
                 currentEventSaveData.m_rewardIds = rewardsIds;
@@ -231,7 +231,7 @@ namespace BrataRen.MergeDragons {
                         // Four or more unlocked tiers show the popup and end the check for this
                         // call. With thresholds {10,20,30,40,50} and progress 45, the count is 4
                         // and the popup shows.
-                        if (numRewardsToUnlock > 3)
+                        if (numRewardsToUnlock > MDConsts.NUMBER_OF_REWARDS_TO_UNLOCK_EVENT_OVER_OFFER)
                         {
                             ShowEventOverPopupForEventID(e.m_eventId);
                             return true;
@@ -310,7 +310,7 @@ namespace BrataRen.MergeDragons {
                         }
 
                         Debug.LogFormat("Num rewards Unlocked: {0}, total rewards: {1}",numRewardsToUnlock,e.m_rewardProgressThresholds.Length);
-                        if (numRewardsToUnlock > 3)
+                        if (numRewardsToUnlock > MDConsts.NUMBER_OF_REWARDS_TO_UNLOCK_EVENT_OVER_OFFER)
                         {
                             // The double popup only acts in a home area. Elsewhere the seen flag
                             // stays false, and the event is offered again on a later call.
@@ -643,13 +643,13 @@ namespace BrataRen.MergeDragons {
                     // they are still added to bring-home rewards below.
                     if (MatchObjectDefinition.Definitions.ContainsKey(rewardId))
                     {
-                        var prefab = MatchObjectDefinition.Definitions[rewardId];
-                        objsToReturn.Add(prefab);
+                        var rewardDefinition = MatchObjectDefinition.Definitions[rewardId];
+                        objsToReturn.Add(rewardDefinition);
                         
                         if (rewardTier != null)
                         {
                             // Tier levels are 0-based, so analytics reports them 1-based.
-                            GGAnalyticsHelper.SendEventRewardEvent(eventDefinition.GetEventName(), (rewardTier.level + 1).ToString(), prefab);
+                            GGAnalyticsHelper.SendEventRewardEvent(eventDefinition.GetEventName(), (rewardTier.level + 1).ToString(), rewardDefinition);
                         }
                     }
                     
