@@ -20,8 +20,8 @@ namespace BrataRen.Framework.Services.Verification
 
 		public static IVerifier create(string platform, ICoroutineController coroutineController)
 		{
-			// Uses a 5-second value for the Unity HTTP adapter.
-			return create (platform, new HttpAdapterUnityImpl (coroutineController, 5f));
+			// Uses the Unity HTTP adapter's default request timeout of 5 seconds.
+			return create (platform, new HttpAdapterUnityImpl (coroutineController, HttpAdapterUnityImpl.DEFAULT_REQUEST_TIMEOUT));
 		}
     }
 }

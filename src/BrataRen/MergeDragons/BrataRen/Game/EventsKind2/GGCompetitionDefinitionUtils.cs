@@ -62,7 +62,7 @@ namespace BrataRen.MergeDragons.BrataRen.Game.EventsKind2 {
             SpinnerItem[] items = data.standard_spinner_items;
 
             // Always ten slots, numbered 1 to 10 in the data.
-            string[] itemsAtSlots = new string[10];
+            string[] itemsAtSlots = new string[GGCompetitionDefinition.NUMBER_OF_SPINNER_ITEMS];
             int level = GetLevelFromScore(data.level_thresholds, score);
             for (int i = 0; i < itemsAtSlots.Length; i++)
             {
@@ -77,7 +77,7 @@ namespace BrataRen.MergeDragons.BrataRen.Game.EventsKind2 {
         {
             SpinnerItem[] items = data.premium_spinner_items;
 
-            string[] itemsAtSlots = new string[10];
+            string[] itemsAtSlots = new string[GGCompetitionDefinition.NUMBER_OF_SPINNER_ITEMS];
             for (int i = 0; i < itemsAtSlots.Length; i++)
             {
                 // Level -1 takes every item in the slot regardless of its level.
