@@ -420,6 +420,7 @@ public class Board : Singleton<Board>
         // Make sure where was data
         if (tile == null) { if ( layerID == MapTileLayerID.Ground ) m_totalCellCount--; return; }
 
+        // Make sure that there is a cell
         if ( layerID != MapTileLayerID.Ground && layerID != MapTileLayerID.Fog && m_cells[xCellIndex][yCellIndex] == null && !tile.IsStartingCameraLocation )
         {
             GuiManager.ErrorMessage( "Trying to load " + layerID + " cell layer data in a square that has no ground tile (and thus a null cell). Index: (" + xCellIndex +", " + yCellIndex + ")" );
@@ -431,24 +432,6 @@ public class Board : Singleton<Board>
         else if (layerID == MapTileLayerID.Death ) LoadCellFromMapData_Death(tile, xCellIndex, yCellIndex);
         else if ( layerID == MapTileLayerID.Entities ) LoadCellFromMapData_Entities(tile, xCellIndex, yCellIndex);
         else GuiManager.ErrorMessage("Trying to load a tile in Board.cs from an unhandled Map Layer: " + layerID);
-        
-        // Make sure that there is a cell
-        switch (layerID)
-        {
-            case MapTileLayerID.Ground: break;
-            case MapTileLayerID.Fog: break;
-            default:
-            {
-                if ( m_cells[xCellIndex][yCellIndex] == null )
-                {
-                    if ( !tile.IsStartingCameraLocation )
-                        GuiManager.ErrorMessage( "Trying to load " + layerID + " cell layer data in a square that has no ground tile (and thus a null cell). Index: (" + xCellIndex +", " + yCellIndex + ")" );
-                    return;
-                }
-
-                break;
-            }
-        }
     }
 
     // Done

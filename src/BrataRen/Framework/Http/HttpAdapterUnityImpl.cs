@@ -46,7 +46,7 @@ namespace BrataRen.Framework.Http
 
 			// If the request ends with an error, HttpError.Client is passed with the error first and
 			// the body text last.
-			if (! response.isDone || ! string.IsNullOrEmpty(response.error))
+			if (! string.IsNullOrEmpty(response.error))
 			{
 				callback(response.error, HttpError.Client, response.bytes, response.text);
 				yield break;
