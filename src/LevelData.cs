@@ -895,14 +895,13 @@ public class LevelData
   
   void NoSaveFile_SetDefaults() // no file to ready to populate
   {
+    // A fresh SaveData_LevelStats resets every counter, including BestTime.
+    InitWithSaveFileData( new SaveData_LevelStats() );
+
     // BestTime defaults to a multiple of the good time target. This relies on TimeTarget_Good
     // already being read, so it must stay after the time targets in the constructor. On home areas
     // it comes out as 0, or whatever the target holds.
     BestTime = k_goodTimeMultForDefaultBestTime * this.TimeTarget_Good;
-
-    // A fresh SaveData_LevelStats resets every counter, including BestTime. So the default
-    // computed above survives only if that object's own default leaves it unchanged.
-    InitWithSaveFileData( new SaveData_LevelStats() );
   }
   
   public string GetProgressRewardPrefabName()

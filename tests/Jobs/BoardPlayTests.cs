@@ -253,6 +253,10 @@ namespace Tests.Jobs
 			game.Game.EnterLevel(k_level);
 			dynamic data = game.Level.Data;
 			int gems = game.Currency("Premium");
+			// A level never won has as its best time the default, a multiple of its good time.
+			float defaultBestTime = (float)game.Game.Get("LevelData", "k_goodTimeMultForDefaultBestTime") * (float)data.TimeTarget_Good;
+			Assert.True(defaultBestTime > 0);
+			Assert.Equal(defaultBestTime, (float)data.BestTime);
 
 			// The heal goal is skipped for its gems from its info panel.
 			dynamic heal = game.Goal("G1_Heal");
@@ -289,6 +293,7 @@ namespace Tests.Jobs
 			Assert.Equal(1, (int)data.TimesWon);
 			Assert.Equal(3, (int)data.MaxStarsAchieved);
 			Assert.Equal(points, (int)data.HighScore);
+			Assert.True((float)data.BestTime < defaultBestTime);
 			Assert.True((bool)game.Game.Location("Level_Grasslands_2").gameObject.activeSelf);
 			game.Game.NothingWentWrong();
 		}
