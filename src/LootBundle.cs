@@ -232,11 +232,11 @@ public class LootBundle
 	public void InitFromSaveData(SaveData_LootBundle data)
 	{
 		List<string> prefabNames = data.m_lootPrefabNames;
-		// Names go through AddLoot so the DisallowAsPrefabLoot rule is applied again on load. The
-		// saved instance list is then used directly as InstanceLoot.
+		// The saved instance list is used directly as InstanceLoot. Names then go through AddLoot
+		// so the DisallowAsPrefabLoot rule is applied again on load.
+		InstanceLoot = data.m_instanceLoot;
 		foreach( string prefabName in prefabNames )
 			this.AddLoot( PrefabDB.GetPrefab(prefabName) );
-		InstanceLoot = data.m_instanceLoot;
 	}
 	List<string> GetLootListPrefabNames()
 	{

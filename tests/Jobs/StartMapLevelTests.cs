@@ -338,6 +338,17 @@ namespace Tests.Jobs
 				Assert.Equal(left, BoardState(game));
 				Assert.Empty(game.Exceptions);
 				Assert.Contains("index out of bounds", Assert.Single(game.ErrorMessages));
+
+				// An object's loot comes back whole, though a name saved as prefab loot is of an item
+				// that may no longer be prefab loot (as a loot table drops it) and comes back as an entry.
+				Func<dynamic> stone = () => Cells(game).First(c => (bool)c.Occupied && (int)c.YIndex == 4).Occupant;
+				dynamic grass = game.Get("MatchObjectDefinition", "Definitions")["Grass_1"];
+				stone().CustomLootBundle.AddLoot(game.Call("DrawnObject", "Create_SaveData", grass));
+				stone().CustomLootBundle.AddLoot(game.Call("PrefabDB", "GetPrefab", "Grass_1"));
+				grass.DisallowAsPrefabLoot = true;
+				game.Run(s_leaveToMap);
+				game.Run("click Loc_" + k_level, "click PlayButton", "wait 1");
+				Assert.Equal(2, (int)stone().CustomLootBundle.InstanceLoot.Count);
 			}
 			finally { game.DeleteData(); }
 		}
