@@ -341,7 +341,7 @@ namespace Tests.Jobs
 
 				// An object's loot comes back whole, though a name saved as prefab loot is of an item
 				// that may no longer be prefab loot (as a loot table drops it) and comes back as an entry.
-				Func<dynamic> stone = () => Cells(game).First(c => (bool)c.Occupied && (int)c.YIndex == 4).Occupant;
+				Func<dynamic> stone = () => Cells(game).First(c => (bool)c.Occupied && (int)c.YIndex == 4 && (string)c.Occupant.Definition.PrefabName == "Stone_1_Root").Occupant;
 				dynamic grass = game.Get("MatchObjectDefinition", "Definitions")["Grass_1"];
 				stone().CustomLootBundle.AddLoot(game.Call("DrawnObject", "Create_SaveData", grass));
 				stone().CustomLootBundle.AddLoot(game.Call("PrefabDB", "GetPrefab", "Grass_1"));
